@@ -1,0 +1,911 @@
+namespace _3D_Telsavan.Compile
+{
+    using _3D_Telsavan;
+    using _3D_Telsavan.Properties;
+    using _3D_Telsavan.Script;
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Text;
+    using System.Windows.Forms;
+
+    public class Compile
+    {
+        private const uint Buff_Start = 0x800B000;
+        private const uint Max_Buff = 0x27100;
+        private const uint Real_Max = Max_Buff;
+
+        public static bool CheckAll(out string errorText)
+        {
+            string str = "";
+            errorText = "";
+            for (int i = 0; i < Cartoon.Instance.m_cartoonGroups.Length; i++)
+            {
+                SourceList<CartoonElement> list = Cartoon.Instance.m_cartoonGroups[i];
+                string groupName = (i + 1).ToString();
+                for (int j = 0; j < list.Count; j++)
+                {
+                    CartoonElement el = list[j];
+                    if (el.m_isUse)
+                    {
+                        if (el.m_type == CartoonType.Script)
+                        {
+                            if (!CheckScript(ref el.m_script, out str))
+                            {
+                                errorText = el.Name + " | " + str;
+                                return false;
+                            }
+                        }
+                        else
+                        {
+                            foreach (FrameElement element in el.m_frames.m_element)
+                            {
+                                for (int k = 0; k < element.m_properties.Count; k++)
+                                {
+                                    if (element.m_t == FrameElement.ElementType.DrawGraph)
+                                    {
+                                        FrameGraph graph = (FrameGraph) element.m_properties[k];
+                                        if (!CheckSourceGraph(graph.graphName, groupName, el.Name, ref errorText))
+                                        {
+                                            return false;
+                                        }
+                                        if (!CheckSourcePallete(graph.palleteName, groupName, el.Name, ref errorText))
+                                        {
+                                            return false;
+                                        }
+                                    }
+                                    else if (element.m_t == FrameElement.ElementType.TitleStyle)
+                                    {
+                                        FrameTitle title = (FrameTitle) element.m_properties[k];
+                                        if (!CheckSourceGraph(title.graphName, groupName, el.Name, ref errorText))
+                                        {
+                                            return false;
+                                        }
+                                        if (!CheckSourcePallete(title.palleteName, groupName, el.Name, ref errorText))
+                                        {
+                                            return false;
+                                        }
+                                        if (!CheckSourceIndex(title.indexName, groupName, el.Name, ref errorText))
+                                        {
+                                            return false;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            errorText = "";
+            return true;
+        }
+
+        public static bool CheckScript(ref CartoonScript script, out string errorText)
+        {
+            if (!script.m_isCompile)
+            {
+                ScriptCheckCode code = new ScriptCheckCode();
+                string text = "";
+                if (script.m_isRtf)
+                {
+                    text = script.m_scriptText;
+                }
+                else
+                {
+                    RichTextBox box = new RichTextBox {
+                        Text = script.m_scriptText
+                    };
+                    text = box.Rtf;
+                    script.m_isRtf = true;
+                }
+                bool flag = code.ChangeText(ref text, ref script.m_des);
+                script.m_isCompile = flag;
+                script.m_scriptText = text;
+                if (!flag)
+                {
+                    errorText = code.ErrorInfo;
+                    return false;
+                }
+            }
+            errorText = "";
+            return true;
+        }
+
+        private static bool CheckSourceGraph(string graphName, string groupName, string eleName, ref string errorText)
+        {
+            byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(graphName);
+            string str = groupName + ":" + eleName + "|";
+            if (bytes.Length >= 0x10)
+            {
+                errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourceGraph, graphName);
+                return false;
+            }
+            SourcePathType pathString = GetPathString(graphName);
+            if (pathString == SourcePathType.Invalid)
+            {
+                errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourceGraph, graphName);
+                return false;
+            }
+            if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_graph.Find(graphName) == null))
+            {
+                errorText = str + string.Format(Language.Compile_NotFound, Language.SourceGraph, graphName);
+                return false;
+            }
+            return true;
+        }
+
+        private static bool CheckSourceIndex(string indexName, string groupName, string eleName, ref string errorText)
+        {
+            byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(indexName);
+            string str = groupName + ":" + eleName + "|";
+            if (bytes.Length >= 0x10)
+            {
+                errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourceIndex, indexName);
+                return false;
+            }
+            SourcePathType pathString = GetPathString(indexName);
+            if (pathString == SourcePathType.Invalid)
+            {
+                errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourceIndex, indexName);
+                return false;
+            }
+            if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_index.Find(indexName) == null))
+            {
+                errorText = str + string.Format(Language.Compile_NotFound, Language.SourceIndex, indexName);
+                return false;
+            }
+            return true;
+        }
+
+        private static bool CheckSourcePallete(string palleteName, string groupName, string eleName, ref string errorText)
+        {
+            if (palleteName != "")
+            {
+                byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(palleteName);
+                string str = groupName + ":" + eleName + "|";
+                if (bytes.Length >= 0x10)
+                {
+                    errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourcePalette, palleteName);
+                    return false;
+                }
+                SourcePathType pathString = GetPathString(palleteName);
+                if (pathString == SourcePathType.Invalid)
+                {
+                    errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourcePalette, palleteName);
+                    return false;
+                }
+                if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_palette.Find(palleteName) == null))
+                {
+                    errorText = str + string.Format(Language.Compile_NotFound, Language.SourcePalette, palleteName);
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public static bool CompileAllToArray(out byte[] buff, out string errorText)
+        {
+            if (CheckAll(out errorText))
+            {
+                try
+                {
+                    List<byte> paddings = GetCartoonList(0);
+                    List<byte> booths = GetCartoonList(1);
+                    List<byte> gargage = GetCartoonList(2);
+                    List<byte> boss = GetCartoonList(3);
+                    List<byte> configList = GetConfig();
+                    List<byte> paletteList = GetPaletteList();
+                    List<byte> graphList = GetGraphList();
+                    List<byte> indexList = GetIndexList();
+                    List<byte> list6 = new List<byte>();
+                    int num = 0x44;
+                    IntToList(ref list6, 0x12348765);
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, configList.Count);
+                    num += configList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, paletteList.Count);
+                    num += paletteList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, graphList.Count);
+                    num += graphList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, indexList.Count);
+                    num += indexList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, paddings.Count);
+                    num += paddings.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, booths.Count);
+                    num += booths.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, gargage.Count);
+                    num += gargage.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, boss.Count);
+                    List<byte> list7 = new List<byte>();
+                    list7.AddRange(list6);
+                    list7.AddRange(configList);
+                    list7.AddRange(paletteList);
+                    list7.AddRange(graphList);
+                    list7.AddRange(indexList);
+                    list7.AddRange(paddings);
+                    list7.AddRange(booths);
+                    list7.AddRange(gargage);
+                    list7.AddRange(boss);
+                    buff = list7.ToArray();
+                    return true;
+                }
+                catch (Exception exception)
+                {
+                    errorText = exception.Message;
+                }
+            }
+            buff = null;
+            return false;
+        }
+
+        public static bool CompileArrayToFile(out string errorText)
+        {
+            if (CheckAll(out errorText))
+            {
+                try
+                {
+                    List<byte> paddings = GetCartoonList(0);
+                    List<byte> booths = GetCartoonList(1);
+                    List<byte> gargage = GetCartoonList(2);
+                    List<byte> boss = GetCartoonList(3);
+                    List<byte> configList = GetConfig();
+                    List<byte> paletteList = GetPaletteList();
+                    List<byte> graphList = GetGraphList();
+                    List<byte> indexList = GetIndexList();
+                    List<byte> list6 = new List<byte>();
+                    int num = 0x44;
+                    IntToList(ref list6, 0x12348765);
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, configList.Count);
+                    num += configList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, paletteList.Count);
+                    num += paletteList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, graphList.Count);
+                    num += graphList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, indexList.Count);
+                    num += indexList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, paddings.Count);
+                    num += paddings.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, booths.Count);
+                    num += booths.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, gargage.Count);
+                    num += gargage.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, boss.Count);
+                    num += boss.Count;
+                    double num2 = ((double) num) / 160000.0;
+                    if (num > 0x27100)
+                    {
+                        errorText = string.Format(Language.Compile_Size, num2);
+                        return false;
+                    }
+                    StreamWriter writer = new StreamWriter("ArrayData.txt");
+                    writer.Write("u8 CartoonDatas[" + ((int) 0x27100) + "] = {\r\n");
+                    int num3 = 0x10;
+                    int num4 = 0;
+                    string str = "//Head\r\n";
+                    foreach (byte num5 in list6)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num5);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Config\r\n";
+                    foreach (byte index in configList)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", index);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Palette\r\n";
+                    foreach (byte num7 in paletteList)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num7);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Graph\r\n";
+                    foreach (byte num8 in graphList)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num8);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Index\r\n";
+                    foreach (byte num9 in indexList)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num9);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Cartoon1\r\n";
+                    foreach (byte num10 in paddings)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num10);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Cartoon2\r\n";
+                    foreach (byte num11 in booths)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num11);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Cartoon3\r\n";
+                    foreach (byte num12 in gargage)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num12);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    num4 = 0;
+                    str = "\r\n//Cartoon4\r\n";
+                    foreach (byte num13 in boss)
+                    {
+                        if (num4 >= num3)
+                        {
+                            str = str + "\r\n";
+                            num4 = 0;
+                        }
+                        str = str + string.Format("0x{0:X2}, ", num13);
+                        num4++;
+                    }
+                    writer.Write(str);
+                    writer.Write("\r\n};\r\n");
+                    writer.Flush();
+                    writer.Close();
+                    errorText = string.Format(Language.Compile_Output, num2);
+                    return true;
+                }
+                catch (Exception exception)
+                {
+                    errorText = exception.Message;
+                    return false;
+                }
+            }
+            return false;
+        }
+
+        public static bool CompileFirmware(out string errorText)
+        {
+            if (CheckAll(out errorText))
+            {
+                try
+                {
+                    List<byte> paddings = GetCartoonList(0);
+                    List<byte> booths = GetCartoonList(1);
+                    List<byte> gargage = GetCartoonList(2);
+                    List<byte> boss = GetCartoonList(3);
+                    List<byte> configList = GetConfig();
+                    List<byte> paletteList = GetPaletteList();
+                    List<byte> graphList = GetGraphList();
+                    List<byte> indexList = GetIndexList();
+                    List<byte> list6 = new List<byte>();
+                    int num = 0x44;
+                    IntToList(ref list6, 0x12348765);
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, configList.Count);
+                    num += configList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, paletteList.Count);
+                    num += paletteList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, graphList.Count);
+                    num += graphList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, indexList.Count);
+                    num += indexList.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, paddings.Count);
+                    num += paddings.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, booths.Count);
+                    num += booths.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, gargage.Count);
+                    num += gargage.Count;
+                    IntToList(ref list6, num);
+                    IntToList(ref list6, boss.Count);
+                    num += boss.Count;
+                    double num2 = ((double) num) / 160000.0;
+                    if (num > 0x27100)
+                    {
+                        errorText = string.Format(Language.Compile_Size, num2);
+                        return false;
+                    }
+                    List<byte> list7 = new List<byte>();
+                    list7.AddRange(list6);
+                    list7.AddRange(configList);
+                    list7.AddRange(paletteList);
+                    list7.AddRange(graphList);
+                    list7.AddRange(indexList);
+                    list7.AddRange(paddings);
+                    list7.AddRange(booths);
+                    list7.AddRange(gargage);
+                    list7.AddRange(boss);
+                    string head = "";
+                    string tail = "";
+                    if (ParseHexHeadAndTail(out head, out tail))
+                    {
+                        if (PaddingHex(list7, head, tail, ref errorText))
+                        {
+                            errorText = string.Format(Language.Compile_Output, num2);
+                            return true;
+                        }
+                    }
+                    else
+                    {
+                        errorText = "System error!";
+                    }
+                }
+                catch (Exception exception)
+                {
+                    errorText = exception.Message;
+                }
+            }
+            return false;
+        }
+
+        public static bool CompileScript(string name, ref CartoonScript script, out List<byte> list, out string errorText)
+        {
+            if (CheckScript(ref script, out errorText))
+            {
+                CompileScript script2 = new CompileScript();
+                List<uint> code = null;
+                if (script2.Compile(script.m_des, out code, out errorText))
+                {
+                    list = new List<byte>();
+                    foreach (uint num in code)
+                    {
+                        IntToList(ref list, (int) num);
+                    }
+                    return true;
+                }
+            }
+            list = null;
+            return false;
+        }
+
+        private static List<byte> GetCartoonList(int group)
+        {
+            List<byte> list = new List<byte>();
+            SourceList<CartoonElement> list2 = Cartoon.Instance.m_cartoonGroups[group];
+            for (int j = 0; j < list2.Count; j++)
+            {
+                List<byte> list5 = null;
+                string str;
+                CartoonElement element = list2[j];
+                if (element.m_isUse)
+                {
+                    if (element.m_type == CartoonType.Script)
+                    {
+                        if (!CompileScript(element.Name, ref element.m_script, out list5, out str))
+                        {
+                            throw new Exception(((group + 1)).ToString() + ":" + element.Name + "|" + str);
+                        }
+                    }
+                    else if (element.m_type == CartoonType.Picture)
+                    {
+                        GetCartoonFrame(ref element.m_frames, element.m_frames.m_frameCount, element.m_frames.m_loop, out list5);
+                    }
+                    else if (element.m_type == CartoonType.Audio)
+                    {
+                        GetCartoonFrame(ref element.m_frames, element.m_audioTime, element.m_audioType, out list5);
+                    }
+                    IntToList(ref list, list5.Count + 8);
+                    BytesToList(ref list, new byte[] { (byte) element.m_type, 0, 0, 0 });
+                    BytesToList(ref list, list5.ToArray());
+                }
+            }
+            return list;
+        }
+
+        private static List<byte> GetConfig()
+        {
+            List<byte> list = new List<byte>();
+            CartoonConfig config = Cartoon.Instance.m_config;
+            list.Add((byte) config.m_key1);
+            list.Add((byte) config.m_key2);
+            list.Add((byte) config.m_key3);
+            list.Add((byte) config.m_key4);
+            list.Add((byte) config.m_key5);
+            list.Add((byte) config.m_key6);
+            list.Add((byte) config.m_key7);
+            list.Add((byte) config.m_displayList.Count);
+            foreach (DebugSolid solid in config.m_displayList)
+            {
+                ShortToList(ref list, (short) solid.X, (short) solid.Y);
+                byte num = (byte) solid.CType;
+                ShortToList(ref list, (short) solid.Z, (byte) solid.Dir, num);
+            }
+            return list;
+        }
+
+        private static void GetCartoonFrame(ref CartoonFrames cartoon, int frameOrTime, int loopOrType, out List<byte> list)
+        {
+            list = new List<byte>();
+            IntToList(ref list, frameOrTime);
+            ShortToList(ref list, (short) loopOrType, (short) cartoon.m_delay);
+            foreach (FrameElement element in cartoon.m_element)
+            {
+                GetElement(element, ref list);
+            }
+        }
+
+        private static void GetElement(FrameElement ele, ref List<byte> list)
+        {
+            if (ele.m_properties.Count != 0)
+            {
+                int num = 8;
+                if (ele.m_t == FrameElement.ElementType.DrawGraph)
+                {
+                    num += 0x38 * ele.m_properties.Count;
+                }
+                else if (ele.m_t == FrameElement.ElementType.DrawBall)
+                {
+                    num += 20 * ele.m_properties.Count;
+                }
+                else if (ele.m_t == FrameElement.ElementType.TitleStyle)
+                {
+                    num += 0x38 * ele.m_properties.Count;
+                }
+                IntToList(ref list, num);
+                IntToList(ref list, (int) ele.m_t);
+                for (int i = 0; i < ele.m_properties.Count; i++)
+                {
+                    FrameProperty property = ele.m_properties[i];
+                    ShortToList(ref list, (short) property.m_startIndex, (short) property.m_endIndex);
+                    if (ele.m_t == FrameElement.ElementType.DrawGraph)
+                    {
+                        FrameGraph graph = (FrameGraph) property;
+                        StringToList(ref list, graph.graphName);
+                        StringToList(ref list, graph.palleteName);
+                        ShortToList(ref list, (short) graph.startX, (short) graph.endX);
+                        ShortToList(ref list, (short) graph.startY, (short) graph.endY);
+                        ShortToList(ref list, (short) graph.startZ, (short) graph.endZ);
+                        ShortToList(ref list, graph.startAngle, graph.endAngle);
+                        ShortToList(ref list, (short) graph.axis, (short) graph.graphType);
+                    }
+                    else if (ele.m_t == FrameElement.ElementType.DrawBall)
+                    {
+                        FrameBall ball = (FrameBall) property;
+                        ShortToList(ref list, (short) ball.x, (short) ball.y);
+                        ShortToList(ref list, (short) ball.z, (short) ball.startRadius);
+                        ShortToList(ref list, (short) ball.endRadius, ball.isEmpty ? ((short) 1) : ((short) 0));
+                        list.Add(ball.colorIn);
+                        list.Add(ball.colorOut);
+                        list.Add(0);
+                        list.Add(0);
+                    }
+                    else if (ele.m_t == FrameElement.ElementType.TitleStyle)
+                    {
+                        FrameTitle title = (FrameTitle) property;
+                        StringToList(ref list, title.graphName);
+                        StringToList(ref list, title.palleteName);
+                        StringToList(ref list, title.indexName);
+                        ShortToList(ref list, (short) title.high, (short) title.style);
+                    }
+                }
+            }
+        }
+
+        private static List<byte> GetGraphList()
+        {
+            List<byte> list = new List<byte>();
+            foreach (GraphData data in Cartoon.Instance.m_graph)
+            {
+                Compress.CompressType type;
+                byte[] buffer = Compress.Encode(data, out type);
+                int count = (buffer.Length + 3) & 0xfffffc;
+                count += 0x1c;
+                StringToList(ref list, data.Name);
+                IntToList(ref list, count);
+                IntToList(ref list, buffer.Length);
+                list.Add((byte) data.Long);
+                list.Add((byte) data.Height);
+                list.Add((byte) data.Width);
+                list.Add((byte) type);
+                BytesToList(ref list, buffer);
+            }
+            return list;
+        }
+
+        private static List<byte> GetIndexList()
+        {
+            List<byte> list = new List<byte>();
+            foreach (IndexData data in Cartoon.Instance.m_index)
+            {
+                StringToList(ref list, data.Name);
+                IntToList(ref list, data.Buff.Length);
+                BytesToList(ref list, data.Buff);
+            }
+            return list;
+        }
+
+        private static List<byte> GetPaletteList()
+        {
+            List<byte> list = new List<byte>();
+            foreach (PaletteData data in Cartoon.Instance.m_palette)
+            {
+                StringToList(ref list, data.Name);
+                BytesToList(ref list, data.Buff);
+            }
+            return list;
+        }
+
+        private static SourcePathType GetPathString(string path)
+        {
+            if (path.IndexOf('$') >= 0)
+            {
+                int num;
+                byte[] src = new byte[0x100];
+                SimulatorDll.GetSourcePath(path, 0, 0, src, out num);
+                if (num > 0)
+                {
+                    return SourcePathType.Calc;
+                }
+                return SourcePathType.Invalid;
+            }
+            return SourcePathType.Path;
+        }
+
+        private static void IntToList(ref List<byte> list, int value)
+        {
+            list.Add((byte) (value & 0xff));
+            list.Add((byte) ((value >> 8) & 0xff));
+            list.Add((byte) ((value >> 0x10) & 0xff));
+            list.Add((byte) ((value >> 0x18) & 0xff));
+        }
+
+        private static bool PaddingHex(List<byte> byts, string head, string tail, ref string errorText)
+        {
+            uint buff_Start = Buff_Start;
+            string str = "";
+            string str2 = "";
+            byte num2 = 0;
+            byte[] buffer = new byte[0x10];
+            int index = 0;
+            foreach (byte num4 in byts)
+            {
+                if (index == 0)
+                {
+                    ushort num5 = (ushort) buff_Start;
+                    str2 = "";
+                    if ((num5 == 0) && (buff_Start != Buff_Start))
+                    {
+                        str = str + WriteBlack(buff_Start);
+                    }
+                    str2 = str2 + string.Format("{0:X4}", num5);
+                    str2 = str2 + "00";
+                    num2 = (byte) (0x10 + ((byte) (num5 >> 8)));
+                    num2 = (byte) (num2 + ((byte) num5));
+                }
+                buffer[index++] = num4;
+                num2 = (byte) (num2 + num4);
+                str2 = str2 + string.Format("{0:X2}", num4);
+                if (index == 0x10)
+                {
+                    num2 = (byte) ((1 + ((byte) ~num2)) & 0xff);
+                    str2 = str2 + string.Format("{0:X2}\r\n", num2);
+                    str = str + ":10" + str2;
+                    index = 0;
+                    num2 = 0;
+                    buff_Start += 0x10;
+                }
+            }
+            if (index != 0)
+            {
+                num2 = (byte) (num2 - 0x10 + index);
+                num2 = (byte) (1 + ((byte) ~num2));
+                str2 = str2 + string.Format("{0:X2}\r\n", num2);
+                str = str + ":" + string.Format("{0:X2}", index) + str2;
+            }
+            uint num6 = 0x8032100;
+            if ((num6 % 0xffff0000) != (buff_Start % 0xffff0000))
+            {
+                str = str + WriteBlack(num6);
+            }
+            try
+            {
+                FileStream stream = new FileStream("Update.hex", FileMode.OpenOrCreate);
+                StreamWriter writer = new StreamWriter(stream, Encoding.Default);
+                stream.SetLength(0L);
+                writer.Write(head);
+                writer.Write(str);
+                writer.Write(tail);
+                writer.Close();
+                stream.Close();
+                return true;
+            }
+            catch (Exception exception)
+            {
+                errorText = exception.ToString();
+                return false;
+            }
+        }
+
+        private static bool ParseHexHeadAndTail(out string head, out string tail)
+        {
+            head = "";
+            tail = "";
+            try
+            {
+                string text = Resources.Update;
+                int num = 0;
+                uint num2 = 0x2710;
+                num2 += 2;
+                StringReader reader = new StringReader(text);
+                while (true)
+                {
+                    string str = reader.ReadLine();
+                    if (str == null)
+                    {
+                        break;
+                    }
+                    if (num == 0)
+                    {
+                        if ((str.Length == 0x2b) && (str.IndexOf("0065873412") == 7))
+                        {
+                            num++;
+                        }
+                        else
+                        {
+                            head = head + str + "\r\n";
+                        }
+                    }
+                    else if (num == 1)
+                    {
+                        if ((num2 = num2 - 1) == 0)
+                        {
+                            num++;
+                        }
+                    }
+                    else if (num == 2)
+                    {
+                        tail = tail + str + "\r\n";
+                    }
+                }
+                reader.Close();
+                if (num == 2)
+                {
+                    return true;
+                }
+            }
+            catch
+            {
+            }
+            return false;
+        }
+
+        private static void ShortToList(ref List<byte> list, short value1, short value2)
+        {
+            list.Add((byte) (value1 & 0xff));
+            list.Add((byte) ((value1 >> 8) & 0xff));
+            list.Add((byte) (value2 & 0xff));
+            list.Add((byte) ((value2 >> 8) & 0xff));
+        }
+
+        private static void ShortToList(ref List<byte> list, short value1, byte value2, byte value3)
+        {
+            list.Add((byte) (value1 & 0xff));
+            list.Add((byte) ((value1 >> 8) & 0xff));
+            list.Add(value2);
+            list.Add(value3);
+        }
+
+        private static void StringToList(ref List<byte> list, string str)
+        {
+            byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(str);
+            int length = bytes.Length;
+            if (length >= 0x10)
+            {
+                length = 15;
+            }
+            int index = 0;
+            while (index < length)
+            {
+                list.Add(bytes[index]);
+                index++;
+            }
+            while (index < 0x10)
+            {
+                list.Add(0);
+                index++;
+            }
+        }
+
+        private static string WriteBlack(uint dat)
+        {
+            ushort num = (ushort) (dat >> 0x10);
+            string str = ":02000004";
+            byte num2 = (byte) ((6 + ((byte) (num >> 8))) + ((byte) num));
+            num2 = (byte) ((1 + ~num2) & 0xff);
+            return (str + string.Format("{0:X4}{1:X2}\r\n", num, num2));
+        }
+
+        private static void BytesToList(ref List<byte> list, byte[] buff)
+        {
+            int length = buff.Length;
+            int num2 = (length + 3) & 0xfffc;
+            int index = 0;
+            while (index < length)
+            {
+                list.Add(buff[index]);
+                index++;
+            }
+            while (index < num2)
+            {
+                list.Add(0);
+                index++;
+            }
+        }
+
+        private enum SourcePathType
+        {
+            Path,
+            Calc,
+            Invalid
+        }
+    }
+}

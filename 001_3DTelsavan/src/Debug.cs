@@ -1,0 +1,241 @@
+using System.Collections.Generic;
+
+namespace _3D_Telsavan
+{
+    public class Debug
+    {
+        private static object m_lastObject = null;
+        private static object m_lastSolid = null;
+        private static int m_lastX = 0;
+        private static int m_lastY = 0;
+        private static int m_lastZ = 0;
+        public static _3D_Telsavan.View.ViewManager m_mainView;
+        private static List<SolidData> m_list = new List<SolidData>();
+
+        public static List<SolidData> Get3DBuff()
+        {
+            var list = new List<SolidData>();
+            foreach (DebugSolid item in Cartoon.Instance.m_config.m_displayList)
+            {
+                SolidData sd = new SolidData(item.X, item.Y, item.Z, item.Long, item.Height, item.Width);
+                list.Add(sd);
+            }
+
+            return list;
+        }
+
+        public static void Refresh()
+        {
+            m_list = null;
+            m_list = Get3DBuff();
+        }
+
+        public static void UpdateList(ref SolidData solid, int index = 0)
+        {
+            var len = solid.Buff.Length;
+
+            SimulatorDll.GetCube(index, solid.Buff, len);
+        }
+
+        public static void UpdateList(ref List<SolidData> list)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                SolidData t = list[i];
+                UpdateList(ref t, i);
+            }
+        }
+
+        public static void SetMainView(GraphData dat, byte[] palette)
+        {
+            if (m_lastObject != dat || m_lastX != dat.Long || m_lastY != dat.Height || m_lastZ != dat.Width)
+            {
+                m_lastObject = dat;
+                m_lastX = dat.Long;
+                m_lastY = dat.Height;
+                m_lastZ = dat.Width;
+                SolidData sd = new SolidData(0, 0, 0, dat.Long, dat.Height, dat.Width);
+                dat.CopyTo(sd, palette);
+                m_lastSolid = sd;
+                m_mainView.SetGraphStruct(sd);
+                return;
+            }
+
+            SolidData ssd = (SolidData)m_lastSolid;
+            dat.CopyTo(ssd, palette);
+            m_mainView.UpdateGraph();
+        }
+
+        private static byte[] GetGraphData(GraphData dat)
+        {
+            var size = dat.Long * dat.Height * dat.Width;
+            var len = ((size + 3) & 0xFFFFFC) + 28;
+            var buff = new byte[len];
+            buff[24] = (byte)dat.Long;
+            buff[25] = (byte)dat.Height;
+            buff[26] = (byte)dat.Width;
+            System.Array.Copy(dat.Buff, 0, buff, 28, size);
+            return buff;
+        }
+
+        private static byte[] GetIndexData(IndexData dat)
+        {
+            var matrixBuff = new byte[dat.Buff.Length + 20];
+            matrixBuff[16] = (byte)((dat.Buff.Length) & 0xff);
+            matrixBuff[17] = (byte)((dat.Buff.Length >> 8) & 0xff);
+            matrixBuff[18] = (byte)((dat.Buff.Length >> 16) & 0xff);
+            matrixBuff[19] = (byte)((dat.Buff.Length >> 24) & 0xff);
+            System.Array.Copy(dat.Buff, 0, matrixBuff, 20, dat.Buff.Length);
+            return matrixBuff;
+        }
+
+        public static void DebugInit(List<SolidData> list)
+        {
+            SimulatorDll.CleanCube();
+            for (int i = 0; i < list.Count; i++)
+            {
+                var t = list[i];
+                SimulatorDll.AddCube(t.X, t.Y, t.Z, t.Long, t.Height, t.Width);
+            }
+        }
+
+        private static string GetSourceNewName(string sourceName, int index, int start)
+        {
+            var buff1 = new byte[256];
+            var num = 0;
+            SimulatorDll.GetSourcePath(sourceName, index, start, buff1, out num);
+            if (num > 0)
+            {
+                return System.Text.Encoding.GetEncoding("gb2312").GetString(buff1, 0, num);
+            }
+            else
+            {
+                return "";
+            }
+        }
+
+        private static void RunOneFrame(FrameElement ele, int index)
+        {
+            foreach (FrameProperty item in ele.m_properties)
+            {
+                if (item.m_startIndex <= index && index <= item.m_endIndex)
+                {
+                    int range = item.m_endIndex - item.m_startIndex;
+                    if (ele.m_t == FrameElement.ElementType.SetGraph)
+                    {
+                        FrameGraph fp = (FrameGraph)item;
+                        var graph = Cartoon.Instance.m_graph.Find(GetSourceNewName(fp.graphName, index, item.m_startIndex)) as GraphData;
+                        if (graph != null)
+                        {
+                            var palette = Cartoon.Instance.m_palette.Find(GetSourceNewName(fp.palleteName, index, item.m_startIndex)) as PaletteData;
+                            var graphBuff = GetGraphData(graph);
+                            byte[] matrixBuff;
+                            if (palette == null)
+                            {
+                                matrixBuff = null;
+                            }
+                            else
+                            {
+                                matrixBuff = new byte[32];
+                                System.Array.Copy(palette.Buff, 0, matrixBuff, 16, 16);
+                            }
+
+                            int x, y, z, a;
+                            if (index == fp.m_startIndex)
+                            {
+                                x = fp.startX;
+                                y = fp.startY;
+                                z = fp.startZ;
+                                a = fp.startAngle;
+                            }
+                            else if (index == fp.m_endIndex)
+                            {
+                                x = fp.endX;
+                                y = fp.endY;
+                                z = fp.endZ;
+                                a = fp.endAngle;
+                            }
+                            else
+                            {
+                                index = index - fp.m_startIndex;
+                                x = fp.startX + (fp.endX - fp.startX) * index / range;
+                                y = fp.startY + (fp.endY - fp.startY) * index / range;
+                                z = fp.startZ + (fp.endZ - fp.startZ) * index / range;
+                                a = fp.startAngle + (fp.endAngle - fp.startAngle) * index / range;
+                            }
+
+
+                            SimulatorDll.SetGraphFun(graphBuff, matrixBuff, x, y, z, (uint)fp.axis, a, (uint)fp.graphType);
+                        }
+                    }
+                    else if (ele.m_t == FrameElement.ElementType.DrawBall)
+                    {
+                        FrameBall fb = (FrameBall)item;
+
+                        int r;
+                        if (index == fb.m_startIndex)
+                        {
+                            r = fb.startRadius;
+                        }
+                        else if (index == fb.m_endIndex)
+                        {
+                            r = fb.endRadius;
+                        }
+                        else
+                        {
+                            index = index - fb.m_startIndex;
+                            r = fb.startRadius + (fb.endRadius - fb.startRadius) * index / range;
+                        }
+
+                        SimulatorDll.DrawBallFun(fb.x, fb.y, fb.z, r, fb.colorOut, fb.colorIn, (uint)(fb.isEmpty ? (1) : (0)));
+                    }
+                    else if (ele.m_t == FrameElement.ElementType.TitleStyle)
+                    {
+                        FrameTitle fb = (FrameTitle)item;
+                        var graph = Cartoon.Instance.m_graph.Find(GetSourceNewName(fb.graphName, index, item.m_startIndex)) as GraphData;
+                        var matrix = Cartoon.Instance.m_index.Find(GetSourceNewName(fb.indexName, index, item.m_startIndex)) as IndexData;
+                        if (graph != null && matrix != null)
+                        {
+                            var palette = Cartoon.Instance.m_palette.Find(GetSourceNewName(fb.palleteName, index, item.m_startIndex)) as PaletteData;
+                            var graphBuff = GetGraphData(graph);
+                            var matrixBuff = GetIndexData(matrix);
+                            byte[] paletteBuff;
+                            if (palette == null)
+                            {
+                                paletteBuff = null;
+                            }
+                            else
+                            {
+                                paletteBuff = new byte[32];
+                                System.Array.Copy(palette.Buff, 0, paletteBuff, 16, 16);
+                            }
+
+                            index = index - fb.m_startIndex;
+
+                            SimulatorDll.DrawTitleFun(graphBuff, paletteBuff, matrixBuff, fb.high, (uint)fb.style, (uint)index);
+                        }
+                    }
+                 }
+            }
+        }
+
+        public static void SetMainView(List<FrameElement> list, int index)
+        {
+             DebugInit(m_list);
+            foreach (FrameElement item in list)
+            {
+                RunOneFrame(item, index);
+            }
+            UpdateList(ref m_list);
+
+            if (m_lastObject != m_list)
+            {
+                m_lastObject = m_list;
+                m_mainView.SetGraphStruct(m_list);
+                return;
+            }
+            m_mainView.UpdateGraph();
+        }
+
+    }
+}
