@@ -42,7 +42,7 @@ namespace _3D_Telsavan.Compile
                             {
                                 for (int k = 0; k < element.m_properties.Count; k++)
                                 {
-                                    if (element.m_t == FrameElement.ElementType.DrawGraph)
+                                    if (element.m_t == FrameElement.ElementType.SetGraph)
                                     {
                                         FrameGraph graph = (FrameGraph) element.m_properties[k];
                                         if (!CheckSourceGraph(graph.graphName, groupName, el.Name, ref errorText))
@@ -545,7 +545,7 @@ namespace _3D_Telsavan.Compile
                             throw new Exception(((group + 1)).ToString() + ":" + element.Name + "|" + str);
                         }
                     }
-                    else if (element.m_type == CartoonType.Picture)
+                    else if (element.m_type == CartoonType.Normal)
                     {
                         GetCartoonFrame(ref element.m_frames, element.m_frames.m_frameCount, element.m_frames.m_loop, out list5);
                     }
@@ -598,7 +598,7 @@ namespace _3D_Telsavan.Compile
             if (ele.m_properties.Count != 0)
             {
                 int num = 8;
-                if (ele.m_t == FrameElement.ElementType.DrawGraph)
+                if (ele.m_t == FrameElement.ElementType.SetGraph)
                 {
                     num += 0x38 * ele.m_properties.Count;
                 }
@@ -616,7 +616,7 @@ namespace _3D_Telsavan.Compile
                 {
                     FrameProperty property = ele.m_properties[i];
                     ShortToList(ref list, (short) property.m_startIndex, (short) property.m_endIndex);
-                    if (ele.m_t == FrameElement.ElementType.DrawGraph)
+                    if (ele.m_t == FrameElement.ElementType.SetGraph)
                     {
                         FrameGraph graph = (FrameGraph) property;
                         StringToList(ref list, graph.graphName);

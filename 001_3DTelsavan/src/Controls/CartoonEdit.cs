@@ -97,7 +97,7 @@ namespace _3D_Telsavan.Controls
             this.groupBoxName.Text = m_cartoon.Name;
 
             m_enableRadioChange = false;
-            if (m_cartoon.m_type == CartoonType.Frame)
+            if (m_cartoon.m_type == CartoonType.Normal)
             {
                 this.radioButtonModel1.Checked = true;
             }
@@ -452,7 +452,7 @@ namespace _3D_Telsavan.Controls
         private void CheckChanged()
         {
             m_enableRadioChange = false;
-            if (m_cartoon.m_type == CartoonType.Frame)
+            if (m_cartoon.m_type == CartoonType.Normal)
             {
                 this.radioButtonModel1.Checked = true;
             }

@@ -33,7 +33,7 @@ namespace _3D_Telsavan.Controls
         /// Model being edited; panel edits are written straight into its Buff, and ResetSize is
         /// called on it when an accepted size is typed.
         /// </summary>
-        private _3D_Telsavan.Controls.GraphData m_graph;
+        private GraphData m_graph;
         private _3D_Telsavan.Controls.MatrixControl m_matrix = new _3D_Telsavan.Controls.MatrixControl();
         private Palette m_palette;
         private byte[] m_paletteBytes;
@@ -55,7 +55,7 @@ namespace _3D_Telsavan.Controls
         private int m_index = 0;
         private ViewType m_viewType = ViewType.Front;
 
-        public GraphEdit(_3D_Telsavan.Controls.GraphData graph, SourceList<PaletteData> paletteList)
+        public GraphEdit(GraphData graph, SourceList<PaletteData> paletteList)
         {
             this.InitializeComponent();
             this.m_paletteBytes = this.m_defaultPalette;
@@ -339,7 +339,7 @@ namespace _3D_Telsavan.Controls
         /// Example: Long 4, Height 3 gives blocks of 12, so index 1 covers Buff[12..23]. Nothing is
         /// copied when index is outside 0..Width-1 or the panel isn't Long by Height.
         /// </summary>
-        public static void PannelToSolidByFront(ref _3D_Telsavan.Controls.GraphData solid, ref _3D_Telsavan.Controls.MatrixControl.PannelData pannel, bool isSolidToPannel, int index = 0)
+        public static void PannelToSolidByFront(ref GraphData solid, ref _3D_Telsavan.Controls.MatrixControl.PannelData pannel, bool isSolidToPannel, int index = 0)
         {
             if (((index >= 0) && (index < solid.Width)) && ((pannel.m_x == solid.Long) && (pannel.m_y == solid.Height)))
             {
@@ -361,7 +361,7 @@ namespace _3D_Telsavan.Controls
         /// Width 2, index 2, i 0, j 1 gives 2 + 1*4 + 1*12 = 18. Nothing is copied unless index is
         /// within 0..Long-1 and the panel is Width by Height.
         /// </summary>
-        public static void PannelToSolidByLeft(ref _3D_Telsavan.Controls.GraphData solid, ref _3D_Telsavan.Controls.MatrixControl.PannelData pannel, bool isSolidToPannel, int index = 0)
+        public static void PannelToSolidByLeft(ref GraphData solid, ref _3D_Telsavan.Controls.MatrixControl.PannelData pannel, bool isSolidToPannel, int index = 0)
         {
             if (((index >= 0) && (index < solid.Long)) && ((pannel.m_x == solid.Width) && (pannel.m_y == solid.Height)))
             {
@@ -391,7 +391,7 @@ namespace _3D_Telsavan.Controls
         /// 3, index 0, i 2, j 1 gives 1*12 + 2 + 2*4 = 22. Nothing is copied unless index is within
         /// 0..Height-1 and the panel is Long by Width.
         /// </summary>
-        public static void PannelToSolidByTop(ref _3D_Telsavan.Controls.GraphData solid, ref _3D_Telsavan.Controls.MatrixControl.PannelData pannel, bool isSolidToPannel, int index = 0)
+        public static void PannelToSolidByTop(ref GraphData solid, ref _3D_Telsavan.Controls.MatrixControl.PannelData pannel, bool isSolidToPannel, int index = 0)
         {
             if (((index >= 0) && (index < solid.Height)) && ((pannel.m_x == solid.Long) && (pannel.m_y == solid.Width)))
             {

@@ -211,8 +211,8 @@ namespace _3D_Telsavan.Script
             errorString = "";
             #region 全局变量
             int newLine = 0;            //字符串所在头的下标
-            int stringIndex = 0;        //当前所在的行
-            int stringLine = 0;         //字符串所在的行
+            int stringIndex = 1;        //当前所在的行
+            int stringLine = 1;         //字符串所在的行
 
             bool isInNote = false;              ////
             bool isInLongNote = false;          ///**/

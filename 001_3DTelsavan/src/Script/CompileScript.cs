@@ -605,7 +605,7 @@ namespace _3D_Telsavan.Script
 					return false ;
 				}
 			}
-			else if (paramType == CalcElement.thisParamType.constType)
+			else if (paramType == CalcElement.thisParamType.valueType)
 			{
 				return AddRes(obj, ref commands, isUseA);
 			}
@@ -706,7 +706,7 @@ namespace _3D_Telsavan.Script
 							}
 						}
 						//input data to B
-						if (calc.paramType2 == CalcElement.thisParamType.constType ||
+						if (calc.paramType2 == CalcElement.thisParamType.valueType ||
 					calc.paramType2 == CalcElement.thisParamType.varType)
 						{
 							if (GetValue(calc.paramType2, calc.obj2, ref commands, funDef, false) == false)
@@ -738,7 +738,7 @@ namespace _3D_Telsavan.Script
 							}
 						}
 						//input data to B
-						if (calc.paramType2 == CalcElement.thisParamType.constType ||
+						if (calc.paramType2 == CalcElement.thisParamType.valueType ||
 					calc.paramType2 == CalcElement.thisParamType.varType)
 						{
 							if (GetValue(calc.paramType2, calc.obj2, ref commands, funDef, false) == false)
@@ -787,7 +787,7 @@ namespace _3D_Telsavan.Script
 					}
 
 					//input data to B
-					if (calc.paramType2 == CalcElement.thisParamType.constType ||
+					if (calc.paramType2 == CalcElement.thisParamType.valueType ||
 						calc.paramType2 == CalcElement.thisParamType.varType )
 					{
 						if (GetValue(calc.paramType2, calc.obj2, ref commands, funDef, false) == false)
@@ -1061,7 +1061,7 @@ namespace _3D_Telsavan.Script
 			}
 			else if (singleExe.thisType == EnumSingleExe.returnFun)
 			{
-				if (exe.m_retType != ParamType.Tvoid)
+				if (exe.m_retType != ParamType.Tnull)
 				{
 					RetrunFun retF = (RetrunFun)singleExe;
 					if (GetCommands(retF.m_calc, ref singleF.m_commands, exe, infor) == false)
@@ -1172,7 +1172,7 @@ namespace _3D_Telsavan.Script
 				}
 				else
 				{
-					if (exe.m_retType == ParamType.Tvoid)
+					if (exe.m_retType == ParamType.Tnull)
 					{
 						singleF.m_commands.Add(new CommandElement(CommandElement.ElementType.RET_FUNCTION));
 					}
