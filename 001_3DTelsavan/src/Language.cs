@@ -42,6 +42,14 @@ namespace _3D_Telsavan
         public const string MenuTitleFun2 = "字幕";
         public const string MenuAboutAs = "关于";
         public const string MenuHelp = "帮助";
+        public const string MenuFile = "文件";
+        public const string MenuNew = "新建";
+        public const string MenuOpen = "打开...";
+        public const string MenuSave = "保存";
+        public const string MenuSaveAs = "另存为...";
+        public const string MenuCompile = "编译";
+        public const string MenuCheck = "检查";
+        public const string MenuBuild = "生成固件";
 
         // 编辑
         public const string EditScript = "编辑脚本";
@@ -83,6 +91,8 @@ namespace _3D_Telsavan
 
         // 消息
         public const string MsgMakeupSureDelete = "确定要删除“{0}”吗？";
+        public const string MsgFileInvalid = "无法打开工程文件“{0}”";
+        public const string FileFilter = "工程文件";
 
         // 编译
         public const string Compile_ErrorLenth = "{0}名称“{1}”过长";

@@ -32,7 +32,7 @@ namespace _3D_Telsavan.Compile
                         {
                             if (!CheckScript(ref el.m_script, out str))
                             {
-                                errorText = el.Name + " | " + str;
+                                errorText = groupName + ":" + el.Name + "|" + str;
                                 return false;
                             }
                         }
