@@ -41,6 +41,7 @@ public class CompileTests
         }
         Assert.Equal(image.Length, offset);
 
+        Assert.Equal((byte)':', File.ReadAllBytes("Update.hex")[0]);
         string[] lines = File.ReadAllLines("Update.hex");
         Assert.Equal(":020000040800F2", lines[0]);
         Assert.Equal(":00000001FF", lines[lines.Length - 1]);

@@ -769,7 +769,7 @@ namespace _3D_Telsavan.Compile
             try
             {
                 FileStream stream = new FileStream("Update.hex", FileMode.OpenOrCreate);
-                StreamWriter writer = new StreamWriter(stream, Encoding.Default);
+                StreamWriter writer = new StreamWriter(stream, Encoding.ASCII);
                 stream.SetLength(0L);
                 writer.Write(head);
                 writer.Write(str);
