@@ -60,17 +60,19 @@ namespace _3D_Telsavan
                     }
         }
 
+        // 球心和半径以百分之一体素为单位（PropertyBall 按此存储）
         public static void DrawBallFun(int x, int y, int z, int r, byte colorOut, byte colorIn, uint isEmpty)
         {
-            for (int i = -r; i <= r; i++)
-                for (int j = -r; j <= r; j++)
-                    for (int k = -r; k <= r; k++)
+            int n = r / 100 + 1;
+            for (int i = x / 100 - n; i <= x / 100 + n; i++)
+                for (int j = y / 100 - n; j <= y / 100 + n; j++)
+                    for (int k = z / 100 - n; k <= z / 100 + n; k++)
                     {
-                        int d = Round(Math.Sqrt(i * i + j * j + k * k));
-                        if (d == r)
-                            Put(x + i, y + j, z + k, colorOut);
-                        else if (d < r && isEmpty != 1)
-                            Put(x + i, y + j, z + k, colorIn);
+                        int d = Round(Math.Sqrt((i * 100.0 - x) * (i * 100 - x) + (j * 100.0 - y) * (j * 100 - y) + (k * 100.0 - z) * (k * 100 - z)) / 100 - r / 100.0);
+                        if (d == 0)
+                            Put(i, j, k, colorOut);
+                        else if (d < 0 && isEmpty != 1)
+                            Put(i, j, k, colorIn);
                     }
         }
 

@@ -44,7 +44,7 @@ public class DebugViewTests
         var pal = new PaletteData("p");
         pal.Buff[1] = 0x3F;
         Cartoon.Instance.m_palette.AddObject(pal);
-        var ball = new FrameBall { m_startIndex = 0, m_endIndex = 4, x = 3, y = 3, z = 3, startRadius = 2, endRadius = 2, colorOut = 0x30, colorIn = 0x0C, isEmpty = false };
+        var ball = new FrameBall { m_startIndex = 0, m_endIndex = 4, x = 300, y = 300, z = 300, startRadius = 200, endRadius = 200, colorOut = 0x30, colorIn = 0x0C, isEmpty = false };
         var graph = new FrameGraph { m_startIndex = 0, m_endIndex = 4, graphName = "g{$*2+1}", palleteName = "p" };
         var buff = Frame(1, Element(FrameElement.ElementType.DrawBall, ball), Element(FrameElement.ElementType.SetGraph, graph));
         Assert.Equal(0x0C, buff[At(3, 3, 3)]);

@@ -186,9 +186,9 @@ namespace _3D_Telsavan.Controls
                 try { y = float.Parse(strs[1]); }catch{}
                 try { z = float.Parse(strs[2]); }catch{}
                 // The cast truncates toward zero, so 1.234 is stored as 123 and shown as 1.23.
-                m_ball.x = (int)(x * 100);
-                m_ball.y = (int)(y * 100);
-                m_ball.z = (int)(z * 100);
+                m_ball.x = (int)((decimal)x * 100);
+                m_ball.y = (int)((decimal)y * 100);
+                m_ball.z = (int)((decimal)z * 100);
                 // Redisplays from the model so the box shows what was actually stored.
                 UpdateLoction(true);
                 Config.FileChange();
@@ -208,7 +208,7 @@ namespace _3D_Telsavan.Controls
                 // Empty or unparsable text makes the radius 0.
                 try{ r = float.Parse(textBoxStartRadius.Text);}
                 catch { }
-                m_ball.startRadius = (int)(r * 100);
+                m_ball.startRadius = (int)((decimal)r * 100);
                 UpdateStartRadius(true);
                 Config.FileChange();
             }
@@ -226,7 +226,7 @@ namespace _3D_Telsavan.Controls
                 try { r = float.Parse(textBoxEndRadius.Text); }
                 catch { }
                 // Same scaling as the start radius: 2.5 is stored as 250.
-                m_ball.endRadius = (int)(r * 100);
+                m_ball.endRadius = (int)((decimal)r * 100);
                 UpdateEndRadius(true);
                 Config.FileChange();
             }

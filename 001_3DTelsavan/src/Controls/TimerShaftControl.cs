@@ -97,11 +97,6 @@ namespace _3D_Telsavan.Controls
             m_menu2.Items.Add(Language.MenuDelete);
             m_menu2.Items.Add(Language.MenuMax);
             m_menu2.ItemClicked += new ToolStripItemClickedEventHandler(m_menu2_ItemClicked);
-
-            hScrollBar1.Location = new Point(0, 60);
-            hScrollBar1.Width = 180;
-            vScrollBar1.Location = new Point(155, 0);
-            vScrollBar1.Height = 60;
         }
 
         public void SetList(List<SingleFunction> list, int frameCount)
@@ -565,8 +560,7 @@ namespace _3D_Telsavan.Controls
                         continue;
                     }
                     int pepEnd = ep.m_startIndex + ep.m_lenth;
-                    if (((start >= ep.m_startIndex) && (start < pepEnd))
-                        || ((end > ep.m_startIndex) && (end <= pepEnd)))
+                    if ((start < pepEnd) && (end > ep.m_startIndex))
                     {
                         return false;
                     }
