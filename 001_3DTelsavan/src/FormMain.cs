@@ -26,7 +26,7 @@ namespace _3D_Telsavan
         public FormMain()
         {
             this.Text = "3D Telsavan " + Config.ExeVersion;
-            this.ClientSize = new Size(1200, 760);
+            this.ClientSize = new Size(1260, 780);
             this.StartPosition = FormStartPosition.CenterScreen;
 
             // 菜单
@@ -56,7 +56,7 @@ namespace _3D_Telsavan
             m_tabCartoon.Dock = DockStyle.Fill;
             splitLeft.Panel2.Controls.Add(m_tabCartoon);
 
-            // 右侧：立方体视图
+            // 右下：立方体视图
             Debug.m_mainView = new View.ViewManager();
             Debug.m_mainView.Dock = DockStyle.Fill;
 
@@ -65,6 +65,7 @@ namespace _3D_Telsavan
 
             SplitContainer splitRight = new SplitContainer();
             splitRight.Dock = DockStyle.Fill;
+            splitRight.Orientation = Orientation.Horizontal;
             splitRight.Panel1.Controls.Add(m_panelEdit);
             splitRight.Panel2.Controls.Add(Debug.m_mainView);
 
@@ -77,9 +78,9 @@ namespace _3D_Telsavan
             this.Controls.Add(m_menuMain);
             this.MainMenuStrip = m_menuMain;
 
-            splitMain.SplitterDistance = 220;
+            splitMain.SplitterDistance = 200;
             splitLeft.SplitterDistance = 300;
-            splitRight.SplitterDistance = 620;
+            splitRight.SplitterDistance = 400;
 
             // 新工程
             Cartoon.Instance = NewCartoon();
