@@ -145,6 +145,7 @@ namespace DebugTool
       
         private void m_timer_Tick(object sender, EventArgs e)
         {
+            if (m_isOpen && Type.GetType("Mono.Runtime") != null) m_port_DataReceived(null, null);   // Mono 不触发 DataReceived
             stringLock.WaitOne();
             if (m_isOpen && displayString!="")
             {
