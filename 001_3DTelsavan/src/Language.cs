@@ -83,6 +83,20 @@ namespace _3D_Telsavan
 
         // 消息
         public const string MsgMakeupSureDelete = "确定要删除“{0}”吗？";
+        public const string MsgSerialOpenFail = "串口打开失败";
+        public const string MsgSerialNotOpen = "串口未打开";
+        public const string MsgSerialDataError = "数据格式错误，请输入十六进制字节，如 01 02 0A";
+
+        // 串口调试
+        public const string SerialTitle = "串口调试";
+        public const string SerialPort = "端口";
+        public const string SerialBaud = "波特率(0自动)";
+        public const string SerialOpen = "打开";
+        public const string SerialClose = "关闭";
+        public const string SerialSendChar = "发送文字";
+        public const string SerialSendData = "发送数据";
+        public const string SerialUpdate = "升级";
+        public const string SerialStop = "停止";
 
         // 编译
         public const string Compile_ErrorLenth = "{0}名称“{1}”过长";
