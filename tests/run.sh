@@ -3,6 +3,8 @@
 set -eo pipefail
 cd "$(dirname "$0")"
 dotnet build Tests.csproj -nologo -v q
+gcc -shared -fPIC -o bin/ptyshim.so ../stubs/ptyshim.c -ldl
+export LD_PRELOAD="$PWD/bin/ptyshim.so"
 cd bin/Debug/net48
 export MONO_IOMAP=all
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
