@@ -42,6 +42,10 @@ namespace _3D_Telsavan
             menuCompile.DropDownItems.Add(Language.MenuBuild, null, delegate { BuildFirmware(); });
             m_menuMain.Items.Add(menuCompile);
 
+            ToolStripMenuItem menuSerial = new ToolStripMenuItem(Language.MenuSerial);
+            menuSerial.DropDownItems.Add(Language.SerialTitle, null, delegate { new DebugTool.FormDebugTool().Show(this); });
+            m_menuMain.Items.Add(menuSerial);
+
             ToolStripMenuItem menuHelp = new ToolStripMenuItem(Language.MenuHelp);
             menuHelp.DropDownItems.Add(Language.MenuAboutAs, null, delegate { new FormAbout().ShowDialog(this); });
             m_menuMain.Items.Add(menuHelp);

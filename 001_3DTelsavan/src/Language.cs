@@ -50,6 +50,7 @@ namespace _3D_Telsavan
         public const string MenuCompile = "编译";
         public const string MenuCheck = "检查";
         public const string MenuBuild = "生成固件";
+        public const string MenuSerial = "串口";
 
         // 编辑
         public const string EditScript = "编辑脚本";
