@@ -80,6 +80,14 @@ namespace _3D_Telsavan
         public const string LabelFrameCount = "帧数";
         public const string LabelExeTime = "执行时间";
         public const string LabelAudioType = "音频类型";
+        public const string LabelLenth = "长度";
+
+        // 对话框
+        public const string ButtonOK = "确定";
+        public const string ButtonCancel = "取消";
+        public const string ButtonCheck = "检查";
+        public const string TitleColor = "选择颜色";
+        public const string TitleModifyPostion = "修改位置";
 
         // 消息
         public const string MsgMakeupSureDelete = "确定要删除“{0}”吗？";
