@@ -1,0 +1,75 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using _3D_Telsavan;
+using _3D_Telsavan.Controls;
+using Xunit;
+
+public class EditorTests
+{
+    const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+    static object Get(object owner, string name)
+    {
+        return owner.GetType().GetField(name, Private).GetValue(owner);
+    }
+
+    static void Set(object owner, string name, object value)
+    {
+        owner.GetType().GetField(name, Private).SetValue(owner, value);
+    }
+
+    static void ClickMenu(TimerShaftControl shaft, string menu, int item)
+    {
+        ContextMenuStrip strip = (ContextMenuStrip)Get(shaft, menu);
+        typeof(TimerShaftControl).GetMethod(menu + "_ItemClicked", Private).Invoke(shaft, new object[] { strip, new ToolStripItemClickedEventArgs(strip.Items[item]) });
+    }
+
+    static void ClickColour(Palette palette, int index)
+    {
+        Rectangle rect = ((Rectangle[])Get(palette, "m_rects"))[index];
+        typeof(Control).GetMethod("OnMouseDown", Private).Invoke(palette, new object[] { new MouseEventArgs(MouseButtons.Left, 1, rect.X + 1, rect.Y + 1, 0) });
+    }
+
+    [Fact]
+    public void TimelineAddsBallSpansAndMovesOneButNotOverAnother()
+    {
+        CartoonElement cartoon = new CartoonElement("c");
+        using (CartoonEdit edit = new CartoonEdit(cartoon))
+        {
+            TimerShaftControl shaft = (TimerShaftControl)Get(edit, "timerShaftControl1");
+            ClickMenu(shaft, "m_menu1", (int)TimerShaftControl.MenuType1.AddBall);
+            for (int line = 0; line < 2; line++)
+            {
+                Set(shaft, "m_rightSelectRow", 0);
+                Set(shaft, "m_rightSelectLine", line);
+                Set(shaft, "m_backupSelectIndex", 2 + line * 4);
+                ClickMenu(shaft, "m_menu2", 0);
+            }
+            FrameElement ball = cartoon.m_frames.m_element[0];
+            Assert.Equal(FrameElement.ElementType.DrawBall, ball.m_t);
+            Assert.Equal(6, ball.m_properties[1].m_startIndex);
+
+            Set(shaft, "m_rightSelect", ((System.Collections.Generic.List<TimerShaftControl.SingleFunction>)Get(shaft, "m_elements"))[0].m_properties[0]);
+            Assert.True(shaft.ModifyCurrentPostion(0, 3));
+            Assert.Equal(0, ball.m_properties[0].m_startIndex);
+            Assert.Equal(2, ball.m_properties[0].m_endIndex);
+            Assert.False(shaft.ModifyCurrentPostion(4, 4));
+            Assert.Equal(2, ball.m_properties[0].m_endIndex);
+        }
+    }
+
+    [Fact]
+    public void PaletteEditMapsThePickedEntryToTheClickedColour()
+    {
+        byte[] buff = new byte[16];
+        using (PaletteEdit edit = new PaletteEdit("p", buff))
+        {
+            ClickColour((Palette)Get(edit, "m_dst"), 5);
+            ClickColour((Palette)Get(edit, "m_pal"), 12);
+            Assert.Equal(12, buff[5]);
+            Assert.Equal(0, buff[0]);
+        }
+    }
+}
