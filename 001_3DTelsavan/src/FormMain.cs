@@ -25,7 +25,6 @@ namespace _3D_Telsavan
 
         public FormMain()
         {
-            this.Text = "3D Telsavan " + Config.ExeVersion;
             this.ClientSize = new Size(1260, 780);
             this.StartPosition = FormStartPosition.CenterScreen;
 
