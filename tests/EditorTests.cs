@@ -61,6 +61,26 @@ public class EditorTests
     }
 
     [Fact]
+    public void GraphLayerCopiedThenPastedOnAnotherLayerKeepsItsCells()
+    {
+        GraphData graph = new GraphData("g", 8, 8, 8);
+        graph.Buff[3] = 4;
+        graph.Buff[10] = 7;
+        using (new FormMain())
+        using (GraphEdit edit = new GraphEdit(graph, new SourceList<PaletteData>()))
+        {
+            MatrixControl matrix = (MatrixControl)Get(edit, "m_matrix");
+            ContextMenuStrip menu = (ContextMenuStrip)Get(matrix, "m_menu");
+            MethodInfo click = typeof(MatrixControl).GetMethod("m_menu_ItemClicked", Private);
+            click.Invoke(matrix, new object[] { menu, new ToolStripItemClickedEventArgs(menu.Items[2]) });
+            ((ComboBox)Get(edit, "comboBoxIndex")).SelectedIndex = 1;
+            click.Invoke(matrix, new object[] { menu, new ToolStripItemClickedEventArgs(menu.Items[3]) });
+            Assert.Equal(4, graph.Buff[64 + 3]);
+            Assert.Equal(7, graph.Buff[64 + 10]);
+        }
+    }
+
+    [Fact]
     public void PaletteEditMapsThePickedEntryToTheClickedColour()
     {
         byte[] buff = new byte[16];

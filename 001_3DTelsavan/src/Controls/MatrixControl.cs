@@ -170,9 +170,9 @@ namespace _3D_Telsavan.Controls
             }
             else if (e.ClickedItem.Equals(m_menu.Items[(int)MeunType.Copy]))
             {
-                // The PannelData object itself goes on the clipboard under a custom format name,
+                // A copy of the PannelData goes on the clipboard under a custom format name,
                 // which Paste and MouseDown look for.
-                Clipboard.SetData("3D_MatrixControl", datBuff);
+                Clipboard.SetData("3D_MatrixControl", datBuff.GetNewObject());
             }
             else if (e.ClickedItem.Equals(m_menu.Items[(int)MeunType.Paste]))
             {
