@@ -61,6 +61,31 @@ public class EditorTests
     }
 
     [Fact]
+    public void DeletingARowDropsItsSelectedSpanAndPanel()
+    {
+        CartoonElement cartoon = new CartoonElement("c");
+        using (CartoonEdit edit = new CartoonEdit(cartoon))
+        {
+            TimerShaftControl shaft = (TimerShaftControl)Get(edit, "timerShaftControl1");
+            ClickMenu(shaft, "m_menu1", (int)TimerShaftControl.MenuType1.AddBall);
+            Set(shaft, "m_rightSelectRow", 0);
+            Set(shaft, "m_rightSelectLine", 0);
+            Set(shaft, "m_backupSelectIndex", 1);
+            ClickMenu(shaft, "m_menu2", 0);
+            TimerShaftControl.ElementProperty span = ((System.Collections.Generic.List<TimerShaftControl.SingleFunction>)Get(shaft, "m_elements"))[0].m_properties[0];
+            Set(shaft, "m_rightSelect", span);
+            typeof(CartoonEdit).GetMethod("timerShaftControl1_m_selectProperty", Private).Invoke(edit, new object[] { span });
+            Assert.NotNull(Get(edit, "m_currentControl"));
+
+            Set(shaft, "m_leftSelect", 0);
+            ClickMenu(shaft, "m_menu1", (int)TimerShaftControl.MenuType1.Delete);
+            Assert.Null(Get(edit, "m_currentControl"));
+            Assert.Empty(cartoon.m_frames.m_element);
+            Assert.False(shaft.ModifyCurrentPostion(0, 1));
+        }
+    }
+
+    [Fact]
     public void GraphLayerCopiedThenPastedOnAnotherLayerKeepsItsCells()
     {
         GraphData graph = new GraphData("g", 8, 8, 8);

@@ -881,8 +881,13 @@ namespace _3D_Telsavan.Controls
                 sf = m_elements[m_leftSelect];
                 m_elements.RemoveAt(m_leftSelect);
                 m_leftSelect = -1;
+                m_rightSelect = null;
                 UpdateSize();
                 OnPaint();
+                if (m_selectProperty != null)
+                {
+                    m_selectProperty(m_rightSelect);
+                }
                 if (m_deleteElement != null)
                 {
                     m_deleteElement(sf);
