@@ -36,6 +36,9 @@ namespace _3D_Telsavan
             }
         }
 
+        // 不给调色板时立方体显示默认的 16 种颜色，与图形编辑器"默认"所示相同（GraphEdit 的 m_defaultPalette）
+        private static readonly byte[] m_defaultPalette = new byte[] { 0, 3, 12, 15, 0x30, 0x33, 60, 0x3f, 0, 1, 4, 5, 0x10, 0x11, 20, 0x15 };
+
         private static int Round(double d) { return (int)Math.Floor(d + 0.5); }
 
         public static void SetGraphFun(byte[] graph, byte[] palette, int x, int y, int z, uint axis, int angle, uint type)
@@ -56,7 +59,7 @@ namespace _3D_Telsavan
                         double pu = p[u] * cos - p[t] * sin;
                         p[t] = p[u] * sin + p[t] * cos;
                         p[u] = pu;
-                        Put(x + Round(p[0] + c[0]), y + Round(p[1] + c[1]), z + Round(p[2] + c[2]), palette == null ? v : palette[16 + v]);
+                        Put(x + Round(p[0] + c[0]), y + Round(p[1] + c[1]), z + Round(p[2] + c[2]), palette == null ? m_defaultPalette[v] : palette[16 + v]);
                     }
         }
 
@@ -96,7 +99,7 @@ namespace _3D_Telsavan
                     for (int i = 0; i < l; i++)
                     {
                         byte v = graph[28 + i + j * l + index[20 + e] * l * h];
-                        Put(x0 + e * l + i, high + j, front, palette == null ? v : palette[16 + v]);
+                        Put(x0 + e * l + i, high + j, front, palette == null ? m_defaultPalette[v] : palette[16 + v]);
                     }
             }
         }

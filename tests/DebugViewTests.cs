@@ -106,7 +106,7 @@ public class DebugViewTests
         NewProject(g);
         var fg = new FrameGraph { m_startIndex = 0, m_endIndex = 2, graphName = "g", endAngle = 180, axis = FrameGraph.RotateAxis.Z };
         var buff = Frame(1, Element(FrameElement.ElementType.SetGraph, fg));
-        Assert.Equal(1, buff[At(7, 7, 0)]);
+        Assert.Equal(3, buff[At(7, 7, 0)]);
         Assert.Equal(0, buff[At(7, 0, 0)]);
     }
 
@@ -118,7 +118,7 @@ public class DebugViewTests
         NewProject(full, new GraphData("dot", 1, 1, 1));
         var dot = new FrameGraph { m_endIndex = 1, graphName = "dot", graphType = FrameGraph.GraphType.Mix };
         var elements = new[] { Element(FrameElement.ElementType.SetGraph, new FrameGraph { m_endIndex = 1, graphName = "full" }), Element(FrameElement.ElementType.SetGraph, dot) };
-        Assert.Equal(2, Frame(0, elements)[0]);
+        Assert.Equal(12, Frame(0, elements)[0]);
         dot.graphType = FrameGraph.GraphType.Set;
         Assert.Equal(0, Frame(0, elements)[0]);
     }
@@ -136,9 +136,9 @@ public class DebugViewTests
         var title = new FrameTitle { m_startIndex = 2, m_endIndex = 20, graphName = "g", indexName = "i", high = 4 };
         var e = Element(FrameElement.ElementType.TitleStyle, title);
         var buff = Frame(5, e);
-        Assert.Equal(new byte[] { 1, 1, 0 }, new[] { buff[At(7, 4, 0)], buff[At(7, 5, 0)], buff[At(6, 4, 0)] });
+        Assert.Equal(new byte[] { 3, 3, 0 }, new[] { buff[At(7, 4, 0)], buff[At(7, 5, 0)], buff[At(6, 4, 0)] });
         title.style = FrameTitle.PlayStyle.DIR_2;
         buff = Frame(5, e);
-        Assert.Equal(new byte[] { 1, 1, 0 }, new[] { buff[At(1, 4, 0)], buff[At(1, 5, 0)], buff[At(0, 4, 0)] });
+        Assert.Equal(new byte[] { 3, 3, 0 }, new[] { buff[At(1, 4, 0)], buff[At(1, 5, 0)], buff[At(0, 4, 0)] });
     }
 }
