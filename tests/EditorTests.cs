@@ -26,6 +26,15 @@ public class EditorTests
         typeof(TimerShaftControl).GetMethod(menu + "_ItemClicked", Private).Invoke(shaft, new object[] { strip, new ToolStripItemClickedEventArgs(strip.Items[item]) });
     }
 
+    // 在第 0 行的第 line 段位置加一段，从第 start 帧起
+    static void AddSpan(TimerShaftControl shaft, int line, int start)
+    {
+        Set(shaft, "m_rightSelectRow", 0);
+        Set(shaft, "m_rightSelectLine", line);
+        Set(shaft, "m_backupSelectIndex", start);
+        ClickMenu(shaft, "m_menu2", 0);
+    }
+
     static void ClickColour(Palette palette, int index)
     {
         Rectangle rect = ((Rectangle[])Get(palette, "m_rects"))[index];
@@ -40,13 +49,8 @@ public class EditorTests
         {
             TimerShaftControl shaft = (TimerShaftControl)Get(edit, "timerShaftControl1");
             ClickMenu(shaft, "m_menu1", (int)TimerShaftControl.MenuType1.AddBall);
-            for (int line = 0; line < 2; line++)
-            {
-                Set(shaft, "m_rightSelectRow", 0);
-                Set(shaft, "m_rightSelectLine", line);
-                Set(shaft, "m_backupSelectIndex", 2 + line * 4);
-                ClickMenu(shaft, "m_menu2", 0);
-            }
+            AddSpan(shaft, 0, 2);
+            AddSpan(shaft, 1, 6);
             FrameElement ball = cartoon.m_frames.m_element[0];
             Assert.Equal(FrameElement.ElementType.DrawBall, ball.m_t);
             Assert.Equal(6, ball.m_properties[1].m_startIndex);
@@ -68,10 +72,7 @@ public class EditorTests
         {
             TimerShaftControl shaft = (TimerShaftControl)Get(edit, "timerShaftControl1");
             ClickMenu(shaft, "m_menu1", (int)TimerShaftControl.MenuType1.AddBall);
-            Set(shaft, "m_rightSelectRow", 0);
-            Set(shaft, "m_rightSelectLine", 0);
-            Set(shaft, "m_backupSelectIndex", 1);
-            ClickMenu(shaft, "m_menu2", 0);
+            AddSpan(shaft, 0, 1);
             TimerShaftControl.ElementProperty span = ((System.Collections.Generic.List<TimerShaftControl.SingleFunction>)Get(shaft, "m_elements"))[0].m_properties[0];
             Set(shaft, "m_rightSelect", span);
             typeof(CartoonEdit).GetMethod("timerShaftControl1_m_selectProperty", Private).Invoke(edit, new object[] { span });
