@@ -84,6 +84,17 @@ public class CompileTests
     }
 
     [Fact]
+    public void IndexOverSixtyFourKIsPaddedToFourBytes()
+    {
+        Cartoon.Instance = FullProject();
+        Cartoon.Instance.m_index[0].Buff = new byte[0x10001];
+        byte[] image;
+        string error;
+        Assert.True(CompileAll.CompileAllToArray(out image, out error), error);
+        Assert.Equal(16 + 4 + 0x10004, BitConverter.ToInt32(image, 8 + 3 * 8));
+    }
+
+    [Fact]
     public void ScriptCompilesToBytecode()
     {
         CartoonScript empty = new CartoonScript();

@@ -54,6 +54,19 @@ public class DebugViewTests
     }
 
     [Fact]
+    public void OnlyTheSpanHoldingTheFrameIsDrawn()
+    {
+        // 后一段排在前面（移动后未重排）：第 12 帧只属于它
+        NewProject();
+        var later = new FrameBall { m_startIndex = 10, m_endIndex = 14, x = 100, y = 100, z = 100, colorOut = 0x30 };
+        var e = Element(FrameElement.ElementType.DrawBall, later);
+        e.m_properties.Add(new FrameBall { m_startIndex = 0, m_endIndex = 5, x = 600, y = 600, z = 600, colorOut = 0x0C });
+        var buff = Frame(12, e);
+        Assert.Equal(0x30, buff[At(1, 1, 1)]);
+        Assert.Equal(0, buff[At(6, 6, 6)]);
+    }
+
+    [Fact]
     public void GraphViewFollowsPaletteChange()
     {
         var g = new GraphData("g", 2, 1, 1);

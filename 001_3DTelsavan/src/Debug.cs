@@ -157,11 +157,11 @@ namespace _3D_Telsavan
                             }
                             else
                             {
-                                index = index - fp.m_startIndex;
-                                x = fp.startX + (fp.endX - fp.startX) * index / range;
-                                y = fp.startY + (fp.endY - fp.startY) * index / range;
-                                z = fp.startZ + (fp.endZ - fp.startZ) * index / range;
-                                a = fp.startAngle + (fp.endAngle - fp.startAngle) * index / range;
+                                int offset = index - fp.m_startIndex;
+                                x = fp.startX + (fp.endX - fp.startX) * offset / range;
+                                y = fp.startY + (fp.endY - fp.startY) * offset / range;
+                                z = fp.startZ + (fp.endZ - fp.startZ) * offset / range;
+                                a = fp.startAngle + (fp.endAngle - fp.startAngle) * offset / range;
                             }
 
 
@@ -183,8 +183,8 @@ namespace _3D_Telsavan
                         }
                         else
                         {
-                            index = index - fb.m_startIndex;
-                            r = fb.startRadius + (fb.endRadius - fb.startRadius) * index / range;
+                            int offset = index - fb.m_startIndex;
+                            r = fb.startRadius + (fb.endRadius - fb.startRadius) * offset / range;
                         }
 
                         SimulatorDll.DrawBallFun(fb.x, fb.y, fb.z, r, fb.colorOut, fb.colorIn, (uint)(fb.isEmpty ? (1) : (0)));
@@ -210,9 +210,9 @@ namespace _3D_Telsavan
                                 System.Array.Copy(palette.Buff, 0, paletteBuff, 16, 16);
                             }
 
-                            index = index - fb.m_startIndex;
+                            int offset = index - fb.m_startIndex;
 
-                            SimulatorDll.DrawTitleFun(graphBuff, paletteBuff, matrixBuff, fb.high, (uint)fb.style, (uint)index);
+                            SimulatorDll.DrawTitleFun(graphBuff, paletteBuff, matrixBuff, fb.high, (uint)fb.style, (uint)offset);
                         }
                     }
                  }

@@ -249,6 +249,7 @@ namespace _3D_Telsavan.Compile
         {
             if (CheckAll(out errorText))
             {
+                StreamWriter writer = null;
                 try
                 {
                     List<byte> paddings = GetCartoonList(0);
@@ -292,7 +293,7 @@ namespace _3D_Telsavan.Compile
                         errorText = string.Format(Language.Compile_Size, num2);
                         return false;
                     }
-                    StreamWriter writer = new StreamWriter("ArrayData.txt");
+                    writer = new StreamWriter("ArrayData.txt");
                     writer.Write("u8 CartoonDatas[" + ((int) 0x27100) + "] = {\r\n");
                     int num3 = 0x10;
                     int num4 = 0;
@@ -421,6 +422,10 @@ namespace _3D_Telsavan.Compile
                 catch (Exception exception)
                 {
                     errorText = exception.Message;
+                    if (writer != null)
+                    {
+                        try { writer.Close(); } catch { }
+                    }
                     return false;
                 }
             }
@@ -766,9 +771,10 @@ namespace _3D_Telsavan.Compile
             {
                 str = str + WriteBlack(num6);
             }
+            FileStream stream = null;
             try
             {
-                FileStream stream = new FileStream("Update.hex", FileMode.OpenOrCreate);
+                stream = new FileStream("Update.hex", FileMode.OpenOrCreate);
                 StreamWriter writer = new StreamWriter(stream, Encoding.ASCII);
                 stream.SetLength(0L);
                 writer.Write(head);
@@ -781,6 +787,10 @@ namespace _3D_Telsavan.Compile
             catch (Exception exception)
             {
                 errorText = exception.ToString();
+                if (stream != null)
+                {
+                    try { stream.Close(); } catch { }
+                }
                 return false;
             }
         }
@@ -887,7 +897,7 @@ namespace _3D_Telsavan.Compile
         private static void BytesToList(ref List<byte> list, byte[] buff)
         {
             int length = buff.Length;
-            int num2 = (length + 3) & 0xfffc;
+            int num2 = (length + 3) & ~3;
             int index = 0;
             while (index < length)
             {
