@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using _3D_Telsavan;
 using _3D_Telsavan.Controls;
@@ -62,6 +64,43 @@ public class EditorTests
             Assert.False(shaft.ModifyCurrentPostion(4, 4));
             Assert.Equal(2, ball.m_properties[0].m_endIndex);
         }
+    }
+
+    [Fact]
+    public void AddIsOfferedOnlyInsideTheFrames()
+    {
+        CartoonElement cartoon = new CartoonElement("c");
+        using (CartoonEdit edit = new CartoonEdit(cartoon))
+        {
+            TimerShaftControl shaft = (TimerShaftControl)Get(edit, "timerShaftControl1");
+            ClickMenu(shaft, "m_menu1", (int)TimerShaftControl.MenuType1.AddBall);
+            shaft.FrameCount = 10;
+            MethodInfo rightDown = typeof(TimerShaftControl).GetMethod("ElementRightDown", Private);
+            rightDown.Invoke(shaft, new object[] { new Point(80 + 10 * 12 + 5, 20 + 5) });
+            ContextMenuStrip menu = (ContextMenuStrip)Get(shaft, "m_menu2");
+            menu.Close();
+            Assert.False(menu.Items[0].Enabled);
+        }
+    }
+
+    [Fact]
+    public void BallCentreKeepsItsDecimalsInACommaCulture()
+    {
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        FrameBall ball = new FrameBall { x = 150, y = 250, z = 300 };
+        try
+        {
+            using (PropertyBall property = new PropertyBall(ball))
+            {
+                typeof(PropertyBall).GetMethod("textBoxLocation_KeyPress", Private).Invoke(property, new object[] { null, new KeyPressEventArgs('\r') });
+            }
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+        Assert.Equal(new[] { 150, 250, 300 }, new[] { ball.x, ball.y, ball.z });
     }
 
     [Fact]

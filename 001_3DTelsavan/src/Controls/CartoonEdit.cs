@@ -81,6 +81,7 @@ namespace _3D_Telsavan.Controls
             FormModifyPostion form = new FormModifyPostion(start, lenth);
             form.m_modifyPostion += Form_m_modifyPostion;
             form.ShowDialog();
+            form.Dispose();
         }
 
         private bool Form_m_modifyPostion(int start, int lenth)
@@ -249,7 +250,7 @@ namespace _3D_Telsavan.Controls
             }
             catch
             {
-                this.textBoxLoop.Text = m_cartoon.m_frames.m_loop.ToString();
+                this.textBoxLoop.Text = (m_cartoon.m_type == CartoonType.Audio ? m_cartoon.m_audioType : m_cartoon.m_frames.m_loop).ToString();
                 return;
             }
             if (m_cartoon.m_type == CartoonType.Audio)
@@ -447,6 +448,7 @@ namespace _3D_Telsavan.Controls
         {
             FormScript dialog = new FormScript(m_cartoon.Name, m_cartoon.m_script);
             dialog.ShowDialog();
+            dialog.Dispose();
         }
 
         private void CheckChanged()

@@ -242,7 +242,7 @@ namespace _3D_Telsavan.Controls
                 int idx = byt[0] * 16;
                 // Each ASCII glyph starts at code*16, so 'A' (65) starts at byte 1040; idx is
                 // reused further down as a column offset.
-                FileStream fs = new FileStream("res\\res2.dat", FileMode.Open);
+                FileStream fs = new FileStream("res\\res2.dat", FileMode.Open, FileAccess.Read);
                 fs.Seek(idx, SeekOrigin.Begin);
                 byte[] tmp = new byte[16];
                 fs.Read(tmp, 0, tmp.Length);
@@ -314,7 +314,7 @@ namespace _3D_Telsavan.Controls
                             // The second letter is read at its own offset and drawn into columns 8
                             // to 15.
                             idx = byt[1] * 16;
-                            fs = new FileStream("res\\res2.dat", FileMode.Open);
+                            fs = new FileStream("res\\res2.dat", FileMode.Open, FileAccess.Read);
                             fs.Seek(idx, SeekOrigin.Begin);
                             fs.Read(tmp, 0, tmp.Length);
                             fs.Close();
@@ -346,7 +346,7 @@ namespace _3D_Telsavan.Controls
                     // GB2312 codes form rows of 94 starting at 0xA1, with 32 bytes per glyph:
                     // bytes 0xB0 0xA1 give (15*94 + 0)*32 = 45120.
                     int idx = ((byt[0] - 0xA1) * 94 + (byt[1] - 0xA1)) * 32;//只用gb2312
-                    FileStream fs = new FileStream("res\\res.dat", FileMode.Open);
+                    FileStream fs = new FileStream("res\\res.dat", FileMode.Open, FileAccess.Read);
                     fs.Seek(idx, SeekOrigin.Begin);
                     byte[] tmp = new byte[32];
                     fs.Read(tmp, 0, tmp.Length);
@@ -562,7 +562,10 @@ namespace _3D_Telsavan.Controls
             // message; while hidden, the control redraws through Paint once shown.
             if (this.Visible)
             {
-                OnPaint(this.CreateGraphics());
+                using (Graphics g = this.CreateGraphics())
+                {
+                    OnPaint(g);
+                }
             }
         }
         void OnPaint(Graphics g)
@@ -575,11 +578,15 @@ namespace _3D_Telsavan.Controls
                 Graphics tmp = Graphics.FromImage(buffer);
                 Rectangle rectWhole = new Rectangle(0, 0, buffer.Width, buffer.Height);
                 //刷新背景
-                tmp.FillRectangle(new SolidBrush(m_backColor), rectWhole);
+                using (Brush back = new SolidBrush(m_backColor))
+                {
+                    tmp.FillRectangle(back, rectWhole);
+                }
                 for (int i = 0; i < datBuff.buff.Length; i++)
                 {
                     Brush brush = new SolidBrush(IndexToColor(datBuff.buff[i]));
                     tmp.FillRectangle(brush, rects[i]);
+                    brush.Dispose();
                 }
                 // One red divider every 8 columns, (m_x-1)/8 lines in all; for 16 columns it sits
                 // at 97-2 = 95, in the gap left of column 8.
@@ -596,6 +603,8 @@ namespace _3D_Telsavan.Controls
                     tmp.DrawLine(Pens.Red, 0, tt, buffer.Width, tt);
                 }
                 g.DrawImage(buffer, rectWhole);
+                tmp.Dispose();
+                buffer.Dispose();
             }
             catch (Exception ex)
             {

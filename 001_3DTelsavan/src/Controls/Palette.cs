@@ -115,7 +115,8 @@ namespace _3D_Telsavan.Controls
         public void OnPaint()
         {
             if (this.Visible)
-                OnPaint(this.CreateGraphics());
+                using (Graphics g = this.CreateGraphics())
+                    OnPaint(g);
         }
         // 调色板元素颜色（byte---Color）
         public static Color ByteToColor(byte dat)
@@ -142,20 +143,23 @@ namespace _3D_Telsavan.Controls
             Graphics dblGraphic = Graphics.FromImage(dblBuffer);
             Rectangle allRect = new Rectangle(0, 0, dblBuffer.Width, dblBuffer.Height);
             // 绘制调色板背景
-            dblGraphic.FillRectangle(new SolidBrush(m_backColor), allRect);
+            using (SolidBrush brush = new SolidBrush(m_backColor))
+                dblGraphic.FillRectangle(brush, allRect);
             // 绘制调色板元素
             if (m_table != null)
             {
                 for (int i = 0; i < m_table.Length; i++)
                 {
-                    dblGraphic.FillRectangle(new SolidBrush(IndexToColor(i)), m_rects[i]);
+                    using (SolidBrush brush = new SolidBrush(IndexToColor(i)))
+                        dblGraphic.FillRectangle(brush, m_rects[i]);
                 }
             }
             else
             {
                 for (int i = 0; i < m_rects.Length; i++)
                 {
-                    dblGraphic.FillRectangle(new SolidBrush(IndexToColor(i)), m_rects[i]);
+                    using (SolidBrush brush = new SolidBrush(IndexToColor(i)))
+                        dblGraphic.FillRectangle(brush, m_rects[i]);
                 }
             }
             // 绘制选择的颜色
@@ -170,6 +174,9 @@ namespace _3D_Telsavan.Controls
             dblGraphic.DrawRectangle(pen, rect);
             // 输出调色板
             g.DrawImage(dblBuffer, allRect);
+            pen.Dispose();
+            dblGraphic.Dispose();
+            dblBuffer.Dispose();
         }
         #endregion
 

@@ -9,6 +9,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using _3D_Telsavan.Forms;
@@ -90,6 +91,7 @@ namespace _3D_Telsavan.Controls
                     this.Invalidate();
                     Config.FileChange();
                 }
+                frmColor.Dispose();
             }
             else if (m_colorOutRect.Contains(p))
             {
@@ -101,6 +103,7 @@ namespace _3D_Telsavan.Controls
                     this.Invalidate();
                     Config.FileChange();
                 }
+                frmColor.Dispose();
             }
         }
         //调色后颜色，用于显示
@@ -118,9 +121,11 @@ namespace _3D_Telsavan.Controls
              Graphics g= e.Graphics;
              int top = this.VerticalScroll.Value;
              // Subtracting the scroll offset keeps the swatches beside their labels when scrolled.
-             g.FillRectangle(new SolidBrush(ByteToColor(m_ball.colorIn)), m_colorInRect.Left, m_colorInRect.Top - top, m_colorInRect.Width, m_colorInRect.Height);
-             g.FillRectangle(new SolidBrush(ByteToColor(m_ball.colorOut)), m_colorOutRect.Left, m_colorOutRect.Top - top, m_colorOutRect.Width, m_colorOutRect.Height);
-             g.Dispose();
+             using (SolidBrush brushIn = new SolidBrush(ByteToColor(m_ball.colorIn)), brushOut = new SolidBrush(ByteToColor(m_ball.colorOut)))
+             {
+                 g.FillRectangle(brushIn, m_colorInRect.Left, m_colorInRect.Top - top, m_colorInRect.Width, m_colorInRect.Height);
+                 g.FillRectangle(brushOut, m_colorOutRect.Left, m_colorOutRect.Top - top, m_colorOutRect.Width, m_colorOutRect.Height);
+             }
         }
         void textBoxEndRadius_KeyPress(object sender, KeyPressEventArgs e)
         {
@@ -172,7 +177,7 @@ namespace _3D_Telsavan.Controls
                 float x = m_ball.x * 0.01f;
                 float y = m_ball.y * 0.01f;
                 float z = m_ball.z * 0.01f;
-                textBoxLocation.Text = string.Format("{0}, {1}, {2}", x, y, z);
+                textBoxLocation.Text = string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", x, y, z);
             }
             else
             {
@@ -182,9 +187,9 @@ namespace _3D_Telsavan.Controls
                 // Parts are separated by commas, and a missing or unparsable part becomes 0: "1.5"
                 // sets x to 1.5 and y, z to 0.
                 string[] strs =  textBoxLocation.Text.Split(',');
-                try{x = float.Parse(strs[0]);}catch{}
-                try { y = float.Parse(strs[1]); }catch{}
-                try { z = float.Parse(strs[2]); }catch{}
+                try{x = float.Parse(strs[0], CultureInfo.InvariantCulture);}catch{}
+                try { y = float.Parse(strs[1], CultureInfo.InvariantCulture); }catch{}
+                try { z = float.Parse(strs[2], CultureInfo.InvariantCulture); }catch{}
                 // The cast truncates toward zero, so 1.234 is stored as 123 and shown as 1.23.
                 m_ball.x = (int)((decimal)x * 100);
                 m_ball.y = (int)((decimal)y * 100);

@@ -269,7 +269,7 @@ namespace _3D_Telsavan.Controls
                     m_rightSelectRow = i;
                     m_rightSelectLine = j;
                     m_backupSelectIndex = ((point.X - LeftLinePosition + valueX) / Element_X);
-                    m_menu2.Items[0].Enabled = true;
+                    m_menu2.Items[0].Enabled = m_backupSelectIndex < m_frameCount;
                     m_menu2.Items[1].Enabled = false;
                     m_menu2.Items[2].Enabled = false;
                     m_menu2.Show(this.PointToScreen(point));
@@ -626,6 +626,7 @@ namespace _3D_Telsavan.Controls
         {
             Graphics _graphics = this.CreateGraphics();
             OnPaint(_graphics);
+            _graphics.Dispose();
         }
 
         private void TimerShaftControl_Paint(object sender, PaintEventArgs e)
@@ -703,9 +704,13 @@ namespace _3D_Telsavan.Controls
             {
                 int position = LeftLinePosition - valueX + m_frameSelect * Element_X;
                 Rectangle rect = new Rectangle(position, 0, Element_X, TopLinePosition);
-                _graphics.FillRectangle(new SolidBrush(FrameSelectColor), rect);
-                position += 5;
-                _graphics.DrawLine(new Pen(FrameSelectColor), position, 0, position, m_displaySize.Height);
+                using (SolidBrush brush = new SolidBrush(FrameSelectColor))
+                using (Pen pen = new Pen(FrameSelectColor))
+                {
+                    _graphics.FillRectangle(brush, rect);
+                    position += 5;
+                    _graphics.DrawLine(pen, position, 0, position, m_displaySize.Height);
+                }
             }
             for (int i = 1; i <= m_frameCount; i++)
             {
@@ -716,6 +721,7 @@ namespace _3D_Telsavan.Controls
                     Font newfont = new Font(this.Font.FontFamily, 10);
                     SizeF size = g.MeasureString(i.ToString(), newfont);
                     _graphics.DrawString(i.ToString(), newfont, Brushes.Black, newX - (size.Width / 2), 0);
+                    newfont.Dispose();
                 }
                 else if ((i % 5) == 0)
                 {
@@ -728,11 +734,14 @@ namespace _3D_Telsavan.Controls
             }
 
             // 绘画分割线
-            _graphics.DrawLine(new Pen(Color.Black, 3), LeftLinePosition - valueX, 0, LeftLinePosition - valueX, m_displaySize.Height);
+            using (Pen pen = new Pen(Color.Black, 3))
+            {
+                _graphics.DrawLine(pen, LeftLinePosition - valueX, 0, LeftLinePosition - valueX, m_displaySize.Height);
+            }
 
             g.DrawImage(_bitmap, new Point(0, 0));
             _graphics.Dispose();
-            g.Dispose();
+            _bitmap.Dispose();
         }
 
         private void hScrollBar1_Scroll(object sender, ScrollEventArgs e)
@@ -960,7 +969,7 @@ namespace _3D_Telsavan.Controls
                 sf.m_properties.Remove(m_rightSelect);
                 if (m_selectProperty != null)
                 {
-                    m_selectProperty(m_rightSelect);
+                    m_selectProperty(null);
                 }
                 if (m_deleteProperty != null)
                 {
