@@ -9,7 +9,7 @@ namespace DebugTool
         {
             try
             {
-                FileStream get_file = new FileStream(fileName, FileMode.Open);
+                FileStream get_file = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 MD5CryptoServiceProvider get_md5 = new MD5CryptoServiceProvider();
 
                 byte[] hash_byte = get_md5.ComputeHash(get_file);

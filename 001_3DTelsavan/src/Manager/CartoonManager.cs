@@ -102,6 +102,8 @@ namespace _3D_Telsavan.Manager
         // 将编辑控件加入容器
         private void AddControl(Control control)
         {
+            for (int i = m_editControl.Controls.Count - 1; i >= 0; i--)
+                m_editControl.Controls[i].Dispose();
             m_editControl.Controls.Clear();
             control.Location = new System.Drawing.Point(5, 5);
             control.Size = new System.Drawing.Size(m_editControl.Width - 10, m_editControl.Height - 10);
@@ -209,11 +211,16 @@ namespace _3D_Telsavan.Manager
                                     Config.FileChange();
                                 }
                             }
+                            frm.Dispose();
                         }
                         break;
 
                     // 拷贝
                     case MenuType.Copy:
+                        if (node == null)
+                        {
+                            break;
+                        }
                         SourceList<CartoonElement> list = new SourceList<CartoonElement>();
                         // 只拷贝选中的
                         list.AddObject(m_list.Find(node.Text) as CartoonElement);

@@ -168,10 +168,15 @@ namespace _3D_Telsavan.Manager
                                 Config.FileChange();
                             }
                         }
+                        frm.Dispose();
                         break;
 
                     // 拷贝
                     case MenuType.Copy:
+                        if (node == null || node.Parent == null)
+                        {
+                            break;
+                        }
                         Clipboard.SetData("3D_SourceManager", GetSourceList(type).Find(node.Text));
                         break;
 
@@ -241,6 +246,8 @@ namespace _3D_Telsavan.Manager
         // 将编辑控件加入容器
         private void AddControl(Control control)
         {
+            for (int i = m_editControl.Controls.Count - 1; i >= 0; i--)
+                m_editControl.Controls[i].Dispose();
             m_editControl.Controls.Clear();
             control.Location = new System.Drawing.Point(5, 5);
             control.Size = new System.Drawing.Size(m_editControl.Width - 10, m_editControl.Height - 10);
