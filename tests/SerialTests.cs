@@ -55,17 +55,16 @@ public class SerialTests : IDisposable
         return done();
     }
 
-    [Fact]
-    public void UpdateSendsEveryRecordOnceAndFillsTheBar()
+    // 记录以空格分开：16 字节一行的，和 32 字节一行的
+    [Theory]
+    [InlineData(":020000040800F2 :10000000000102030405060708090A0B0C0D0E0F78 :10001000101112131415161718191A1B1C1D1E1F68"
+        + " :020000040801F1 :10FFF000F0F1F2F3F4F5F6F7F8F9FAFBFCFDFEFF89 :00000001FF")]
+    [InlineData(":020000040800F2 :20010000000102030405060708090A0B0C0D0E0F101112131415161718191A1B1C1D1E1FEF"
+        + " :20012000202122232425262728292A2B2C2D2E2F303132333435363738393A3B3C3D3E3FCF :00000001FF")]
+    public void UpdateSendsEveryRecordOnceAndFillsTheBar(string records)
     {
         string hex = Path.GetTempFileName();
-        File.WriteAllLines(hex, new string[] {
-            ":020000040800F2",
-            ":10000000000102030405060708090A0B0C0D0E0F78",
-            ":10001000101112131415161718191A1B1C1D1E1F68",
-            ":020000040801F1",
-            ":10FFF000F0F1F2F3F4F5F6F7F8F9FAFBFCFDFEFF89",
-            ":00000001FF" });
+        File.WriteAllLines(hex, records.Split(' '));
         m_manage.ButtonFunction(hex);
         Assert.True(m_manage.IsUpdate());
         Assert.True(Wait(() => !m_manage.IsUpdate() && File.ReadAllText(m_out) != ""));

@@ -183,7 +183,7 @@ namespace DebugTool
                             {
                                 DataCount = DataCount / 2;
 
-                                if (DataCount <= 16)
+                                if (DataCount + 8 <= 255)     //帧长度只有一个字节
                                 {
                                     byte[] SendDataBuff = new byte[DataCount + 8];
                                     for (int i = 0; i < DataCount; i++)
@@ -301,7 +301,7 @@ namespace DebugTool
                         String ascll = buff[9].ToString() + buff[10].ToString() + buff[11].ToString() + buff[12].ToString();
                         padding = UInt16.Parse(ascll, NumberStyles.HexNumber);
                     }
-                    else if (buff[1] == '1' && buff[2] == '0')
+                    else if (buff[7] == '0' && buff[8] == '0')
                     {
                         String ascll = buff[3].ToString() + buff[4].ToString() + buff[5].ToString() + buff[6].ToString();
                         offset = UInt16.Parse(ascll, NumberStyles.HexNumber);
