@@ -26,7 +26,8 @@ namespace DebugTool
 
         #region 变量定义
         private int lastCharCount;
-        private byte[] lastRecv = new byte[3];
+        private int lastRecvLen;
+        private byte[] lastRecv = new byte[4];
 
         private int RecvLen;
         private byte RecvCheck;
@@ -166,13 +167,14 @@ namespace DebugTool
                 {
                     if (ClassConfig.IsUseUtf_8)
                     {
-                        lastCharCount = 2;
+                        lastCharCount = buff >= 0xf0 ? 3 : (buff >= 0xe0 ? 2 : 1);   //首字节给出后续字节数
                     }
                     else
                     {
                         lastCharCount = 1;
                     }
                     lastRecv[0] = buff;
+                    lastRecvLen = lastCharCount + 1;
                 }
                 else
                 {
@@ -190,8 +192,8 @@ namespace DebugTool
                     if (ClassConfig.IsUseUtf_8)
                     {
                         Encoding Utf_8 = System.Text.Encoding.GetEncoding("UTF-8");
-                        lastRecv[2] = buff;
-                        s = Utf_8.GetString(lastRecv, 0, 3);
+                        lastRecv[lastRecvLen - 1] = buff;
+                        s = Utf_8.GetString(lastRecv, 0, lastRecvLen);
                     }
                     else
                     {
@@ -207,7 +209,7 @@ namespace DebugTool
                 }
                 else
                 {
-                    lastRecv[1] = buff;
+                    lastRecv[lastRecvLen - 1 - lastCharCount] = buff;
                 }   
             }   
         }
