@@ -182,7 +182,7 @@ namespace DebugTool
                 }
                 if (m_statusChanged != null)
                 {
-                    m_statusChanged(true);
+                    m_statusChanged(m_isUpdate);
                 }
             }
         }
