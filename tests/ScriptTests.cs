@@ -19,4 +19,27 @@ public class ScriptTests
         Assert.True(CompileAll.CheckScript(ref script, out error), error);
         Assert.True(script.m_isCompile);
     }
+
+    static bool Check(string body, out CartoonScript script, out string error)
+    {
+        script = new CartoonScript();
+        script.m_scriptText = "int a;\r\nint b;\r\nevent OnLoop()\r\n{\r\n" + body + "\r\n}\r\n";
+        return CompileAll.CheckScript(ref script, out error);
+    }
+
+    [Fact]
+    public void CheckerAcceptsAndRejectsPerTheLanguage()
+    {
+        CartoonScript script;
+        string error;
+        foreach (string good in new[] { "  b = +a * 2;\r\n  a = -b;", "  if (a) a = 1; else a = 2;", "  if (a) a = 1; else Wait(2);" })
+        {
+            Assert.True(Check(good, out script, out error), good + ": " + error);
+        }
+        foreach (string bad in new[] { "  a = 1 / 0;", "  a = 5 % (2 - 2);", "  if (a) a = 1; else break;" })
+        {
+            Assert.False(Check(bad, out script, out error), bad);
+            Assert.Contains("第5行", error);
+        }
+    }
 }

@@ -323,6 +323,7 @@ namespace _3D_Telsavan.Script
                                 newCalc.obj1 = calcs[index + 1].obj1;
                             }
                             //后面继承
+                            newCalc.paramType1 = calcs[index + 1].paramType1;
                             newCalc.retType = calcs[index + 1].retType;
                             newCalc.startIndex = calcs[index].startIndex;
                             newCalc.line = calcs[index].line;
@@ -440,6 +441,10 @@ namespace _3D_Telsavan.Script
                                 newCalc.paramType1 = CalcElement.thisParamType.valueType;
                                 int firstValue = (int)calcs[index - 1].obj1;
                                 int secondValue = (int)calcs[index + 1].obj1;
+                                if (secondValue == 0 && calcs[index].calcType != CalcElement.CalcType.mul)
+                                {
+                                    return RetError(ErrorCode.Error_6, calcs[index + 1]);  //除数为0，表达式无法计算
+                                }
                                 if (calcs[index].calcType == CalcElement.CalcType.div)
                                 {
                                     newCalc.obj1 = firstValue / secondValue;
@@ -1537,13 +1542,17 @@ namespace _3D_Telsavan.Script
                         }
                         ifSet.m_logical.Add(ifLogic);
                     }
-                    else if (element.m_type == ClassParticiple.StringType.otherObject)
+                    else
                     {
-                        if (!GetCalcElement(out calc, false, ParamType.Tint, ClassParticiple.StringType.brackR))
+                        SingleExecution exe;
+                        if (!GetSingleFunctionElement(ref exeFun, out exe, isInFor))
                         {
                             return false;
                         }
-                        ifLogic.m_do.Add(calc);
+                        if (exe != null)
+                        {
+                            ifLogic.m_do.Add(exe);
+                        }
                         ifSet.m_logical.Add(ifLogic);
                         break;  //结束
                     }
