@@ -246,10 +246,11 @@ namespace _3D_Telsavan.Script
 		/// </summary>
 		/// <param name="value">push的参数个数</param>
 		private int m_currentFunPush = 0;
+		private CommandElement m_jumpLabel = null;	//跳转目标前的最后一条命令，不能与之合并
 		private void CombinePushOrPop(ref List<CommandElement> commands, int value)
 		{
 			bool isCombine = false;
-			if( commands.Count > 0)
+			if( commands.Count > 0 && commands[commands.Count-1] != m_jumpLabel)
 			{
 				CommandElement cmdEle = commands[commands.Count-1];
 				int oldVal = cmdEle.value;
@@ -910,6 +911,7 @@ namespace _3D_Telsavan.Script
 				}
 			}
 			int deep = singleF.m_commands.Count;
+			m_jumpLabel = singleF.m_commands.LastOrDefault();
 			if (GetCommands(forSet.m_logical, ref singleF.m_commands, exe, ifInfor) == false)
 			{
 				return false;
@@ -923,6 +925,7 @@ namespace _3D_Telsavan.Script
 					return false;
 				}
 			}
+			m_jumpLabel = singleF.m_commands.LastOrDefault();
 			if (ifInfor.Count > 0)
 			{
 				for (int i = ifInfor.Count - 1; i >= 0; i--)
@@ -1014,6 +1017,7 @@ namespace _3D_Telsavan.Script
 			{
 				gotoEndF.value = (short)(singleF.m_commands.Count - gotoEndF.value - 1);
 			}
+			m_jumpLabel = singleF.m_commands.LastOrDefault();
 			return true;
 		}
 		/// <summary>
@@ -1145,9 +1149,9 @@ namespace _3D_Telsavan.Script
 				}
 			}
 			bool hasRetrun = true;
-			if (exe.m_exes.Count > 0)
+			if (exe.m_exes.Count > 0 || varDef > 0)
 			{
-				if (exe.m_exes[exe.m_exes.Count - 1].thisType != EnumSingleExe.returnFun)
+				if (exe.m_exes.Count == 0 || exe.m_exes[exe.m_exes.Count - 1].thisType != EnumSingleExe.returnFun)
 				{
 					if (varDef > 0)
 					{
@@ -1342,6 +1346,7 @@ namespace _3D_Telsavan.Script
 			m_currentDes = des;
 			m_currentScript = new SingleCartoon();
 			m_needChageAddress.Clear();
+			m_currentFunPush = 0;
 			if (BuildInit() == false)
 			{
 				return false;

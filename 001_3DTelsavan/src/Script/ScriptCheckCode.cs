@@ -387,7 +387,7 @@ namespace _3D_Telsavan.Script
                         {
                             //组合静态数据
                             newCalc = new CalcElement();
-                            if (calcs[index + 1].paramType1 == CalcElement.thisParamType.valueType)
+                            if (!calcs[index + 1].m_isChange && calcs[index + 1].paramType1 == CalcElement.thisParamType.valueType)
                             {
                                 newCalc.calcType = CalcElement.CalcType.singleValue;
                                 newCalc.paramType1 = CalcElement.thisParamType.valueType;
@@ -404,8 +404,7 @@ namespace _3D_Telsavan.Script
                             {
                                 newCalc.m_isChange = true;
                                 newCalc.calcType = calcs[index].calcType;
-                                newCalc.paramType1 = calcs[index + 1].paramType1;
-                                newCalc.obj1 = calcs[index + 1].obj1;
+                                ChangeCommValue(calcs[index + 1], ref newCalc.paramType1, ref newCalc.obj1);  //括号内的表达式整体取非
                             }
                             newCalc.retType = calcs[index + 1].retType;
                             newCalc.startIndex = calcs[index].startIndex;
