@@ -538,6 +538,16 @@ namespace _3D_Telsavan.Script
                                     stringLine = stringIndex;
                                     strTemp = temp.ToString() + "";
                                 }
+                                else if (!char.IsWhiteSpace(temp))
+                                {
+                                    //未知标志
+                                    ChangeColor(box);
+                                    box.Select(Length, 1);
+                                    box.SelectionBackColor = System.Drawing.Color.Red;
+                                    box.SelectionColor = System.Drawing.Color.White;
+                                    errorString = string.Format(ErrorCode.Error_1, ErrorCode.Error_3, stringIndex, temp);
+                                    return false;
+                                }
                                 break;
                         } 
                     }

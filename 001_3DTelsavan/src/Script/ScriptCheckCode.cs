@@ -975,6 +975,12 @@ namespace _3D_Telsavan.Script
             {
                 return false;
             }
+            if (endType != (isBrackEnd ? ClassParticiple.StringType.brackR : ClassParticiple.StringType.split))
+            {
+                ClassParticiple.ElementString element;
+                GetElement(out element, false);
+                return RetError(ErrorCode.Error_4, element);  //结束字符不符
+            }
             calcs.Add(calc);
             return true;
         }
@@ -987,6 +993,12 @@ namespace _3D_Telsavan.Script
             if (!GetCalcBrack(isNext, out calc, out retType, out endType))
             {
                 return false;
+            }
+            if (endType != (isBrackEnd ? ClassParticiple.StringType.brackR : ClassParticiple.StringType.split))
+            {
+                ClassParticiple.ElementString element;
+                GetElement(out element, false);
+                return RetError(ErrorCode.Error_4, element);  //结束字符不符
             }
             return true;
         }
@@ -1396,7 +1408,7 @@ namespace _3D_Telsavan.Script
             else
             {
                 SingleExecution exe;
-                if (!GetSingleFunctionElement(ref exeFun, out exe, isInFor))
+                if (!GetSingleFunctionElement(ref exeFun, out exe, true))
                 {
                     return false;
                 }
@@ -2090,6 +2102,7 @@ namespace _3D_Telsavan.Script
                 }
             }
             rtfText = boxBuff.Rtf;
+            textFont.Dispose();
             return checkState;
         }
 
