@@ -1467,9 +1467,10 @@ namespace _3D_Telsavan.Script
 
 		private bool OutAsm(string name, SingleCartoon script)
 		{
+			StreamWriter sw = null;
 			try
 			{
-				StreamWriter sw = new StreamWriter(name + ".txt");
+				sw = new StreamWriter(name + ".txt");
 				int pos = 0;
 				sw.WriteLine("//Event table");
 				foreach (UInt32 ket in script.m_eventTable)
@@ -1527,6 +1528,13 @@ namespace _3D_Telsavan.Script
 			{
 				m_errorInfo = ex.ToString();
 				return false;
+			}
+			finally
+			{
+				if (sw != null)
+				{
+					sw.Close();
+				}
 			}
 			return true;
 		}
