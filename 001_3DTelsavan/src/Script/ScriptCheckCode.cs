@@ -323,6 +323,7 @@ namespace _3D_Telsavan.Script
                                 newCalc.obj1 = calcs[index + 1].obj1;
                             }
                             //后面继承
+                            newCalc.paramType1 = calcs[index + 1].paramType1;
                             newCalc.retType = calcs[index + 1].retType;
                             newCalc.startIndex = calcs[index].startIndex;
                             newCalc.line = calcs[index].line;
@@ -386,7 +387,7 @@ namespace _3D_Telsavan.Script
                         {
                             //组合静态数据
                             newCalc = new CalcElement();
-                            if (calcs[index + 1].paramType1 == CalcElement.thisParamType.valueType)
+                            if (!calcs[index + 1].m_isChange && calcs[index + 1].paramType1 == CalcElement.thisParamType.valueType)
                             {
                                 newCalc.calcType = CalcElement.CalcType.singleValue;
                                 newCalc.paramType1 = CalcElement.thisParamType.valueType;
@@ -403,8 +404,7 @@ namespace _3D_Telsavan.Script
                             {
                                 newCalc.m_isChange = true;
                                 newCalc.calcType = calcs[index].calcType;
-                                newCalc.paramType1 = calcs[index + 1].paramType1;
-                                newCalc.obj1 = calcs[index + 1].obj1;
+                                ChangeCommValue(calcs[index + 1], ref newCalc.paramType1, ref newCalc.obj1);  //括号内的表达式整体取非
                             }
                             newCalc.retType = calcs[index + 1].retType;
                             newCalc.startIndex = calcs[index].startIndex;
@@ -440,6 +440,10 @@ namespace _3D_Telsavan.Script
                                 newCalc.paramType1 = CalcElement.thisParamType.valueType;
                                 int firstValue = (int)calcs[index - 1].obj1;
                                 int secondValue = (int)calcs[index + 1].obj1;
+                                if (secondValue == 0 && calcs[index].calcType != CalcElement.CalcType.mul)
+                                {
+                                    return RetError(ErrorCode.Error_6, calcs[index + 1]);  //除数为0，表达式无法计算
+                                }
                                 if (calcs[index].calcType == CalcElement.CalcType.div)
                                 {
                                     newCalc.obj1 = firstValue / secondValue;
@@ -971,6 +975,12 @@ namespace _3D_Telsavan.Script
             {
                 return false;
             }
+            if (endType != (isBrackEnd ? ClassParticiple.StringType.brackR : ClassParticiple.StringType.split))
+            {
+                ClassParticiple.ElementString element;
+                GetElement(out element, false);
+                return RetError(ErrorCode.Error_4, element);  //结束字符不符
+            }
             calcs.Add(calc);
             return true;
         }
@@ -983,6 +993,12 @@ namespace _3D_Telsavan.Script
             if (!GetCalcBrack(isNext, out calc, out retType, out endType))
             {
                 return false;
+            }
+            if (endType != (isBrackEnd ? ClassParticiple.StringType.brackR : ClassParticiple.StringType.split))
+            {
+                ClassParticiple.ElementString element;
+                GetElement(out element, false);
+                return RetError(ErrorCode.Error_4, element);  //结束字符不符
             }
             return true;
         }
@@ -1392,7 +1408,7 @@ namespace _3D_Telsavan.Script
             else
             {
                 SingleExecution exe;
-                if (!GetSingleFunctionElement(ref exeFun, out exe, isInFor))
+                if (!GetSingleFunctionElement(ref exeFun, out exe, true))
                 {
                     return false;
                 }
@@ -1537,13 +1553,17 @@ namespace _3D_Telsavan.Script
                         }
                         ifSet.m_logical.Add(ifLogic);
                     }
-                    else if (element.m_type == ClassParticiple.StringType.otherObject)
+                    else
                     {
-                        if (!GetCalcElement(out calc, false, ParamType.Tint, ClassParticiple.StringType.brackR))
+                        SingleExecution exe;
+                        if (!GetSingleFunctionElement(ref exeFun, out exe, isInFor))
                         {
                             return false;
                         }
-                        ifLogic.m_do.Add(calc);
+                        if (exe != null)
+                        {
+                            ifLogic.m_do.Add(exe);
+                        }
                         ifSet.m_logical.Add(ifLogic);
                         break;  //结束
                     }
@@ -2082,6 +2102,7 @@ namespace _3D_Telsavan.Script
                 }
             }
             rtfText = boxBuff.Rtf;
+            textFont.Dispose();
             return checkState;
         }
 
