@@ -44,7 +44,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void TimelineAddsBallSpansAndMovesOneButNotOverAnother()
+    public void TimelineAddsBallSpansOnlyInsideTheFramesAndMovesOneButNotOverAnother()
     {
         CartoonElement cartoon = new CartoonElement("c");
         using (CartoonEdit edit = new CartoonEdit(cartoon))
@@ -63,17 +63,8 @@ public class EditorTests
             Assert.Equal(2, ball.m_properties[0].m_endIndex);
             Assert.False(shaft.ModifyCurrentPostion(4, 4));
             Assert.Equal(2, ball.m_properties[0].m_endIndex);
-        }
-    }
 
-    [Fact]
-    public void AddIsOfferedOnlyInsideTheFrames()
-    {
-        CartoonElement cartoon = new CartoonElement("c");
-        using (CartoonEdit edit = new CartoonEdit(cartoon))
-        {
-            TimerShaftControl shaft = (TimerShaftControl)Get(edit, "timerShaftControl1");
-            ClickMenu(shaft, "m_menu1", (int)TimerShaftControl.MenuType1.AddBall);
+            // 最后一帧右边不能添加
             shaft.FrameCount = 10;
             MethodInfo rightDown = typeof(TimerShaftControl).GetMethod("ElementRightDown", Private);
             rightDown.Invoke(shaft, new object[] { new Point(80 + 10 * 12 + 5, 20 + 5) });
