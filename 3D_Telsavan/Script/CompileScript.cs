@@ -640,7 +640,7 @@ namespace _3D_Telsavan.Script
 						return false;
 					}
 					CommandElement cmdEle = new CommandElement();
-					cmdEle.thisType = (CommandElement.ElementType)((int)CommandElement.ElementType.minus + (((int)calc.calcType) - 1));
+					cmdEle.thisType = (CommandElement.ElementType)((int)CommandElement.ElementType.minus + (((int)calc.calcType) - (int)CalcElement.CalcType.minus));
 					cmdEle.value = (isUseA ? 0 : 1);
 					commands.Add(cmdEle);
 					break;
