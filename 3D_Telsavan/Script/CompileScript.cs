@@ -189,8 +189,8 @@ namespace _3D_Telsavan.Script
 		/// <param name="dst"></param>
 		public static void ByteToInt(byte[] soubuff, ref List<uint> dst)
 		{
-			int asid = soubuff.Length / 4;
-			for (int i = 0; i < asid; i++)
+			int wordCount = soubuff.Length / 4;
+			for (int i = 0; i < wordCount; i++)
 			{
 				UInt32 swapbuff = ((UInt32)soubuff[i * 4 + 3] << 24) |
 								 (UInt32)(soubuff[i * 4 + 2] << 16) |
@@ -521,9 +521,9 @@ namespace _3D_Telsavan.Script
 				}
 				else if (region == ParamRegion.inFun)
 				{
-					int inPro = funDef.m_inputParam.Count;
-					int varPor = funDef.m_varDef.Count;
-					for (int i = 0; i < inPro; i++)
+					int inputCount = funDef.m_inputParam.Count;
+					int varCount = funDef.m_varDef.Count;
+					for (int i = 0; i < inputCount; i++)
 					{
 						if (funDef.m_inputParam[i].name == call.m_name)
 						{
@@ -543,12 +543,12 @@ namespace _3D_Telsavan.Script
 							{
 								cmdEle.thisType = CommandElement.ElementType.STR_STACK_END_A;
 							}
-							cmdEle.value = (short)(-i - varPor - 2 - m_currentFunPush);
+							cmdEle.value = (short)(-i - varCount - 2 - m_currentFunPush);
 							commands.Add(cmdEle);
 							return true;
 						}
 					}
-					for (int i = 0; i < varPor; i++)
+					for (int i = 0; i < varCount; i++)
 					{
 						if (funDef.m_varDef[i].name == call.m_name)
 						{
@@ -1388,9 +1388,9 @@ namespace _3D_Telsavan.Script
 		private void GetScriptList(SingleCartoon script, ref List<uint> list)
 		{
 			int pos = 0;
-			foreach (uint ket in script.m_eventTable)
+			foreach (uint entry in script.m_eventTable)
 			{
-				list.Add(ket);
+				list.Add(entry);
 				pos ++;
 			}
 			foreach (LocalResource res in script.m_resources)
@@ -1473,9 +1473,9 @@ namespace _3D_Telsavan.Script
 				sw = new StreamWriter(name + ".txt");
 				int pos = 0;
 				sw.WriteLine("//Event table");
-				foreach (UInt32 ket in script.m_eventTable)
+				foreach (UInt32 entry in script.m_eventTable)
 				{
-					string value = String.Format("{0:X4}:\t{1:X8}",pos,ket);
+					string value = String.Format("{0:X4}:\t{1:X8}",pos,entry);
 					sw.WriteLine(value);
 					pos ++;
 				}
