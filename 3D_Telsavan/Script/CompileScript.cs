@@ -902,17 +902,17 @@ namespace _3D_Telsavan.Script
 		/// <returns></returns>
 		private bool DoForFunction(ref ExecutionFunction exe, ForSet forSet, ref SingleFunction singleF, bool isEvent)
 		{
-			List<CommandElement> ifInfor = new List<CommandElement>();
+			List<CommandElement> loopInfor = new List<CommandElement>();
 			foreach (CalcElement cE in forSet.m_init)
 			{
-				if (DoExecution(ref exe, cE, ref singleF, isEvent, ifInfor) == false)
+				if (DoExecution(ref exe, cE, ref singleF, isEvent, loopInfor) == false)
 				{
 					return false;
 				}
 			}
-			int deep = singleF.m_commands.Count;
+			int loopStart = singleF.m_commands.Count;
 			m_jumpLabel = singleF.m_commands.LastOrDefault();
-			if (GetCommands(forSet.m_logical, ref singleF.m_commands, exe, ifInfor) == false)
+			if (GetCommands(forSet.m_logical, ref singleF.m_commands, exe, loopInfor) == false)
 			{
 				return false;
 			}
@@ -920,17 +920,17 @@ namespace _3D_Telsavan.Script
 			singleF.m_commands.Add(gotoIfOut);
 			foreach (SingleExecution se in forSet.m_do)
 			{
-				if (DoExecution(ref exe, se, ref singleF, isEvent, ifInfor) == false)
+				if (DoExecution(ref exe, se, ref singleF, isEvent, loopInfor) == false)
 				{
 					return false;
 				}
 			}
 			m_jumpLabel = singleF.m_commands.LastOrDefault();
-			if (ifInfor.Count > 0)
+			if (loopInfor.Count > 0)
 			{
-				for (int i = ifInfor.Count - 1; i >= 0; i--)
+				for (int i = loopInfor.Count - 1; i >= 0; i--)
 				{
-					CommandElement cmdEle = ifInfor[i];
+					CommandElement cmdEle = loopInfor[i];
 					if (cmdEle.thisType == CommandElement.ElementType.continueFun)
 					{
 						cmdEle.thisType = CommandElement.ElementType.GOTO;
@@ -941,23 +941,23 @@ namespace _3D_Telsavan.Script
 			}
 			foreach (CalcElement cE in forSet.m_after)
 			{
-				if (DoExecution(ref exe, cE, ref singleF, isEvent, ifInfor) == false)
+				if (DoExecution(ref exe, cE, ref singleF, isEvent, loopInfor) == false)
 				{
 					return false;
 				}
 			}
 			gotoIfOut.value = (short)(singleF.m_commands.Count - gotoIfOut.value);
 
-			CommandElement gotoRet = new CommandElement(CommandElement.ElementType.GOTO, deep - singleF.m_commands.Count - 1);
+			CommandElement gotoRet = new CommandElement(CommandElement.ElementType.GOTO, loopStart - singleF.m_commands.Count - 1);
 			if( gotoRet.value != 0)
 			{
 				singleF.m_commands.Add(gotoRet);
 			}
-			if (ifInfor.Count > 0)
+			if (loopInfor.Count > 0)
 			{
-				for (int i = ifInfor.Count - 1; i >= 0; i--)
+				for (int i = loopInfor.Count - 1; i >= 0; i--)
 				{
-					CommandElement cmdEle = ifInfor[i];
+					CommandElement cmdEle = loopInfor[i];
 					if (cmdEle.thisType == CommandElement.ElementType.breakFun)
 					{
 						cmdEle.thisType = CommandElement.ElementType.GOTO;
@@ -1148,7 +1148,7 @@ namespace _3D_Telsavan.Script
 					return false;
 				}
 			}
-			bool hasRetrun = true;
+			bool needReturn = true;
 			if (exe.m_exes.Count > 0 || varDef > 0)
 			{
 				if (exe.m_exes.Count == 0 || exe.m_exes[exe.m_exes.Count - 1].thisType != EnumSingleExe.returnFun)
@@ -1164,11 +1164,11 @@ namespace _3D_Telsavan.Script
 				}
 				else
 				{
-					hasRetrun = false;
+					needReturn = false;
 				}
 			}
 
-			if (hasRetrun == true)
+			if (needReturn == true)
 			{
 				if (isEvent)
 				{
