@@ -1387,11 +1387,9 @@ namespace _3D_Telsavan.Script
 
 		private void GetScriptList(SingleCartoon script, ref List<uint> list)
 		{
-			int pos = 0;
 			foreach (uint entry in script.m_eventTable)
 			{
 				list.Add(entry);
-				pos ++;
 			}
 			foreach (LocalResource res in script.m_resources)
 			{
@@ -1404,19 +1402,16 @@ namespace _3D_Telsavan.Script
 				{
 					ByteToInt(res.buff,ref list);
 				}
-				pos += res.lenth;
 			}
 			foreach (CommandElement cmdEle in script.m_init)
 			{
 				list.Add(cmdEle.GetInt());
-				pos++;
 			}
 			foreach (SingleFunction singleF in script.m_functions)
 			{
 				foreach (CommandElement cmdEle in singleF.m_commands)
 				{
 					list.Add(cmdEle.GetInt());
-					pos++;
 				}
 			}
 			foreach (SingleFunction singleF in script.m_events)
@@ -1424,7 +1419,6 @@ namespace _3D_Telsavan.Script
 				foreach (CommandElement cmdEle in singleF.m_commands)
 				{
 					list.Add(cmdEle.GetInt());
-					pos++;
 				}
 			}
 		}
