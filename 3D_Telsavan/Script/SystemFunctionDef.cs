@@ -51,11 +51,11 @@ namespace _3D_Telsavan.Script
         /// <summary>
         /// 添加预定义的函数
         /// </summary>
-        /// <param name="function"></param>
+        /// <param name="functions"></param>
         /// <param name="name"></param>
         /// <param name="retType"></param>
         /// <param name="inputType"></param>
-        void AddNewFunction(List<ExtFunctionDefine> function, string name, ParamType retType, params ParamType[] inputType)
+        void AddNewFunction(List<ExtFunctionDefine> functions, string name, ParamType retType, params ParamType[] inputType)
         {
             ExtFunctionDefine newFun = new ExtFunctionDefine();
             newFun.name = name;
@@ -68,7 +68,7 @@ namespace _3D_Telsavan.Script
                     newFun.param.Add(Type);
                 }
             }
-            function.Add(newFun);
+            functions.Add(newFun);
         }
 
         /// <summary>
