@@ -15,7 +15,7 @@ namespace _3D_Telsavan.Script
 		/// </summary>
 		public class LocalResource
 		{
-			public object obj;
+			public object value;
 			public byte[] buff;
 			public int lenth;
 		}
@@ -404,16 +404,16 @@ namespace _3D_Telsavan.Script
 		/// <summary>
 		/// 资源到命令
 		/// </summary>
-		/// <param name="obj"></param>
+		/// <param name="value"></param>
 		/// <param name="commands"></param>
 		/// <param name="isUseA"></param>
 		/// <returns></returns>
-		private bool AddRes(object obj, ref List<CommandElement> commands, bool isUseA)
+		private bool AddRes(object value, ref List<CommandElement> commands, bool isUseA)
 		{
 			List<LocalResource> res = m_currentScript.m_resources;
 			CommandElement cmdEle = new CommandElement();
 			int nowPos = m_currentScript.m_eventTable.Length;
-			if (obj.GetType() == typeof(int))
+			if (value.GetType() == typeof(int))
 			{
 				if (isUseA)
 				{
@@ -437,7 +437,7 @@ namespace _3D_Telsavan.Script
 			}
 			for (int i = 0; i < res.Count; i++)
 			{
-				if (res[i].obj.Equals(obj))
+				if (res[i].value.Equals(value))
 				{
 					cmdEle.value = (short)(nowPos);
 					commands.Add(cmdEle);
@@ -446,14 +446,14 @@ namespace _3D_Telsavan.Script
 				nowPos += res[i].lenth;
 			}
 			LocalResource ele = new LocalResource();
-			ele.obj = obj;
-			if (obj.GetType() == typeof(int))
+			ele.value = value;
+			if (value.GetType() == typeof(int))
 			{
 				ele.lenth = 1;
 			}
-			else if (obj.GetType() == typeof(string))
+			else if (value.GetType() == typeof(string))
 			{
-				ele.buff = GetStringByte((String)obj);
+				ele.buff = GetStringByte((String)value);
 				ele.lenth = (ele.buff.Length + 4) >> 2;
 				byte[] buff = new byte[ele.lenth << 2];
 				Array.Clear(buff, 0, buff.Length);
@@ -1393,9 +1393,9 @@ namespace _3D_Telsavan.Script
 			}
 			foreach (LocalResource res in script.m_resources)
 			{
-				if (res.obj.GetType() == typeof(Int32))
+				if (res.value.GetType() == typeof(Int32))
 				{
-					Int32 value = (Int32)res.obj;
+					Int32 value = (Int32)res.value;
 					list.Add((uint)value);
 				}
 				else
@@ -1476,13 +1476,13 @@ namespace _3D_Telsavan.Script
 				sw.WriteLine("//Resource");
 				foreach (LocalResource res in script.m_resources)
 				{
-					if (res.obj.GetType() == typeof(Int32))
+					if (res.value.GetType() == typeof(Int32))
 					{
-						sw.WriteLine(String.Format("{0:X4}:\t{1},{2}", pos, res.obj,res.lenth)); 
+						sw.WriteLine(String.Format("{0:X4}:\t{1},{2}", pos, res.value,res.lenth)); 
 					}
 					else
 					{
-						sw.WriteLine(String.Format("{0:X4}:\t\"{1}\",{2}", pos, res.obj, res.lenth));
+						sw.WriteLine(String.Format("{0:X4}:\t\"{1}\",{2}", pos, res.value, res.lenth));
 					}
 					pos += res.lenth;
 				}
