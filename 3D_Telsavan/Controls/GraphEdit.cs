@@ -343,14 +343,14 @@ namespace _3D_Telsavan.Controls
         {
             if (((index >= 0) && (index < solid.Width)) && ((pannel.m_x == solid.Long) && (pannel.m_y == solid.Height)))
             {
-                int num = solid.Long * solid.Height;
+                int layerSize = solid.Long * solid.Height;
                 if (isSolidToPannel)
                 {
-                    Array.Copy(solid.Buff, num * index, pannel.buff, 0, num);
+                    Array.Copy(solid.Buff, layerSize * index, pannel.buff, 0, layerSize);
                 }
                 else
                 {
-                    Array.Copy(pannel.buff, 0, solid.Buff, num * index, num);
+                    Array.Copy(pannel.buff, 0, solid.Buff, layerSize * index, layerSize);
                 }
             }
         }
@@ -365,20 +365,20 @@ namespace _3D_Telsavan.Controls
         {
             if (((index >= 0) && (index < solid.Long)) && ((pannel.m_x == solid.Width) && (pannel.m_y == solid.Height)))
             {
-                int num = solid.Long * solid.Height;
+                int layerSize = solid.Long * solid.Height;
                 for (int i = 0; i < pannel.m_x; i++)
                 {
                     for (int j = 0; j < pannel.m_y; j++)
                     {
-                        int num4 = (j * pannel.m_x) + i;
-                        int num5 = (index + (j * solid.Long)) + ((pannel.m_x - i) - 1) * num;
+                        int pannelIndex = (j * pannel.m_x) + i;
+                        int solidIndex = (index + (j * solid.Long)) + ((pannel.m_x - i) - 1) * layerSize;
                         if (isSolidToPannel)
                         {
-                            pannel.buff[num4] = solid.Buff[num5];
+                            pannel.buff[pannelIndex] = solid.Buff[solidIndex];
                         }
                         else
                         {
-                            solid.Buff[num5] = pannel.buff[num4];
+                            solid.Buff[solidIndex] = pannel.buff[pannelIndex];
                         }
                     }
                 }
@@ -395,20 +395,20 @@ namespace _3D_Telsavan.Controls
         {
             if (((index >= 0) && (index < solid.Height)) && ((pannel.m_x == solid.Long) && (pannel.m_y == solid.Width)))
             {
-                int num = solid.Long * solid.Height;
+                int layerSize = solid.Long * solid.Height;
                 for (int i = 0; i < pannel.m_x; i++)
                 {
                     for (int j = 0; j < pannel.m_y; j++)
                     {
-                        int num4 = (j * pannel.m_x) + i;
-                        int num5 = ((j * num) + i) + ((solid.Height - index) - 1) * solid.Long;
+                        int pannelIndex = (j * pannel.m_x) + i;
+                        int solidIndex = ((j * layerSize) + i) + ((solid.Height - index) - 1) * solid.Long;
                         if (isSolidToPannel)
                         {
-                            pannel.buff[num4] = solid.Buff[num5];
+                            pannel.buff[pannelIndex] = solid.Buff[solidIndex];
                         }
                         else
                         {
-                            solid.Buff[num5] = pannel.buff[num4];
+                            solid.Buff[solidIndex] = pannel.buff[pannelIndex];
                         }
                     }
                 }
@@ -461,36 +461,36 @@ namespace _3D_Telsavan.Controls
         /// </summary>
         private void OnTextChange()
         {
-            string[] strArray = this.textBoxSize.Text.Split(new char[] { '*' });
-            if (strArray.Length == 3)
+            string[] parts = this.textBoxSize.Text.Split(new char[] { '*' });
+            if (parts.Length == 3)
             {
-                int[] numArray = new int[3];
-                bool flag = true;
+                int[] sizes = new int[3];
+                bool isValid = true;
                 for (int i = 0; i < 3; i++)
                 {
                     try
                     {
                         // int.Parse throws on empty or non-numeric parts; the catch turns that
                         // into a rejection instead of letting it escape.
-                        numArray[i] = int.Parse(strArray[i]);
-                        if ((numArray[i] <= 0) || (numArray[i] > 0x40))
+                        sizes[i] = int.Parse(parts[i]);
+                        if ((sizes[i] <= 0) || (sizes[i] > 0x40))
                         {
-                            flag = false;
+                            isValid = false;
                             break;
                         }
                     }
                     catch
                     {
-                        flag = false;
+                        isValid = false;
                         break;
                     }
                 }
-                if (flag && ((this.m_graph.Long != numArray[0]) || ((this.m_graph.Height != numArray[1]) || (this.m_graph.Width != numArray[2]))))
+                if (isValid && ((this.m_graph.Long != sizes[0]) || ((this.m_graph.Height != sizes[1]) || (this.m_graph.Width != sizes[2]))))
                 {
-                    int num2 = (numArray[0] * numArray[1]) * numArray[2];
-                    if ((num2 > 1) && (num2 <= 0x8000))
+                    int cellCount = (sizes[0] * sizes[1]) * sizes[2];
+                    if ((cellCount > 1) && (cellCount <= 0x8000))
                     {
-                        this.m_graph.ResetSize(numArray[0], numArray[1], numArray[2]);
+                        this.m_graph.ResetSize(sizes[0], sizes[1], sizes[2]);
                         this.OnMatrixSizeChanged();
                         this.UpdateMatrix();
                         this.Update3DView();
