@@ -50,23 +50,23 @@ namespace _3D_Telsavan.Controls
         /// </summary>
         private void ButtonChange()
         {
-            DisplayType displayByte = DisplayType.Null;
-            int num = this.checkBoxSign.Checked ? 1 : 0;
+            DisplayType displayType = DisplayType.Null;
+            int signOffset = this.checkBoxSign.Checked ? 1 : 0;
             if (this.radioButtonByte.Checked)
             {
-                displayByte = DisplayType.Byte + num;
+                displayType = DisplayType.Byte + signOffset;
             }
             else if (this.radioButtonWord.Checked)
             {
-                displayByte = DisplayType.Word + num;
+                displayType = DisplayType.Word + signOffset;
             }
             else
             {
-                displayByte = DisplayType.DWord + num;
+                displayType = DisplayType.DWord + signOffset;
             }
-            if (displayByte != this.m_type)
+            if (displayType != this.m_type)
             {
-                this.m_type = displayByte;
+                this.m_type = displayType;
                 this.UpdateText();
             }
         }
@@ -94,27 +94,27 @@ namespace _3D_Telsavan.Controls
         private T[] GetArray<T>(string text) where T: struct
         {
             List<T> list = new List<T>();
-            foreach (string str in text.Split(new char[] { ',' }))
+            foreach (string item in text.Split(new char[] { ',' }))
             {
-                T local = default(T);
+                T value = default(T);
                 try
                 {
                     // Convert.ChangeType parses with the target type's number parser, which
                     // accepts the leading space left by ', ' separators.
-                    local = (T) Convert.ChangeType(str, typeof(T));
+                    value = (T) Convert.ChangeType(item, typeof(T));
                 }
                 catch
                 {
                 }
-                list.Add(local);
+                list.Add(value);
             }
-            int num = 4 / Marshal.SizeOf(Activator.CreateInstance<T>());
-            int num2 = list.Count % num;
-            if (num2 != 0)
+            int perGroup = 4 / Marshal.SizeOf(Activator.CreateInstance<T>());
+            int padding = list.Count % perGroup;
+            if (padding != 0)
             {
-                num2 = num - num2;
+                padding = perGroup - padding;
             }
-            for (int i = 0; i < num2; i++)
+            for (int i = 0; i < padding; i++)
             {
                 list.Add(default(T));
             }
@@ -213,9 +213,9 @@ namespace _3D_Telsavan.Controls
                 case DisplayType.sByte:
                 {
                     byte[] buffer = new byte[this.GetArray<sbyte>(this.textBoxEdit.Text).Length];
-                    for (int k = 0; k < buffer.Length; k++)
+                    for (int i = 0; i < buffer.Length; i++)
                     {
-                        buffer[k] = (byte) this.GetArray<sbyte>(this.textBoxEdit.Text)[k];
+                        buffer[i] = (byte) this.GetArray<sbyte>(this.textBoxEdit.Text)[i];
                     }
                     this.m_index.Buff = buffer;
                     break;
@@ -226,50 +226,50 @@ namespace _3D_Telsavan.Controls
 
                 case DisplayType.sWord:
                 {
-                    byte[] buffer2 = new byte[this.GetArray<short>(this.textBoxEdit.Text).Length * 2];
-                    for (int j = 0; j < this.GetArray<short>(this.textBoxEdit.Text).Length; j++)
+                    byte[] buffer = new byte[this.GetArray<short>(this.textBoxEdit.Text).Length * 2];
+                    for (int i = 0; i < this.GetArray<short>(this.textBoxEdit.Text).Length; i++)
                     {
-                        buffer2[j * 2] = (byte) this.GetArray<short>(this.textBoxEdit.Text)[j];
-                        buffer2[(j * 2) + 1] = (byte) (this.GetArray<short>(this.textBoxEdit.Text)[j] >> 8);
+                        buffer[i * 2] = (byte) this.GetArray<short>(this.textBoxEdit.Text)[i];
+                        buffer[(i * 2) + 1] = (byte) (this.GetArray<short>(this.textBoxEdit.Text)[i] >> 8);
                     }
-                    this.m_index.Buff = buffer2;
+                    this.m_index.Buff = buffer;
                     break;
                 }
                 case DisplayType.Word:
                 {
-                    byte[] buffer3 = new byte[this.GetArray<ushort>(this.textBoxEdit.Text).Length * 2];
-                    for (int m = 0; m < this.GetArray<ushort>(this.textBoxEdit.Text).Length; m++)
+                    byte[] buffer = new byte[this.GetArray<ushort>(this.textBoxEdit.Text).Length * 2];
+                    for (int i = 0; i < this.GetArray<ushort>(this.textBoxEdit.Text).Length; i++)
                     {
-                        buffer3[m * 2] = (byte) this.GetArray<ushort>(this.textBoxEdit.Text)[m];
-                        buffer3[(m * 2) + 1] = (byte) (this.GetArray<ushort>(this.textBoxEdit.Text)[m] >> 8);
+                        buffer[i * 2] = (byte) this.GetArray<ushort>(this.textBoxEdit.Text)[i];
+                        buffer[(i * 2) + 1] = (byte) (this.GetArray<ushort>(this.textBoxEdit.Text)[i] >> 8);
                     }
-                    this.m_index.Buff = buffer3;
+                    this.m_index.Buff = buffer;
                     break;
                 }
                 case DisplayType.sDWord:
                 {
-                    byte[] buffer4 = new byte[this.GetArray<int>(this.textBoxEdit.Text).Length * 4];
-                    for (int n = 0; n < this.GetArray<int>(this.textBoxEdit.Text).Length; n++)
+                    byte[] buffer = new byte[this.GetArray<int>(this.textBoxEdit.Text).Length * 4];
+                    for (int i = 0; i < this.GetArray<int>(this.textBoxEdit.Text).Length; i++)
                     {
-                        buffer4[n * 4] = (byte) this.GetArray<int>(this.textBoxEdit.Text)[n];
-                        buffer4[(n * 4) + 1] = (byte) (this.GetArray<int>(this.textBoxEdit.Text)[n] >> 8);
-                        buffer4[(n * 4) + 2] = (byte) (this.GetArray<int>(this.textBoxEdit.Text)[n] >> 0x10);
-                        buffer4[(n * 4) + 3] = (byte) (this.GetArray<int>(this.textBoxEdit.Text)[n] >> 0x18);
+                        buffer[i * 4] = (byte) this.GetArray<int>(this.textBoxEdit.Text)[i];
+                        buffer[(i * 4) + 1] = (byte) (this.GetArray<int>(this.textBoxEdit.Text)[i] >> 8);
+                        buffer[(i * 4) + 2] = (byte) (this.GetArray<int>(this.textBoxEdit.Text)[i] >> 0x10);
+                        buffer[(i * 4) + 3] = (byte) (this.GetArray<int>(this.textBoxEdit.Text)[i] >> 0x18);
                     }
-                    this.m_index.Buff = buffer4;
+                    this.m_index.Buff = buffer;
                     break;
                 }
                 case DisplayType.DWord:
                 {
-                    byte[] buffer5 = new byte[this.GetArray<uint>(this.textBoxEdit.Text).Length * 4];
-                    for (int num2 = 0; num2 < this.GetArray<uint>(this.textBoxEdit.Text).Length; num2++)
+                    byte[] buffer = new byte[this.GetArray<uint>(this.textBoxEdit.Text).Length * 4];
+                    for (int i = 0; i < this.GetArray<uint>(this.textBoxEdit.Text).Length; i++)
                     {
-                        buffer5[num2 * 4] = (byte) this.GetArray<uint>(this.textBoxEdit.Text)[num2];
-                        buffer5[(num2 * 4) + 1] = (byte) (this.GetArray<uint>(this.textBoxEdit.Text)[num2] >> 8);
-                        buffer5[(num2 * 4) + 2] = (byte) (this.GetArray<uint>(this.textBoxEdit.Text)[num2] >> 0x10);
-                        buffer5[(num2 * 4) + 3] = (byte) (this.GetArray<uint>(this.textBoxEdit.Text)[num2] >> 0x18);
+                        buffer[i * 4] = (byte) this.GetArray<uint>(this.textBoxEdit.Text)[i];
+                        buffer[(i * 4) + 1] = (byte) (this.GetArray<uint>(this.textBoxEdit.Text)[i] >> 8);
+                        buffer[(i * 4) + 2] = (byte) (this.GetArray<uint>(this.textBoxEdit.Text)[i] >> 0x10);
+                        buffer[(i * 4) + 3] = (byte) (this.GetArray<uint>(this.textBoxEdit.Text)[i] >> 0x18);
                     }
-                    this.m_index.Buff = buffer5;
+                    this.m_index.Buff = buffer;
                     break;
                 }
             }
@@ -295,39 +295,39 @@ namespace _3D_Telsavan.Controls
         private void UpdateText()
         {
             int index;
-            string str = "";
+            string text = "";
             switch (this.m_type)
             {
                 case DisplayType.sByte:
                     for (index = 0; index < (this.m_index.Buff.Length - 1); index++)
                     {
-                        str = str + ((sbyte) this.m_index.Buff[index]).ToString() + ", ";
+                        text = text + ((sbyte) this.m_index.Buff[index]).ToString() + ", ";
                     }
-                    str = str + ((sbyte) this.m_index.Buff[index]).ToString();
+                    text = text + ((sbyte) this.m_index.Buff[index]).ToString();
                     break;
 
                 case DisplayType.Byte:
                     for (index = 0; index < (this.m_index.Buff.Length - 1); index++)
                     {
-                        str = str + this.m_index.Buff[index].ToString() + ", ";
+                        text = text + this.m_index.Buff[index].ToString() + ", ";
                     }
-                    str = str + this.m_index.Buff[index].ToString();
+                    text = text + this.m_index.Buff[index].ToString();
                     break;
 
                 case DisplayType.sWord:
                     for (index = 0; index < ((this.m_index.Buff.Length / 2) - 1); index++)
                     {
-                        str = str + ((short) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString() + ", ";
+                        text = text + ((short) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString() + ", ";
                     }
-                    str = str + ((short) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString();
+                    text = text + ((short) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString();
                     break;
 
                 case DisplayType.Word:
                     for (index = 0; index < ((this.m_index.Buff.Length / 2) - 1); index++)
                     {
-                        str = str + ((ushort) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString() + ", ";
+                        text = text + ((ushort) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString() + ", ";
                     }
-                    str = str + ((ushort) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString();
+                    text = text + ((ushort) (this.m_index.Buff[index * 2] + (this.m_index.Buff[(index * 2) + 1] * 0x100))).ToString();
                     break;
 
                 case DisplayType.sDWord:
@@ -335,9 +335,9 @@ namespace _3D_Telsavan.Controls
                     {
                         // Int arithmetic makes a top byte of 0x80 or more give a negative sum,
                         // which is the signed reading.
-                        str = str + (this.m_index.Buff[index * 4] + (this.m_index.Buff[(index * 4) + 1] << 8) + (this.m_index.Buff[(index * 4) + 2] << 0x10) + (this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString() + ", ";
+                        text = text + (this.m_index.Buff[index * 4] + (this.m_index.Buff[(index * 4) + 1] << 8) + (this.m_index.Buff[(index * 4) + 2] << 0x10) + (this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString() + ", ";
                     }
-                    str = str + (this.m_index.Buff[index * 4] + (this.m_index.Buff[(index * 4) + 1] << 8) + (this.m_index.Buff[(index * 4) + 2] << 0x10) + (this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString();
+                    text = text + (this.m_index.Buff[index * 4] + (this.m_index.Buff[(index * 4) + 1] << 8) + (this.m_index.Buff[(index * 4) + 2] << 0x10) + (this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString();
                     break;
 
                 case DisplayType.DWord:
@@ -345,12 +345,12 @@ namespace _3D_Telsavan.Controls
                     {
                         // The uint casts keep the sum unsigned, so FF FF FF FF prints as
                         // 4294967295.
-                        str = str + (this.m_index.Buff[index * 4] + ((uint) this.m_index.Buff[(index * 4) + 1] << 8) + ((uint) this.m_index.Buff[(index * 4) + 2] << 0x10) + ((uint) this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString() + ", ";
+                        text = text + (this.m_index.Buff[index * 4] + ((uint) this.m_index.Buff[(index * 4) + 1] << 8) + ((uint) this.m_index.Buff[(index * 4) + 2] << 0x10) + ((uint) this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString() + ", ";
                     }
-                    str = str + (this.m_index.Buff[index * 4] + ((uint) this.m_index.Buff[(index * 4) + 1] << 8) + ((uint) this.m_index.Buff[(index * 4) + 2] << 0x10) + ((uint) this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString();
+                    text = text + (this.m_index.Buff[index * 4] + ((uint) this.m_index.Buff[(index * 4) + 1] << 8) + ((uint) this.m_index.Buff[(index * 4) + 2] << 0x10) + ((uint) this.m_index.Buff[(index * 4) + 3] << 0x18)).ToString();
                     break;
             }
-            this.textBoxEdit.Text = str;
+            this.textBoxEdit.Text = text;
         }
 
         /// <summary>
