@@ -196,7 +196,7 @@ namespace _3D_Telsavan.Controls
             Graphics _graphics = this.CreateGraphics();
             foreach (SingleFunction sf in m_elements)
             {
-                int newX = 4 - valueX;
+                int newX = RightWordPosition - valueX;
                 int newY = TopLinePosition + (Element_Y * itemIndex) - valueY;
                 SizeF size = _graphics.MeasureString(sf.m_name, this.Font);
                 RectangleF drawRect = new RectangleF(newX, newY, size.Width, size.Height);
@@ -247,9 +247,9 @@ namespace _3D_Telsavan.Controls
                                 }
                                 m_rightSelectRow = i;
                                 m_rightSelectLine = j;
-                                m_menu2.Items[0].Enabled = false;
-                                m_menu2.Items[1].Enabled = true;
-                                m_menu2.Items[2].Enabled = true;
+                                m_menu2.Items[(int)MenuType2.Add].Enabled = false;
+                                m_menu2.Items[(int)MenuType2.Delete].Enabled = true;
+                                m_menu2.Items[(int)MenuType2.Max].Enabled = true;
                                 m_menu2.Show(this.PointToScreen(point));
                                 return;
                             }
@@ -259,9 +259,9 @@ namespace _3D_Telsavan.Controls
                             m_rightSelectRow = i;
                             m_rightSelectLine = j;
                             m_backupSelectIndex = ((point.X - LeftLinePosition + valueX) / Element_X);
-                            m_menu2.Items[0].Enabled = true;
-                            m_menu2.Items[1].Enabled = false;
-                            m_menu2.Items[2].Enabled = false;
+                            m_menu2.Items[(int)MenuType2.Add].Enabled = true;
+                            m_menu2.Items[(int)MenuType2.Delete].Enabled = false;
+                            m_menu2.Items[(int)MenuType2.Max].Enabled = false;
                             m_menu2.Show(this.PointToScreen(point));
                             return;
                         }
@@ -269,9 +269,9 @@ namespace _3D_Telsavan.Controls
                     m_rightSelectRow = i;
                     m_rightSelectLine = j;
                     m_backupSelectIndex = ((point.X - LeftLinePosition + valueX) / Element_X);
-                    m_menu2.Items[0].Enabled = m_backupSelectIndex < m_frameCount;
-                    m_menu2.Items[1].Enabled = false;
-                    m_menu2.Items[2].Enabled = false;
+                    m_menu2.Items[(int)MenuType2.Add].Enabled = m_backupSelectIndex < m_frameCount;
+                    m_menu2.Items[(int)MenuType2.Delete].Enabled = false;
+                    m_menu2.Items[(int)MenuType2.Max].Enabled = false;
                     m_menu2.Show(this.PointToScreen(point));
                     break;
                 }
@@ -467,26 +467,26 @@ namespace _3D_Telsavan.Controls
                         }
                         if (m_leftSelect < 0)
                         {
-                            m_menu1.Items[7].Enabled = false;
-                            m_menu1.Items[3].Enabled = false;
-                            m_menu1.Items[4].Enabled = false;
-                            m_menu1.Items[5].Enabled = false;
+                            m_menu1.Items[(int)MenuType1.Delete].Enabled = false;
+                            m_menu1.Items[(int)MenuType1.MoveUp].Enabled = false;
+                            m_menu1.Items[(int)MenuType1.MoveDown].Enabled = false;
+                            m_menu1.Items[(int)MenuType1.Copy].Enabled = false;
                         }
                         else
                         {
-                            m_menu1.Items[7].Enabled = true;
-                            m_menu1.Items[3].Enabled = true;
-                            m_menu1.Items[4].Enabled = true;
-                            m_menu1.Items[5].Enabled = true;
+                            m_menu1.Items[(int)MenuType1.Delete].Enabled = true;
+                            m_menu1.Items[(int)MenuType1.MoveUp].Enabled = true;
+                            m_menu1.Items[(int)MenuType1.MoveDown].Enabled = true;
+                            m_menu1.Items[(int)MenuType1.Copy].Enabled = true;
                         }
                         object obj = Clipboard.GetData("3D_TimerShaft");
                         if (obj is SingleFunction)
                         {
-                            m_menu1.Items[6].Enabled = true;
+                            m_menu1.Items[(int)MenuType1.Paste].Enabled = true;
                         }
                         else
                         {
-                            m_menu1.Items[6].Enabled = false;
+                            m_menu1.Items[(int)MenuType1.Paste].Enabled = false;
                         }
                         m_menu1.Show(this.PointToScreen(point));
                         return;
