@@ -115,7 +115,7 @@ namespace _3D_Telsavan.Controls
             int totalFrame = m_cartoon.m_frames.m_frameCount;
             if (m_cartoon.m_type == CartoonType.Audio)
             {
-                totalFrame = 64;
+                totalFrame = Config.AudioFrameCount;
             }
 
             this.textBoxDelay.Text = m_cartoon.m_frames.m_delay.ToString();
