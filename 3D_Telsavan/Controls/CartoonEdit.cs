@@ -148,13 +148,13 @@ namespace _3D_Telsavan.Controls
                 for (int j = 0; j < element.m_properties.Count; j++)
                 {
                     FrameProperty pro = element.m_properties[j];
-                    TimerShaftControl.ElementProperty m_pro = new TimerShaftControl.ElementProperty();
-                    m_pro.m_startIndex = pro.m_startIndex;
-                    m_pro.m_lenth = pro.m_endIndex - pro.m_startIndex + 1;
-                    m_pro.m_t = single.m_t;
-                    m_pro.m_obj = pro;
+                    TimerShaftControl.ElementProperty shaftProperty = new TimerShaftControl.ElementProperty();
+                    shaftProperty.m_startIndex = pro.m_startIndex;
+                    shaftProperty.m_lenth = pro.m_endIndex - pro.m_startIndex + 1;
+                    shaftProperty.m_t = single.m_t;
+                    shaftProperty.m_obj = pro;
 
-                    single.m_properties.Add(m_pro);
+                    single.m_properties.Add(shaftProperty);
                 }
                 list.Add(single);
             }
@@ -354,9 +354,9 @@ namespace _3D_Telsavan.Controls
 
         void timerShaftControl1_m_moveProperty(TimerShaftControl.ElementProperty pro)
         {
-            FrameProperty pro1 = (FrameProperty)pro.m_obj;
-            pro1.m_startIndex = pro.m_startIndex;
-            pro1.m_endIndex = pro.m_startIndex + pro.m_lenth - 1;
+            FrameProperty frameProperty = (FrameProperty)pro.m_obj;
+            frameProperty.m_startIndex = pro.m_startIndex;
+            frameProperty.m_endIndex = pro.m_startIndex + pro.m_lenth - 1;
             Config.FileChange();
         }
 
@@ -375,24 +375,24 @@ namespace _3D_Telsavan.Controls
         void timerShaftControl1_m_addNewProperty(TimerShaftControl.SingleFunction single, int index, ref TimerShaftControl.ElementProperty pro)
         {
             FrameElement element = (FrameElement)single.m_obj;
-            FrameProperty m_fp = null;
+            FrameProperty frameProperty = null;
             if (single.m_t == TimerShaftControl.MenuType1.AddGraph)
             {
-                m_fp = new FrameGraph();
+                frameProperty = new FrameGraph();
             }
             else if (single.m_t == TimerShaftControl.MenuType1.AddBall)
             {
-                m_fp = new FrameBall();
+                frameProperty = new FrameBall();
             }
             else if (single.m_t == TimerShaftControl.MenuType1.AddTitle)
             {
-                m_fp = new FrameTitle();
+                frameProperty = new FrameTitle();
             }
-            m_fp.m_startIndex = pro.m_startIndex;
-            m_fp.m_endIndex = pro.m_startIndex + pro.m_lenth - 1;
-            pro.m_obj = m_fp;
+            frameProperty.m_startIndex = pro.m_startIndex;
+            frameProperty.m_endIndex = pro.m_startIndex + pro.m_lenth - 1;
+            pro.m_obj = frameProperty;
             
-            element.m_properties.Insert(index, m_fp);
+            element.m_properties.Insert(index, frameProperty);
             Config.FileChange();
         }
 
