@@ -244,8 +244,8 @@ namespace _3D_Telsavan.Controls
                 // reused further down as a column offset.
                 FileStream fs = new FileStream("res\\res2.dat", FileMode.Open, FileAccess.Read);
                 fs.Seek(idx, SeekOrigin.Begin);
-                byte[] tmp = new byte[16];
-                fs.Read(tmp, 0, tmp.Length);
+                byte[] glyph = new byte[16];
+                fs.Read(glyph, 0, glyph.Length);
                 fs.Close();
                 if (datBuff.m_x == 8 && datBuff.m_y == 16)
                 {
@@ -255,7 +255,7 @@ namespace _3D_Telsavan.Controls
 
                         for (int k = 0; k < 16; k++)
                         {
-                            if((tmp[k] & (0x80 >> y))!=0)
+                            if((glyph[k] & (0x80 >> y))!=0)
                             {
                                 // Because y stays below 8, y | row << 3 equals row*8 + y.
                                 datBuff.buff[y | (15 - k) << 3] = m_selectColor;
@@ -294,7 +294,7 @@ namespace _3D_Telsavan.Controls
 
                         for (int k = 0; k < 16; k++)
                         {
-                            if ((tmp[k] & (0x80 >> y)) != 0)
+                            if ((glyph[k] & (0x80 >> y)) != 0)
                             {
                                 // y + idx is at most 11, so OR-ing it with row << 4 gives row*16 +
                                 // column without touching the row bits.
@@ -316,14 +316,14 @@ namespace _3D_Telsavan.Controls
                             idx = byt[1] * 16;
                             fs = new FileStream("res\\res2.dat", FileMode.Open, FileAccess.Read);
                             fs.Seek(idx, SeekOrigin.Begin);
-                            fs.Read(tmp, 0, tmp.Length);
+                            fs.Read(glyph, 0, glyph.Length);
                             fs.Close();
                             for (int y = 0; y < 8; y++)
                             {
 
                                 for (int k = 0; k < 16; k++)
                                 {
-                                    if ((tmp[k] & (0x80 >> y)) != 0)
+                                    if ((glyph[k] & (0x80 >> y)) != 0)
                                     {
                                         datBuff.buff[y+8 | (15-k)<<4] = m_selectColor;
                                     }
@@ -348,8 +348,8 @@ namespace _3D_Telsavan.Controls
                     int idx = ((byt[0] - 0xA1) * 94 + (byt[1] - 0xA1)) * 32;//只用gb2312
                     FileStream fs = new FileStream("res\\res.dat", FileMode.Open, FileAccess.Read);
                     fs.Seek(idx, SeekOrigin.Begin);
-                    byte[] tmp = new byte[32];
-                    fs.Read(tmp, 0, tmp.Length);
+                    byte[] glyph = new byte[32];
+                    fs.Read(glyph, 0, glyph.Length);
                     fs.Close();
                     for (int k = 0; k < 16; k++)
                     {
@@ -358,7 +358,7 @@ namespace _3D_Telsavan.Controls
                             // Byte m*2 holds the left eight pixels of font row m and byte m*2+1
                             // the right eight, most significant bit leftmost. k counts from the
                             // right, so k=0 reads bit 0 of the right byte and lands in column 15.
-                            if ((tmp[m * 2 + (1-k/8)] & (1 << (k % 8))) !=0)
+                            if ((glyph[m * 2 + (1-k/8)] & (1 << (k % 8))) !=0)
                             {
                                 datBuff.buff[(15 - k) | (15 - m) << 4] = m_selectColor;
                             }
@@ -575,35 +575,35 @@ namespace _3D_Telsavan.Controls
                 // The whole frame is composed off-screen and copied in one DrawImage, so the
                 // background fill never appears on screen alone.
                 Bitmap buffer = new Bitmap(this.Size.Width, this.Size.Height);
-                Graphics tmp = Graphics.FromImage(buffer);
+                Graphics bufferGraphics = Graphics.FromImage(buffer);
                 Rectangle rectWhole = new Rectangle(0, 0, buffer.Width, buffer.Height);
                 //刷新背景
                 using (Brush back = new SolidBrush(m_backColor))
                 {
-                    tmp.FillRectangle(back, rectWhole);
+                    bufferGraphics.FillRectangle(back, rectWhole);
                 }
                 for (int i = 0; i < datBuff.buff.Length; i++)
                 {
                     Brush brush = new SolidBrush(IndexToColor(datBuff.buff[i]));
-                    tmp.FillRectangle(brush, rects[i]);
+                    bufferGraphics.FillRectangle(brush, rects[i]);
                     brush.Dispose();
                 }
                 // One red divider every 8 columns, (m_x-1)/8 lines in all; for 16 columns it sits
                 // at 97-2 = 95, in the gap left of column 8.
                 for (int i = 1; i < (m_x - 1) / 8 + 1; i++)
                 {
-                    int tt = rects[i * 8].Left - 2;
-                    tmp.DrawLine(Pens.Red, tt, 0, tt, buffer.Height);
+                    int lineX = rects[i * 8].Left - 2;
+                    bufferGraphics.DrawLine(Pens.Red, lineX, 0, lineX, buffer.Height);
                 }
                 for (int i = 1; i < (m_y - 1) / 8 + 1; i++)
                 {
                     // rects.Length - m_x*8*i is the first cell of row m_y - 8i. For 16 rows and
                     // i=1 that is cell 128, row 8, whose bottom at 95 lies between rows 8 and 7.
-                    int tt = rects[rects.Length - m_x * i * 8].Bottom;
-                    tmp.DrawLine(Pens.Red, 0, tt, buffer.Width, tt);
+                    int lineY = rects[rects.Length - m_x * i * 8].Bottom;
+                    bufferGraphics.DrawLine(Pens.Red, 0, lineY, buffer.Width, lineY);
                 }
                 g.DrawImage(buffer, rectWhole);
-                tmp.Dispose();
+                bufferGraphics.Dispose();
                 buffer.Dispose();
             }
             catch (Exception ex)
