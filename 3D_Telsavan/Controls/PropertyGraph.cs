@@ -92,15 +92,15 @@ namespace _3D_Telsavan.Controls
 
         private short GetAngle(string text)
         {
-            short a = 0;
+            short angle = 0;
             try
             {
-                a = short.Parse(text);
+                angle = short.Parse(text);
             }
             catch
             {
             }
-            return a;
+            return angle;
         }
         private void textBoxEndAngle_LostFocus(object sender, EventArgs e)
         {
@@ -137,27 +137,27 @@ namespace _3D_Telsavan.Controls
         }
         private void TransLocation(string text, out int x, out int y, out int z)
         {
-            string[] a = text.Split(new char[] { ','});
+            string[] parts = text.Split(new char[] { ','});
             x = 0;
             y = 0;
             z = 0;
             try
             {
-                x = int.Parse(a[0]);
+                x = int.Parse(parts[0]);
             }
             catch
             {
             }
             try
             {
-                y = int.Parse(a[1]);
+                y = int.Parse(parts[1]);
             }
             catch
             {
             }
             try
             {
-                z = int.Parse(a[2]);
+                z = int.Parse(parts[2]);
             }
             catch
             {
