@@ -52,7 +52,7 @@ namespace _3D_Telsavan.Controls
         void InitRects()
         {
             Rectangle rect = new Rectangle();
-            int t = 0;
+            int rectIndex = 0;
             for (int i = 0; i < 8; i++)
             {
                 for (int j = 0; j < 8; j++)
@@ -62,7 +62,7 @@ namespace _3D_Telsavan.Controls
                     rect.Y = m_distanceY + ((m_eleHeight + m_distanceY) * i);
                     rect.Width = m_eleWidth;
                     rect.Height = m_eleHeight;
-                    m_rects[t++] = rect;
+                    m_rects[rectIndex++] = rect;
                 }
             }
         }
