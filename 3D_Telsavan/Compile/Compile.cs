@@ -189,51 +189,51 @@ namespace _3D_Telsavan.Compile
             {
                 try
                 {
-                    List<byte> paddings = GetCartoonList(0);
-                    List<byte> booths = GetCartoonList(1);
-                    List<byte> gargage = GetCartoonList(2);
-                    List<byte> boss = GetCartoonList(3);
+                    List<byte> cartoon1List = GetCartoonList(0);
+                    List<byte> cartoon2List = GetCartoonList(1);
+                    List<byte> cartoon3List = GetCartoonList(2);
+                    List<byte> cartoon4List = GetCartoonList(3);
                     List<byte> configList = GetConfig();
                     List<byte> paletteList = GetPaletteList();
                     List<byte> graphList = GetGraphList();
                     List<byte> indexList = GetIndexList();
-                    List<byte> list6 = new List<byte>();
-                    int num = 0x44;
-                    IntToList(ref list6, 0x12348765);
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, configList.Count);
-                    num += configList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paletteList.Count);
-                    num += paletteList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, graphList.Count);
-                    num += graphList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, indexList.Count);
-                    num += indexList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paddings.Count);
-                    num += paddings.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, booths.Count);
-                    num += booths.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, gargage.Count);
-                    num += gargage.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, boss.Count);
-                    List<byte> list7 = new List<byte>();
-                    list7.AddRange(list6);
-                    list7.AddRange(configList);
-                    list7.AddRange(paletteList);
-                    list7.AddRange(graphList);
-                    list7.AddRange(indexList);
-                    list7.AddRange(paddings);
-                    list7.AddRange(booths);
-                    list7.AddRange(gargage);
-                    list7.AddRange(boss);
-                    buff = list7.ToArray();
+                    List<byte> headerList = new List<byte>();
+                    int offset = 0x44;
+                    IntToList(ref headerList, 0x12348765);
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, configList.Count);
+                    offset += configList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, paletteList.Count);
+                    offset += paletteList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, graphList.Count);
+                    offset += graphList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, indexList.Count);
+                    offset += indexList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon1List.Count);
+                    offset += cartoon1List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon2List.Count);
+                    offset += cartoon2List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon3List.Count);
+                    offset += cartoon3List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon4List.Count);
+                    List<byte> imageList = new List<byte>();
+                    imageList.AddRange(headerList);
+                    imageList.AddRange(configList);
+                    imageList.AddRange(paletteList);
+                    imageList.AddRange(graphList);
+                    imageList.AddRange(indexList);
+                    imageList.AddRange(cartoon1List);
+                    imageList.AddRange(cartoon2List);
+                    imageList.AddRange(cartoon3List);
+                    imageList.AddRange(cartoon4List);
+                    buff = imageList.ToArray();
                     return true;
                 }
                 catch (Exception exception)
@@ -252,45 +252,45 @@ namespace _3D_Telsavan.Compile
                 StreamWriter writer = null;
                 try
                 {
-                    List<byte> paddings = GetCartoonList(0);
-                    List<byte> booths = GetCartoonList(1);
-                    List<byte> gargage = GetCartoonList(2);
-                    List<byte> boss = GetCartoonList(3);
+                    List<byte> cartoon1List = GetCartoonList(0);
+                    List<byte> cartoon2List = GetCartoonList(1);
+                    List<byte> cartoon3List = GetCartoonList(2);
+                    List<byte> cartoon4List = GetCartoonList(3);
                     List<byte> configList = GetConfig();
                     List<byte> paletteList = GetPaletteList();
                     List<byte> graphList = GetGraphList();
                     List<byte> indexList = GetIndexList();
-                    List<byte> list6 = new List<byte>();
-                    int num = 0x44;
-                    IntToList(ref list6, 0x12348765);
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, configList.Count);
-                    num += configList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paletteList.Count);
-                    num += paletteList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, graphList.Count);
-                    num += graphList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, indexList.Count);
-                    num += indexList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paddings.Count);
-                    num += paddings.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, booths.Count);
-                    num += booths.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, gargage.Count);
-                    num += gargage.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, boss.Count);
-                    num += boss.Count;
-                    double num2 = ((double) num) / 160000.0;
-                    if (num > 0x27100)
+                    List<byte> headerList = new List<byte>();
+                    int offset = 0x44;
+                    IntToList(ref headerList, 0x12348765);
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, configList.Count);
+                    offset += configList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, paletteList.Count);
+                    offset += paletteList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, graphList.Count);
+                    offset += graphList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, indexList.Count);
+                    offset += indexList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon1List.Count);
+                    offset += cartoon1List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon2List.Count);
+                    offset += cartoon2List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon3List.Count);
+                    offset += cartoon3List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon4List.Count);
+                    offset += cartoon4List.Count;
+                    double usage = ((double) offset) / 160000.0;
+                    if (offset > 0x27100)
                     {
-                        errorText = string.Format(Language.Compile_Size, num2);
+                        errorText = string.Format(Language.Compile_Size, usage);
                         return false;
                     }
                     writer = new StreamWriter("ArrayData.txt");
@@ -298,7 +298,7 @@ namespace _3D_Telsavan.Compile
                     int num3 = 0x10;
                     int num4 = 0;
                     string str = "//Head\r\n";
-                    foreach (byte num5 in list6)
+                    foreach (byte num5 in headerList)
                     {
                         if (num4 >= num3)
                         {
@@ -363,7 +363,7 @@ namespace _3D_Telsavan.Compile
                     writer.Write(str);
                     num4 = 0;
                     str = "\r\n//Cartoon1\r\n";
-                    foreach (byte num10 in paddings)
+                    foreach (byte num10 in cartoon1List)
                     {
                         if (num4 >= num3)
                         {
@@ -376,7 +376,7 @@ namespace _3D_Telsavan.Compile
                     writer.Write(str);
                     num4 = 0;
                     str = "\r\n//Cartoon2\r\n";
-                    foreach (byte num11 in booths)
+                    foreach (byte num11 in cartoon2List)
                     {
                         if (num4 >= num3)
                         {
@@ -389,7 +389,7 @@ namespace _3D_Telsavan.Compile
                     writer.Write(str);
                     num4 = 0;
                     str = "\r\n//Cartoon3\r\n";
-                    foreach (byte num12 in gargage)
+                    foreach (byte num12 in cartoon3List)
                     {
                         if (num4 >= num3)
                         {
@@ -402,7 +402,7 @@ namespace _3D_Telsavan.Compile
                     writer.Write(str);
                     num4 = 0;
                     str = "\r\n//Cartoon4\r\n";
-                    foreach (byte num13 in boss)
+                    foreach (byte num13 in cartoon4List)
                     {
                         if (num4 >= num3)
                         {
@@ -416,7 +416,7 @@ namespace _3D_Telsavan.Compile
                     writer.Write("\r\n};\r\n");
                     writer.Flush();
                     writer.Close();
-                    errorText = string.Format(Language.Compile_Output, num2);
+                    errorText = string.Format(Language.Compile_Output, usage);
                     return true;
                 }
                 catch (Exception exception)
@@ -438,64 +438,64 @@ namespace _3D_Telsavan.Compile
             {
                 try
                 {
-                    List<byte> paddings = GetCartoonList(0);
-                    List<byte> booths = GetCartoonList(1);
-                    List<byte> gargage = GetCartoonList(2);
-                    List<byte> boss = GetCartoonList(3);
+                    List<byte> cartoon1List = GetCartoonList(0);
+                    List<byte> cartoon2List = GetCartoonList(1);
+                    List<byte> cartoon3List = GetCartoonList(2);
+                    List<byte> cartoon4List = GetCartoonList(3);
                     List<byte> configList = GetConfig();
                     List<byte> paletteList = GetPaletteList();
                     List<byte> graphList = GetGraphList();
                     List<byte> indexList = GetIndexList();
-                    List<byte> list6 = new List<byte>();
-                    int num = 0x44;
-                    IntToList(ref list6, 0x12348765);
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, configList.Count);
-                    num += configList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paletteList.Count);
-                    num += paletteList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, graphList.Count);
-                    num += graphList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, indexList.Count);
-                    num += indexList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paddings.Count);
-                    num += paddings.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, booths.Count);
-                    num += booths.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, gargage.Count);
-                    num += gargage.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, boss.Count);
-                    num += boss.Count;
-                    double num2 = ((double) num) / 160000.0;
-                    if (num > 0x27100)
+                    List<byte> headerList = new List<byte>();
+                    int offset = 0x44;
+                    IntToList(ref headerList, 0x12348765);
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, configList.Count);
+                    offset += configList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, paletteList.Count);
+                    offset += paletteList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, graphList.Count);
+                    offset += graphList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, indexList.Count);
+                    offset += indexList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon1List.Count);
+                    offset += cartoon1List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon2List.Count);
+                    offset += cartoon2List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon3List.Count);
+                    offset += cartoon3List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon4List.Count);
+                    offset += cartoon4List.Count;
+                    double usage = ((double) offset) / 160000.0;
+                    if (offset > 0x27100)
                     {
-                        errorText = string.Format(Language.Compile_Size, num2);
+                        errorText = string.Format(Language.Compile_Size, usage);
                         return false;
                     }
-                    List<byte> list7 = new List<byte>();
-                    list7.AddRange(list6);
-                    list7.AddRange(configList);
-                    list7.AddRange(paletteList);
-                    list7.AddRange(graphList);
-                    list7.AddRange(indexList);
-                    list7.AddRange(paddings);
-                    list7.AddRange(booths);
-                    list7.AddRange(gargage);
-                    list7.AddRange(boss);
+                    List<byte> imageList = new List<byte>();
+                    imageList.AddRange(headerList);
+                    imageList.AddRange(configList);
+                    imageList.AddRange(paletteList);
+                    imageList.AddRange(graphList);
+                    imageList.AddRange(indexList);
+                    imageList.AddRange(cartoon1List);
+                    imageList.AddRange(cartoon2List);
+                    imageList.AddRange(cartoon3List);
+                    imageList.AddRange(cartoon4List);
                     string head = "";
                     string tail = "";
                     if (ParseHexHeadAndTail(out head, out tail))
                     {
-                        if (PaddingHex(list7, head, tail, ref errorText))
+                        if (PaddingHex(imageList, head, tail, ref errorText))
                         {
-                            errorText = string.Format(Language.Compile_Output, num2);
+                            errorText = string.Format(Language.Compile_Output, usage);
                             return true;
                         }
                     }
