@@ -295,124 +295,124 @@ namespace _3D_Telsavan.Compile
                     }
                     writer = new StreamWriter("ArrayData.txt");
                     writer.Write("u8 CartoonDatas[" + ((int) 0x27100) + "] = {\r\n");
-                    int num3 = 0x10;
-                    int num4 = 0;
-                    string str = "//Head\r\n";
-                    foreach (byte num5 in headerList)
+                    int bytesPerLine = 0x10;
+                    int bytesOnLine = 0;
+                    string sectionText = "//Head\r\n";
+                    foreach (byte value in headerList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num5);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Config\r\n";
-                    foreach (byte index in configList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Config\r\n";
+                    foreach (byte value in configList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", index);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Palette\r\n";
-                    foreach (byte num7 in paletteList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Palette\r\n";
+                    foreach (byte value in paletteList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num7);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Graph\r\n";
-                    foreach (byte num8 in graphList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Graph\r\n";
+                    foreach (byte value in graphList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num8);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Index\r\n";
-                    foreach (byte num9 in indexList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Index\r\n";
+                    foreach (byte value in indexList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num9);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon1\r\n";
-                    foreach (byte num10 in cartoon1List)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon1\r\n";
+                    foreach (byte value in cartoon1List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num10);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon2\r\n";
-                    foreach (byte num11 in cartoon2List)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon2\r\n";
+                    foreach (byte value in cartoon2List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num11);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon3\r\n";
-                    foreach (byte num12 in cartoon3List)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon3\r\n";
+                    foreach (byte value in cartoon3List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num12);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon4\r\n";
-                    foreach (byte num13 in cartoon4List)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon4\r\n";
+                    foreach (byte value in cartoon4List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num13);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
+                    writer.Write(sectionText);
                     writer.Write("\r\n};\r\n");
                     writer.Flush();
                     writer.Close();
