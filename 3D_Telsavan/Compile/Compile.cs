@@ -17,22 +17,22 @@ namespace _3D_Telsavan.Compile
 
         public static bool CheckAll(out string errorText)
         {
-            string str = "";
+            string scriptError = "";
             errorText = "";
             for (int i = 0; i < Cartoon.Instance.m_cartoonGroups.Length; i++)
             {
-                SourceList<CartoonElement> list = Cartoon.Instance.m_cartoonGroups[i];
+                SourceList<CartoonElement> group = Cartoon.Instance.m_cartoonGroups[i];
                 string groupName = (i + 1).ToString();
-                for (int j = 0; j < list.Count; j++)
+                for (int j = 0; j < group.Count; j++)
                 {
-                    CartoonElement el = list[j];
+                    CartoonElement el = group[j];
                     if (el.m_isUse)
                     {
                         if (el.m_type == CartoonType.Script)
                         {
-                            if (!CheckScript(ref el.m_script, out str))
+                            if (!CheckScript(ref el.m_script, out scriptError))
                             {
-                                errorText = groupName + ":" + el.Name + "|" + str;
+                                errorText = groupName + ":" + el.Name + "|" + scriptError;
                                 return false;
                             }
                         }
@@ -98,10 +98,10 @@ namespace _3D_Telsavan.Compile
                     text = box.Rtf;
                     script.m_isRtf = true;
                 }
-                bool flag = code.ChangeText(ref text, ref script.m_des);
-                script.m_isCompile = flag;
+                bool success = code.ChangeText(ref text, ref script.m_des);
+                script.m_isCompile = success;
                 script.m_scriptText = text;
-                if (!flag)
+                if (!success)
                 {
                     errorText = code.ErrorInfo;
                     return false;
@@ -114,21 +114,21 @@ namespace _3D_Telsavan.Compile
         private static bool CheckSourceGraph(string graphName, string groupName, string eleName, ref string errorText)
         {
             byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(graphName);
-            string str = groupName + ":" + eleName + "|";
+            string prefix = groupName + ":" + eleName + "|";
             if (bytes.Length >= 0x10)
             {
-                errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourceGraph, graphName);
+                errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourceGraph, graphName);
                 return false;
             }
-            SourcePathType pathString = GetPathString(graphName);
-            if (pathString == SourcePathType.Invalid)
+            SourcePathType pathType = GetPathString(graphName);
+            if (pathType == SourcePathType.Invalid)
             {
-                errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourceGraph, graphName);
+                errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourceGraph, graphName);
                 return false;
             }
-            if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_graph.Find(graphName) == null))
+            if ((pathType == SourcePathType.Path) && (Cartoon.Instance.m_graph.Find(graphName) == null))
             {
-                errorText = str + string.Format(Language.Compile_NotFound, Language.SourceGraph, graphName);
+                errorText = prefix + string.Format(Language.Compile_NotFound, Language.SourceGraph, graphName);
                 return false;
             }
             return true;
@@ -137,21 +137,21 @@ namespace _3D_Telsavan.Compile
         private static bool CheckSourceIndex(string indexName, string groupName, string eleName, ref string errorText)
         {
             byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(indexName);
-            string str = groupName + ":" + eleName + "|";
+            string prefix = groupName + ":" + eleName + "|";
             if (bytes.Length >= 0x10)
             {
-                errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourceIndex, indexName);
+                errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourceIndex, indexName);
                 return false;
             }
-            SourcePathType pathString = GetPathString(indexName);
-            if (pathString == SourcePathType.Invalid)
+            SourcePathType pathType = GetPathString(indexName);
+            if (pathType == SourcePathType.Invalid)
             {
-                errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourceIndex, indexName);
+                errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourceIndex, indexName);
                 return false;
             }
-            if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_index.Find(indexName) == null))
+            if ((pathType == SourcePathType.Path) && (Cartoon.Instance.m_index.Find(indexName) == null))
             {
-                errorText = str + string.Format(Language.Compile_NotFound, Language.SourceIndex, indexName);
+                errorText = prefix + string.Format(Language.Compile_NotFound, Language.SourceIndex, indexName);
                 return false;
             }
             return true;
@@ -162,21 +162,21 @@ namespace _3D_Telsavan.Compile
             if (palleteName != "")
             {
                 byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(palleteName);
-                string str = groupName + ":" + eleName + "|";
+                string prefix = groupName + ":" + eleName + "|";
                 if (bytes.Length >= 0x10)
                 {
-                    errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourcePalette, palleteName);
+                    errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourcePalette, palleteName);
                     return false;
                 }
-                SourcePathType pathString = GetPathString(palleteName);
-                if (pathString == SourcePathType.Invalid)
+                SourcePathType pathType = GetPathString(palleteName);
+                if (pathType == SourcePathType.Invalid)
                 {
-                    errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourcePalette, palleteName);
+                    errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourcePalette, palleteName);
                     return false;
                 }
-                if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_palette.Find(palleteName) == null))
+                if ((pathType == SourcePathType.Path) && (Cartoon.Instance.m_palette.Find(palleteName) == null))
                 {
-                    errorText = str + string.Format(Language.Compile_NotFound, Language.SourcePalette, palleteName);
+                    errorText = prefix + string.Format(Language.Compile_NotFound, Language.SourcePalette, palleteName);
                     return false;
                 }
             }
@@ -516,14 +516,14 @@ namespace _3D_Telsavan.Compile
         {
             if (CheckScript(ref script, out errorText))
             {
-                CompileScript script2 = new CompileScript();
+                CompileScript compiler = new CompileScript();
                 List<uint> code = null;
-                if (script2.Compile(script.m_des, out code, out errorText))
+                if (compiler.Compile(script.m_des, out code, out errorText))
                 {
                     list = new List<byte>();
-                    foreach (uint num in code)
+                    foreach (uint word in code)
                     {
-                        IntToList(ref list, (int) num);
+                        IntToList(ref list, (int) word);
                     }
                     return true;
                 }
@@ -535,32 +535,32 @@ namespace _3D_Telsavan.Compile
         private static List<byte> GetCartoonList(int group)
         {
             List<byte> list = new List<byte>();
-            SourceList<CartoonElement> list2 = Cartoon.Instance.m_cartoonGroups[group];
-            for (int j = 0; j < list2.Count; j++)
+            SourceList<CartoonElement> elements = Cartoon.Instance.m_cartoonGroups[group];
+            for (int j = 0; j < elements.Count; j++)
             {
-                List<byte> list5 = null;
-                string str;
-                CartoonElement element = list2[j];
+                List<byte> body = null;
+                string scriptError;
+                CartoonElement element = elements[j];
                 if (element.m_isUse)
                 {
                     if (element.m_type == CartoonType.Script)
                     {
-                        if (!CompileScript(element.Name, ref element.m_script, out list5, out str))
+                        if (!CompileScript(element.Name, ref element.m_script, out body, out scriptError))
                         {
-                            throw new Exception(((group + 1)).ToString() + ":" + element.Name + "|" + str);
+                            throw new Exception(((group + 1)).ToString() + ":" + element.Name + "|" + scriptError);
                         }
                     }
                     else if (element.m_type == CartoonType.Normal)
                     {
-                        GetCartoonFrame(ref element.m_frames, element.m_frames.m_frameCount, element.m_frames.m_loop, out list5);
+                        GetCartoonFrame(ref element.m_frames, element.m_frames.m_frameCount, element.m_frames.m_loop, out body);
                     }
                     else if (element.m_type == CartoonType.Audio)
                     {
-                        GetCartoonFrame(ref element.m_frames, element.m_audioTime, element.m_audioType, out list5);
+                        GetCartoonFrame(ref element.m_frames, element.m_audioTime, element.m_audioType, out body);
                     }
-                    IntToList(ref list, list5.Count + 8);
+                    IntToList(ref list, body.Count + 8);
                     BytesToList(ref list, new byte[] { (byte) element.m_type, 0, 0, 0 });
-                    BytesToList(ref list, list5.ToArray());
+                    BytesToList(ref list, body.ToArray());
                 }
             }
             return list;
@@ -602,20 +602,20 @@ namespace _3D_Telsavan.Compile
         {
             if (ele.m_properties.Count != 0)
             {
-                int num = 8;
+                int size = 8;
                 if (ele.m_t == FrameElement.ElementType.SetGraph)
                 {
-                    num += 0x38 * ele.m_properties.Count;
+                    size += 0x38 * ele.m_properties.Count;
                 }
                 else if (ele.m_t == FrameElement.ElementType.DrawBall)
                 {
-                    num += 20 * ele.m_properties.Count;
+                    size += 20 * ele.m_properties.Count;
                 }
                 else if (ele.m_t == FrameElement.ElementType.TitleStyle)
                 {
-                    num += 0x38 * ele.m_properties.Count;
+                    size += 0x38 * ele.m_properties.Count;
                 }
-                IntToList(ref list, num);
+                IntToList(ref list, size);
                 IntToList(ref list, (int) ele.m_t);
                 for (int i = 0; i < ele.m_properties.Count; i++)
                 {
@@ -703,10 +703,10 @@ namespace _3D_Telsavan.Compile
         {
             if (path.IndexOf('$') >= 0)
             {
-                int num;
+                int length;
                 byte[] src = new byte[0x100];
-                SimulatorDll.GetSourcePath(path, 0, 0, src, out num);
-                if (num > 0)
+                SimulatorDll.GetSourcePath(path, 0, 0, src, out length);
+                if (length > 0)
                 {
                     return SourcePathType.Calc;
                 }
