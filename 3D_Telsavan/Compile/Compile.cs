@@ -725,51 +725,51 @@ namespace _3D_Telsavan.Compile
 
         private static bool PaddingHex(List<byte> byts, string head, string tail, ref string errorText)
         {
-            uint buff_Start = Buff_Start;
-            string str = "";
-            string str2 = "";
-            byte num2 = 0;
+            uint address = Buff_Start;
+            string records = "";
+            string record = "";
+            byte checksum = 0;
             byte[] buffer = new byte[0x10];
             int index = 0;
-            foreach (byte num4 in byts)
+            foreach (byte value in byts)
             {
                 if (index == 0)
                 {
-                    ushort num5 = (ushort) buff_Start;
-                    str2 = "";
-                    if ((num5 == 0) && (buff_Start != Buff_Start))
+                    ushort lowAddress = (ushort) address;
+                    record = "";
+                    if ((lowAddress == 0) && (address != Buff_Start))
                     {
-                        str = str + WriteBlack(buff_Start);
+                        records = records + WriteBlack(address);
                     }
-                    str2 = str2 + string.Format("{0:X4}", num5);
-                    str2 = str2 + "00";
-                    num2 = (byte) (0x10 + ((byte) (num5 >> 8)));
-                    num2 = (byte) (num2 + ((byte) num5));
+                    record = record + string.Format("{0:X4}", lowAddress);
+                    record = record + "00";
+                    checksum = (byte) (0x10 + ((byte) (lowAddress >> 8)));
+                    checksum = (byte) (checksum + ((byte) lowAddress));
                 }
-                buffer[index++] = num4;
-                num2 = (byte) (num2 + num4);
-                str2 = str2 + string.Format("{0:X2}", num4);
+                buffer[index++] = value;
+                checksum = (byte) (checksum + value);
+                record = record + string.Format("{0:X2}", value);
                 if (index == 0x10)
                 {
-                    num2 = (byte) ((1 + ((byte) ~num2)) & 0xff);
-                    str2 = str2 + string.Format("{0:X2}\r\n", num2);
-                    str = str + ":10" + str2;
+                    checksum = (byte) ((1 + ((byte) ~checksum)) & 0xff);
+                    record = record + string.Format("{0:X2}\r\n", checksum);
+                    records = records + ":10" + record;
                     index = 0;
-                    num2 = 0;
-                    buff_Start += 0x10;
+                    checksum = 0;
+                    address += 0x10;
                 }
             }
             if (index != 0)
             {
-                num2 = (byte) (num2 - 0x10 + index);
-                num2 = (byte) (1 + ((byte) ~num2));
-                str2 = str2 + string.Format("{0:X2}\r\n", num2);
-                str = str + ":" + string.Format("{0:X2}", index) + str2;
+                checksum = (byte) (checksum - 0x10 + index);
+                checksum = (byte) (1 + ((byte) ~checksum));
+                record = record + string.Format("{0:X2}\r\n", checksum);
+                records = records + ":" + string.Format("{0:X2}", index) + record;
             }
-            uint num6 = 0x8032100;
-            if ((num6 % 0xffff0000) != (buff_Start % 0xffff0000))
+            uint endAddress = 0x8032100;
+            if ((endAddress % 0xffff0000) != (address % 0xffff0000))
             {
-                str = str + WriteBlack(num6);
+                records = records + WriteBlack(endAddress);
             }
             FileStream stream = null;
             try
@@ -778,7 +778,7 @@ namespace _3D_Telsavan.Compile
                 StreamWriter writer = new StreamWriter(stream, Encoding.ASCII);
                 stream.SetLength(0L);
                 writer.Write(head);
-                writer.Write(str);
+                writer.Write(records);
                 writer.Write(tail);
                 writer.Close();
                 stream.Close();
@@ -802,42 +802,42 @@ namespace _3D_Telsavan.Compile
             try
             {
                 string text = Resources.Update;
-                int num = 0;
-                uint num2 = 0x2710;
-                num2 += 2;
+                int section = 0;
+                uint linesToSkip = 0x2710;
+                linesToSkip += 2;
                 StringReader reader = new StringReader(text);
                 while (true)
                 {
-                    string str = reader.ReadLine();
-                    if (str == null)
+                    string line = reader.ReadLine();
+                    if (line == null)
                     {
                         break;
                     }
-                    if (num == 0)
+                    if (section == 0)
                     {
-                        if ((str.Length == 0x2b) && (str.IndexOf("0065873412") == 7))
+                        if ((line.Length == 0x2b) && (line.IndexOf("0065873412") == 7))
                         {
-                            num++;
+                            section++;
                         }
                         else
                         {
-                            head = head + str + "\r\n";
+                            head = head + line + "\r\n";
                         }
                     }
-                    else if (num == 1)
+                    else if (section == 1)
                     {
-                        if ((num2 = num2 - 1) == 0)
+                        if ((linesToSkip = linesToSkip - 1) == 0)
                         {
-                            num++;
+                            section++;
                         }
                     }
-                    else if (num == 2)
+                    else if (section == 2)
                     {
-                        tail = tail + str + "\r\n";
+                        tail = tail + line + "\r\n";
                     }
                 }
                 reader.Close();
-                if (num == 2)
+                if (section == 2)
                 {
                     return true;
                 }
@@ -885,26 +885,26 @@ namespace _3D_Telsavan.Compile
             }
         }
 
-        private static string WriteBlack(uint dat)
+        private static string WriteBlack(uint address)
         {
-            ushort num = (ushort) (dat >> 0x10);
-            string str = ":02000004";
-            byte num2 = (byte) ((6 + ((byte) (num >> 8))) + ((byte) num));
-            num2 = (byte) ((1 + ~num2) & 0xff);
-            return (str + string.Format("{0:X4}{1:X2}\r\n", num, num2));
+            ushort highAddress = (ushort) (address >> 0x10);
+            string record = ":02000004";
+            byte checksum = (byte) ((6 + ((byte) (highAddress >> 8))) + ((byte) highAddress));
+            checksum = (byte) ((1 + ~checksum) & 0xff);
+            return (record + string.Format("{0:X4}{1:X2}\r\n", highAddress, checksum));
         }
 
         private static void BytesToList(ref List<byte> list, byte[] buff)
         {
             int length = buff.Length;
-            int num2 = (length + 3) & ~3;
+            int paddedLength = (length + 3) & ~3;
             int index = 0;
             while (index < length)
             {
                 list.Add(buff[index]);
                 index++;
             }
-            while (index < num2)
+            while (index < paddedLength)
             {
                 list.Add(0);
                 index++;
