@@ -287,14 +287,14 @@ namespace _3D_Telsavan.Compile
                     IntToList(ref headerList, offset);
                     IntToList(ref headerList, cartoon4List.Count);
                     offset += cartoon4List.Count;
-                    double usage = ((double) offset) / 160000.0;
-                    if (offset > 0x27100)
+                    double usage = ((double) offset) / Real_Max;
+                    if (offset > Real_Max)
                     {
                         errorText = string.Format(Language.Compile_Size, usage);
                         return false;
                     }
                     writer = new StreamWriter("ArrayData.txt");
-                    writer.Write("u8 CartoonDatas[" + ((int) 0x27100) + "] = {\r\n");
+                    writer.Write("u8 CartoonDatas[" + Max_Buff + "] = {\r\n");
                     int bytesPerLine = 0x10;
                     int bytesOnLine = 0;
                     string sectionText = "//Head\r\n";
@@ -473,8 +473,8 @@ namespace _3D_Telsavan.Compile
                     IntToList(ref headerList, offset);
                     IntToList(ref headerList, cartoon4List.Count);
                     offset += cartoon4List.Count;
-                    double usage = ((double) offset) / 160000.0;
-                    if (offset > 0x27100)
+                    double usage = ((double) offset) / Real_Max;
+                    if (offset > Real_Max)
                     {
                         errorText = string.Format(Language.Compile_Size, usage);
                         return false;
