@@ -581,8 +581,7 @@ namespace _3D_Telsavan.Compile
             foreach (DebugSolid solid in config.m_displayList)
             {
                 ShortToList(ref list, (short) solid.X, (short) solid.Y);
-                byte num = (byte) solid.CType;
-                ShortToList(ref list, (short) solid.Z, (byte) solid.Dir, num);
+                ShortToList(ref list, (short) solid.Z, (byte) solid.Dir, (byte) solid.CType);
             }
             return list;
         }
