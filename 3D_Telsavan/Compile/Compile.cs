@@ -120,7 +120,7 @@ namespace _3D_Telsavan.Compile
                 errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourceGraph, graphName);
                 return false;
             }
-            SourcePathType pathType = GetPathString(graphName);
+            SourcePathType pathType = GetPathType(graphName);
             if (pathType == SourcePathType.Invalid)
             {
                 errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourceGraph, graphName);
@@ -143,7 +143,7 @@ namespace _3D_Telsavan.Compile
                 errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourceIndex, indexName);
                 return false;
             }
-            SourcePathType pathType = GetPathString(indexName);
+            SourcePathType pathType = GetPathType(indexName);
             if (pathType == SourcePathType.Invalid)
             {
                 errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourceIndex, indexName);
@@ -168,7 +168,7 @@ namespace _3D_Telsavan.Compile
                     errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourcePalette, palleteName);
                     return false;
                 }
-                SourcePathType pathType = GetPathString(palleteName);
+                SourcePathType pathType = GetPathType(palleteName);
                 if (pathType == SourcePathType.Invalid)
                 {
                     errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourcePalette, palleteName);
@@ -698,7 +698,7 @@ namespace _3D_Telsavan.Compile
             return list;
         }
 
-        private static SourcePathType GetPathString(string path)
+        private static SourcePathType GetPathType(string path)
         {
             if (path.IndexOf('$') >= 0)
             {
@@ -738,7 +738,7 @@ namespace _3D_Telsavan.Compile
                     record = "";
                     if ((lowAddress == 0) && (address != Buff_Start))
                     {
-                        records = records + WriteBlack(address);
+                        records = records + WriteExtendedAddress(address);
                     }
                     record = record + string.Format("{0:X4}", lowAddress);
                     record = record + "00";
@@ -768,7 +768,7 @@ namespace _3D_Telsavan.Compile
             uint endAddress = 0x8032100;
             if ((endAddress % 0xffff0000) != (address % 0xffff0000))
             {
-                records = records + WriteBlack(endAddress);
+                records = records + WriteExtendedAddress(endAddress);
             }
             FileStream stream = null;
             try
@@ -884,7 +884,7 @@ namespace _3D_Telsavan.Compile
             }
         }
 
-        private static string WriteBlack(uint address)
+        private static string WriteExtendedAddress(uint address)
         {
             ushort highAddress = (ushort) (address >> 0x10);
             string record = ":02000004";
