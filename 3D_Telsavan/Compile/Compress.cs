@@ -200,7 +200,7 @@ namespace _3D_Telsavan.Compile
             return resDat;
         }
 
-        private static byte[] GetPalette2(byte[] sou, ref int offset)
+        private static byte[] ReadPalette(byte[] sou, ref int offset)
         {
             int palLenth = sou[offset];
             byte[] palette = new byte[palLenth];
@@ -229,7 +229,7 @@ namespace _3D_Telsavan.Compile
         /// <returns></returns>
         private static bool UnCompress_C(byte[] sou, int offset, int datLenth, ref byte[] dst, int datBit)
         {
-            byte[] palette = GetPalette2(sou, ref offset);
+            byte[] palette = ReadPalette(sou, ref offset);
             datLenth -= palette.Length + 1;
 
             int len = 0;
@@ -268,7 +268,7 @@ namespace _3D_Telsavan.Compile
         /// <returns></returns>
         private static bool UnCompress_N(byte[] sou, int offset, int datLenth, ref byte[] dst, int datBit)
         {
-            byte[] palette = GetPalette2(sou, ref offset);
+            byte[] palette = ReadPalette(sou, ref offset);
             datLenth -= palette.Length + 2;
 
             int index = 0;
