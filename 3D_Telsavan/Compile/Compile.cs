@@ -84,7 +84,7 @@ namespace _3D_Telsavan.Compile
         {
             if (!script.m_isCompile)
             {
-                ScriptCheckCode code = new ScriptCheckCode();
+                ScriptCheckCode checker = new ScriptCheckCode();
                 string text = "";
                 if (script.m_isRtf)
                 {
@@ -98,12 +98,12 @@ namespace _3D_Telsavan.Compile
                     text = box.Rtf;
                     script.m_isRtf = true;
                 }
-                bool success = code.ChangeText(ref text, ref script.m_des);
+                bool success = checker.ChangeText(ref text, ref script.m_des);
                 script.m_isCompile = success;
                 script.m_scriptText = text;
                 if (!success)
                 {
-                    errorText = code.ErrorInfo;
+                    errorText = checker.ErrorInfo;
                     return false;
                 }
             }
