@@ -17,22 +17,22 @@ namespace _3D_Telsavan.Compile
 
         public static bool CheckAll(out string errorText)
         {
-            string str = "";
+            string scriptError = "";
             errorText = "";
             for (int i = 0; i < Cartoon.Instance.m_cartoonGroups.Length; i++)
             {
-                SourceList<CartoonElement> list = Cartoon.Instance.m_cartoonGroups[i];
+                SourceList<CartoonElement> group = Cartoon.Instance.m_cartoonGroups[i];
                 string groupName = (i + 1).ToString();
-                for (int j = 0; j < list.Count; j++)
+                for (int j = 0; j < group.Count; j++)
                 {
-                    CartoonElement el = list[j];
+                    CartoonElement el = group[j];
                     if (el.m_isUse)
                     {
                         if (el.m_type == CartoonType.Script)
                         {
-                            if (!CheckScript(ref el.m_script, out str))
+                            if (!CheckScript(ref el.m_script, out scriptError))
                             {
-                                errorText = groupName + ":" + el.Name + "|" + str;
+                                errorText = groupName + ":" + el.Name + "|" + scriptError;
                                 return false;
                             }
                         }
@@ -84,7 +84,7 @@ namespace _3D_Telsavan.Compile
         {
             if (!script.m_isCompile)
             {
-                ScriptCheckCode code = new ScriptCheckCode();
+                ScriptCheckCode checker = new ScriptCheckCode();
                 string text = "";
                 if (script.m_isRtf)
                 {
@@ -98,12 +98,12 @@ namespace _3D_Telsavan.Compile
                     text = box.Rtf;
                     script.m_isRtf = true;
                 }
-                bool flag = code.ChangeText(ref text, ref script.m_des);
-                script.m_isCompile = flag;
+                bool success = checker.ChangeText(ref text, ref script.m_des);
+                script.m_isCompile = success;
                 script.m_scriptText = text;
-                if (!flag)
+                if (!success)
                 {
-                    errorText = code.ErrorInfo;
+                    errorText = checker.ErrorInfo;
                     return false;
                 }
             }
@@ -114,21 +114,21 @@ namespace _3D_Telsavan.Compile
         private static bool CheckSourceGraph(string graphName, string groupName, string eleName, ref string errorText)
         {
             byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(graphName);
-            string str = groupName + ":" + eleName + "|";
+            string prefix = groupName + ":" + eleName + "|";
             if (bytes.Length >= 0x10)
             {
-                errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourceGraph, graphName);
+                errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourceGraph, graphName);
                 return false;
             }
-            SourcePathType pathString = GetPathString(graphName);
-            if (pathString == SourcePathType.Invalid)
+            SourcePathType pathType = GetPathType(graphName);
+            if (pathType == SourcePathType.Invalid)
             {
-                errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourceGraph, graphName);
+                errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourceGraph, graphName);
                 return false;
             }
-            if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_graph.Find(graphName) == null))
+            if ((pathType == SourcePathType.Path) && (Cartoon.Instance.m_graph.Find(graphName) == null))
             {
-                errorText = str + string.Format(Language.Compile_NotFound, Language.SourceGraph, graphName);
+                errorText = prefix + string.Format(Language.Compile_NotFound, Language.SourceGraph, graphName);
                 return false;
             }
             return true;
@@ -137,21 +137,21 @@ namespace _3D_Telsavan.Compile
         private static bool CheckSourceIndex(string indexName, string groupName, string eleName, ref string errorText)
         {
             byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(indexName);
-            string str = groupName + ":" + eleName + "|";
+            string prefix = groupName + ":" + eleName + "|";
             if (bytes.Length >= 0x10)
             {
-                errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourceIndex, indexName);
+                errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourceIndex, indexName);
                 return false;
             }
-            SourcePathType pathString = GetPathString(indexName);
-            if (pathString == SourcePathType.Invalid)
+            SourcePathType pathType = GetPathType(indexName);
+            if (pathType == SourcePathType.Invalid)
             {
-                errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourceIndex, indexName);
+                errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourceIndex, indexName);
                 return false;
             }
-            if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_index.Find(indexName) == null))
+            if ((pathType == SourcePathType.Path) && (Cartoon.Instance.m_index.Find(indexName) == null))
             {
-                errorText = str + string.Format(Language.Compile_NotFound, Language.SourceIndex, indexName);
+                errorText = prefix + string.Format(Language.Compile_NotFound, Language.SourceIndex, indexName);
                 return false;
             }
             return true;
@@ -162,21 +162,21 @@ namespace _3D_Telsavan.Compile
             if (palleteName != "")
             {
                 byte[] bytes = Encoding.GetEncoding("gb2312").GetBytes(palleteName);
-                string str = groupName + ":" + eleName + "|";
+                string prefix = groupName + ":" + eleName + "|";
                 if (bytes.Length >= 0x10)
                 {
-                    errorText = str + string.Format(Language.Compile_ErrorLenth, Language.SourcePalette, palleteName);
+                    errorText = prefix + string.Format(Language.Compile_ErrorLenth, Language.SourcePalette, palleteName);
                     return false;
                 }
-                SourcePathType pathString = GetPathString(palleteName);
-                if (pathString == SourcePathType.Invalid)
+                SourcePathType pathType = GetPathType(palleteName);
+                if (pathType == SourcePathType.Invalid)
                 {
-                    errorText = str + string.Format(Language.Compile_ErrorCalc, Language.SourcePalette, palleteName);
+                    errorText = prefix + string.Format(Language.Compile_ErrorCalc, Language.SourcePalette, palleteName);
                     return false;
                 }
-                if ((pathString == SourcePathType.Path) && (Cartoon.Instance.m_palette.Find(palleteName) == null))
+                if ((pathType == SourcePathType.Path) && (Cartoon.Instance.m_palette.Find(palleteName) == null))
                 {
-                    errorText = str + string.Format(Language.Compile_NotFound, Language.SourcePalette, palleteName);
+                    errorText = prefix + string.Format(Language.Compile_NotFound, Language.SourcePalette, palleteName);
                     return false;
                 }
             }
@@ -189,51 +189,51 @@ namespace _3D_Telsavan.Compile
             {
                 try
                 {
-                    List<byte> paddings = GetCartoonList(0);
-                    List<byte> booths = GetCartoonList(1);
-                    List<byte> gargage = GetCartoonList(2);
-                    List<byte> boss = GetCartoonList(3);
+                    List<byte> cartoon1List = GetCartoonList(0);
+                    List<byte> cartoon2List = GetCartoonList(1);
+                    List<byte> cartoon3List = GetCartoonList(2);
+                    List<byte> cartoon4List = GetCartoonList(3);
                     List<byte> configList = GetConfig();
                     List<byte> paletteList = GetPaletteList();
                     List<byte> graphList = GetGraphList();
                     List<byte> indexList = GetIndexList();
-                    List<byte> list6 = new List<byte>();
-                    int num = 0x44;
-                    IntToList(ref list6, 0x12348765);
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, configList.Count);
-                    num += configList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paletteList.Count);
-                    num += paletteList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, graphList.Count);
-                    num += graphList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, indexList.Count);
-                    num += indexList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paddings.Count);
-                    num += paddings.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, booths.Count);
-                    num += booths.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, gargage.Count);
-                    num += gargage.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, boss.Count);
-                    List<byte> list7 = new List<byte>();
-                    list7.AddRange(list6);
-                    list7.AddRange(configList);
-                    list7.AddRange(paletteList);
-                    list7.AddRange(graphList);
-                    list7.AddRange(indexList);
-                    list7.AddRange(paddings);
-                    list7.AddRange(booths);
-                    list7.AddRange(gargage);
-                    list7.AddRange(boss);
-                    buff = list7.ToArray();
+                    List<byte> headerList = new List<byte>();
+                    int offset = 0x44;
+                    IntToList(ref headerList, 0x12348765);
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, configList.Count);
+                    offset += configList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, paletteList.Count);
+                    offset += paletteList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, graphList.Count);
+                    offset += graphList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, indexList.Count);
+                    offset += indexList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon1List.Count);
+                    offset += cartoon1List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon2List.Count);
+                    offset += cartoon2List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon3List.Count);
+                    offset += cartoon3List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon4List.Count);
+                    List<byte> imageList = new List<byte>();
+                    imageList.AddRange(headerList);
+                    imageList.AddRange(configList);
+                    imageList.AddRange(paletteList);
+                    imageList.AddRange(graphList);
+                    imageList.AddRange(indexList);
+                    imageList.AddRange(cartoon1List);
+                    imageList.AddRange(cartoon2List);
+                    imageList.AddRange(cartoon3List);
+                    imageList.AddRange(cartoon4List);
+                    buff = imageList.ToArray();
                     return true;
                 }
                 catch (Exception exception)
@@ -252,171 +252,171 @@ namespace _3D_Telsavan.Compile
                 StreamWriter writer = null;
                 try
                 {
-                    List<byte> paddings = GetCartoonList(0);
-                    List<byte> booths = GetCartoonList(1);
-                    List<byte> gargage = GetCartoonList(2);
-                    List<byte> boss = GetCartoonList(3);
+                    List<byte> cartoon1List = GetCartoonList(0);
+                    List<byte> cartoon2List = GetCartoonList(1);
+                    List<byte> cartoon3List = GetCartoonList(2);
+                    List<byte> cartoon4List = GetCartoonList(3);
                     List<byte> configList = GetConfig();
                     List<byte> paletteList = GetPaletteList();
                     List<byte> graphList = GetGraphList();
                     List<byte> indexList = GetIndexList();
-                    List<byte> list6 = new List<byte>();
-                    int num = 0x44;
-                    IntToList(ref list6, 0x12348765);
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, configList.Count);
-                    num += configList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paletteList.Count);
-                    num += paletteList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, graphList.Count);
-                    num += graphList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, indexList.Count);
-                    num += indexList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paddings.Count);
-                    num += paddings.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, booths.Count);
-                    num += booths.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, gargage.Count);
-                    num += gargage.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, boss.Count);
-                    num += boss.Count;
-                    double num2 = ((double) num) / 160000.0;
-                    if (num > 0x27100)
+                    List<byte> headerList = new List<byte>();
+                    int offset = 0x44;
+                    IntToList(ref headerList, 0x12348765);
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, configList.Count);
+                    offset += configList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, paletteList.Count);
+                    offset += paletteList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, graphList.Count);
+                    offset += graphList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, indexList.Count);
+                    offset += indexList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon1List.Count);
+                    offset += cartoon1List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon2List.Count);
+                    offset += cartoon2List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon3List.Count);
+                    offset += cartoon3List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon4List.Count);
+                    offset += cartoon4List.Count;
+                    double usage = ((double) offset) / Real_Max;
+                    if (offset > Real_Max)
                     {
-                        errorText = string.Format(Language.Compile_Size, num2);
+                        errorText = string.Format(Language.Compile_Size, usage);
                         return false;
                     }
                     writer = new StreamWriter("ArrayData.txt");
-                    writer.Write("u8 CartoonDatas[" + ((int) 0x27100) + "] = {\r\n");
-                    int num3 = 0x10;
-                    int num4 = 0;
-                    string str = "//Head\r\n";
-                    foreach (byte num5 in list6)
+                    writer.Write("u8 CartoonDatas[" + Max_Buff + "] = {\r\n");
+                    int bytesPerLine = 0x10;
+                    int bytesOnLine = 0;
+                    string sectionText = "//Head\r\n";
+                    foreach (byte value in headerList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num5);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Config\r\n";
-                    foreach (byte index in configList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Config\r\n";
+                    foreach (byte value in configList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", index);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Palette\r\n";
-                    foreach (byte num7 in paletteList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Palette\r\n";
+                    foreach (byte value in paletteList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num7);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Graph\r\n";
-                    foreach (byte num8 in graphList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Graph\r\n";
+                    foreach (byte value in graphList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num8);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Index\r\n";
-                    foreach (byte num9 in indexList)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Index\r\n";
+                    foreach (byte value in indexList)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num9);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon1\r\n";
-                    foreach (byte num10 in paddings)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon1\r\n";
+                    foreach (byte value in cartoon1List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num10);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon2\r\n";
-                    foreach (byte num11 in booths)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon2\r\n";
+                    foreach (byte value in cartoon2List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num11);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon3\r\n";
-                    foreach (byte num12 in gargage)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon3\r\n";
+                    foreach (byte value in cartoon3List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num12);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
-                    num4 = 0;
-                    str = "\r\n//Cartoon4\r\n";
-                    foreach (byte num13 in boss)
+                    writer.Write(sectionText);
+                    bytesOnLine = 0;
+                    sectionText = "\r\n//Cartoon4\r\n";
+                    foreach (byte value in cartoon4List)
                     {
-                        if (num4 >= num3)
+                        if (bytesOnLine >= bytesPerLine)
                         {
-                            str = str + "\r\n";
-                            num4 = 0;
+                            sectionText = sectionText + "\r\n";
+                            bytesOnLine = 0;
                         }
-                        str = str + string.Format("0x{0:X2}, ", num13);
-                        num4++;
+                        sectionText = sectionText + string.Format("0x{0:X2}, ", value);
+                        bytesOnLine++;
                     }
-                    writer.Write(str);
+                    writer.Write(sectionText);
                     writer.Write("\r\n};\r\n");
                     writer.Flush();
                     writer.Close();
-                    errorText = string.Format(Language.Compile_Output, num2);
+                    errorText = string.Format(Language.Compile_Output, usage);
                     return true;
                 }
                 catch (Exception exception)
@@ -438,64 +438,64 @@ namespace _3D_Telsavan.Compile
             {
                 try
                 {
-                    List<byte> paddings = GetCartoonList(0);
-                    List<byte> booths = GetCartoonList(1);
-                    List<byte> gargage = GetCartoonList(2);
-                    List<byte> boss = GetCartoonList(3);
+                    List<byte> cartoon1List = GetCartoonList(0);
+                    List<byte> cartoon2List = GetCartoonList(1);
+                    List<byte> cartoon3List = GetCartoonList(2);
+                    List<byte> cartoon4List = GetCartoonList(3);
                     List<byte> configList = GetConfig();
                     List<byte> paletteList = GetPaletteList();
                     List<byte> graphList = GetGraphList();
                     List<byte> indexList = GetIndexList();
-                    List<byte> list6 = new List<byte>();
-                    int num = 0x44;
-                    IntToList(ref list6, 0x12348765);
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, configList.Count);
-                    num += configList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paletteList.Count);
-                    num += paletteList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, graphList.Count);
-                    num += graphList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, indexList.Count);
-                    num += indexList.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, paddings.Count);
-                    num += paddings.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, booths.Count);
-                    num += booths.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, gargage.Count);
-                    num += gargage.Count;
-                    IntToList(ref list6, num);
-                    IntToList(ref list6, boss.Count);
-                    num += boss.Count;
-                    double num2 = ((double) num) / 160000.0;
-                    if (num > 0x27100)
+                    List<byte> headerList = new List<byte>();
+                    int offset = 0x44;
+                    IntToList(ref headerList, 0x12348765);
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, configList.Count);
+                    offset += configList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, paletteList.Count);
+                    offset += paletteList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, graphList.Count);
+                    offset += graphList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, indexList.Count);
+                    offset += indexList.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon1List.Count);
+                    offset += cartoon1List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon2List.Count);
+                    offset += cartoon2List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon3List.Count);
+                    offset += cartoon3List.Count;
+                    IntToList(ref headerList, offset);
+                    IntToList(ref headerList, cartoon4List.Count);
+                    offset += cartoon4List.Count;
+                    double usage = ((double) offset) / Real_Max;
+                    if (offset > Real_Max)
                     {
-                        errorText = string.Format(Language.Compile_Size, num2);
+                        errorText = string.Format(Language.Compile_Size, usage);
                         return false;
                     }
-                    List<byte> list7 = new List<byte>();
-                    list7.AddRange(list6);
-                    list7.AddRange(configList);
-                    list7.AddRange(paletteList);
-                    list7.AddRange(graphList);
-                    list7.AddRange(indexList);
-                    list7.AddRange(paddings);
-                    list7.AddRange(booths);
-                    list7.AddRange(gargage);
-                    list7.AddRange(boss);
+                    List<byte> imageList = new List<byte>();
+                    imageList.AddRange(headerList);
+                    imageList.AddRange(configList);
+                    imageList.AddRange(paletteList);
+                    imageList.AddRange(graphList);
+                    imageList.AddRange(indexList);
+                    imageList.AddRange(cartoon1List);
+                    imageList.AddRange(cartoon2List);
+                    imageList.AddRange(cartoon3List);
+                    imageList.AddRange(cartoon4List);
                     string head = "";
                     string tail = "";
                     if (ParseHexHeadAndTail(out head, out tail))
                     {
-                        if (PaddingHex(list7, head, tail, ref errorText))
+                        if (PaddingHex(imageList, head, tail, ref errorText))
                         {
-                            errorText = string.Format(Language.Compile_Output, num2);
+                            errorText = string.Format(Language.Compile_Output, usage);
                             return true;
                         }
                     }
@@ -516,14 +516,14 @@ namespace _3D_Telsavan.Compile
         {
             if (CheckScript(ref script, out errorText))
             {
-                CompileScript script2 = new CompileScript();
+                CompileScript compiler = new CompileScript();
                 List<uint> code = null;
-                if (script2.Compile(script.m_des, out code, out errorText))
+                if (compiler.Compile(script.m_des, out code, out errorText))
                 {
                     list = new List<byte>();
-                    foreach (uint num in code)
+                    foreach (uint word in code)
                     {
-                        IntToList(ref list, (int) num);
+                        IntToList(ref list, (int) word);
                     }
                     return true;
                 }
@@ -535,32 +535,32 @@ namespace _3D_Telsavan.Compile
         private static List<byte> GetCartoonList(int group)
         {
             List<byte> list = new List<byte>();
-            SourceList<CartoonElement> list2 = Cartoon.Instance.m_cartoonGroups[group];
-            for (int j = 0; j < list2.Count; j++)
+            SourceList<CartoonElement> elements = Cartoon.Instance.m_cartoonGroups[group];
+            for (int j = 0; j < elements.Count; j++)
             {
-                List<byte> list5 = null;
-                string str;
-                CartoonElement element = list2[j];
+                List<byte> body = null;
+                string scriptError;
+                CartoonElement element = elements[j];
                 if (element.m_isUse)
                 {
                     if (element.m_type == CartoonType.Script)
                     {
-                        if (!CompileScript(element.Name, ref element.m_script, out list5, out str))
+                        if (!CompileScript(element.Name, ref element.m_script, out body, out scriptError))
                         {
-                            throw new Exception(((group + 1)).ToString() + ":" + element.Name + "|" + str);
+                            throw new Exception(((group + 1)).ToString() + ":" + element.Name + "|" + scriptError);
                         }
                     }
                     else if (element.m_type == CartoonType.Normal)
                     {
-                        GetCartoonFrame(ref element.m_frames, element.m_frames.m_frameCount, element.m_frames.m_loop, out list5);
+                        GetCartoonFrame(ref element.m_frames, element.m_frames.m_frameCount, element.m_frames.m_loop, out body);
                     }
                     else if (element.m_type == CartoonType.Audio)
                     {
-                        GetCartoonFrame(ref element.m_frames, element.m_audioTime, element.m_audioType, out list5);
+                        GetCartoonFrame(ref element.m_frames, element.m_audioTime, element.m_audioType, out body);
                     }
-                    IntToList(ref list, list5.Count + 8);
+                    IntToList(ref list, body.Count + 8);
                     BytesToList(ref list, new byte[] { (byte) element.m_type, 0, 0, 0 });
-                    BytesToList(ref list, list5.ToArray());
+                    BytesToList(ref list, body.ToArray());
                 }
             }
             return list;
@@ -581,8 +581,7 @@ namespace _3D_Telsavan.Compile
             foreach (DebugSolid solid in config.m_displayList)
             {
                 ShortToList(ref list, (short) solid.X, (short) solid.Y);
-                byte num = (byte) solid.CType;
-                ShortToList(ref list, (short) solid.Z, (byte) solid.Dir, num);
+                ShortToList(ref list, (short) solid.Z, (byte) solid.Dir, (byte) solid.CType);
             }
             return list;
         }
@@ -602,20 +601,20 @@ namespace _3D_Telsavan.Compile
         {
             if (ele.m_properties.Count != 0)
             {
-                int num = 8;
+                int size = 8;
                 if (ele.m_t == FrameElement.ElementType.SetGraph)
                 {
-                    num += 0x38 * ele.m_properties.Count;
+                    size += 0x38 * ele.m_properties.Count;
                 }
                 else if (ele.m_t == FrameElement.ElementType.DrawBall)
                 {
-                    num += 20 * ele.m_properties.Count;
+                    size += 20 * ele.m_properties.Count;
                 }
                 else if (ele.m_t == FrameElement.ElementType.TitleStyle)
                 {
-                    num += 0x38 * ele.m_properties.Count;
+                    size += 0x38 * ele.m_properties.Count;
                 }
-                IntToList(ref list, num);
+                IntToList(ref list, size);
                 IntToList(ref list, (int) ele.m_t);
                 for (int i = 0; i < ele.m_properties.Count; i++)
                 {
@@ -699,14 +698,14 @@ namespace _3D_Telsavan.Compile
             return list;
         }
 
-        private static SourcePathType GetPathString(string path)
+        private static SourcePathType GetPathType(string path)
         {
             if (path.IndexOf('$') >= 0)
             {
-                int num;
+                int length;
                 byte[] src = new byte[0x100];
-                SimulatorDll.GetSourcePath(path, 0, 0, src, out num);
-                if (num > 0)
+                SimulatorDll.GetSourcePath(path, 0, 0, src, out length);
+                if (length > 0)
                 {
                     return SourcePathType.Calc;
                 }
@@ -725,51 +724,51 @@ namespace _3D_Telsavan.Compile
 
         private static bool PaddingHex(List<byte> byts, string head, string tail, ref string errorText)
         {
-            uint buff_Start = Buff_Start;
-            string str = "";
-            string str2 = "";
-            byte num2 = 0;
+            uint address = Buff_Start;
+            string records = "";
+            string record = "";
+            byte checksum = 0;
             byte[] buffer = new byte[0x10];
             int index = 0;
-            foreach (byte num4 in byts)
+            foreach (byte value in byts)
             {
                 if (index == 0)
                 {
-                    ushort num5 = (ushort) buff_Start;
-                    str2 = "";
-                    if ((num5 == 0) && (buff_Start != Buff_Start))
+                    ushort lowAddress = (ushort) address;
+                    record = "";
+                    if ((lowAddress == 0) && (address != Buff_Start))
                     {
-                        str = str + WriteBlack(buff_Start);
+                        records = records + WriteExtendedAddress(address);
                     }
-                    str2 = str2 + string.Format("{0:X4}", num5);
-                    str2 = str2 + "00";
-                    num2 = (byte) (0x10 + ((byte) (num5 >> 8)));
-                    num2 = (byte) (num2 + ((byte) num5));
+                    record = record + string.Format("{0:X4}", lowAddress);
+                    record = record + "00";
+                    checksum = (byte) (0x10 + ((byte) (lowAddress >> 8)));
+                    checksum = (byte) (checksum + ((byte) lowAddress));
                 }
-                buffer[index++] = num4;
-                num2 = (byte) (num2 + num4);
-                str2 = str2 + string.Format("{0:X2}", num4);
+                buffer[index++] = value;
+                checksum = (byte) (checksum + value);
+                record = record + string.Format("{0:X2}", value);
                 if (index == 0x10)
                 {
-                    num2 = (byte) ((1 + ((byte) ~num2)) & 0xff);
-                    str2 = str2 + string.Format("{0:X2}\r\n", num2);
-                    str = str + ":10" + str2;
+                    checksum = (byte) ((1 + ((byte) ~checksum)) & 0xff);
+                    record = record + string.Format("{0:X2}\r\n", checksum);
+                    records = records + ":10" + record;
                     index = 0;
-                    num2 = 0;
-                    buff_Start += 0x10;
+                    checksum = 0;
+                    address += 0x10;
                 }
             }
             if (index != 0)
             {
-                num2 = (byte) (num2 - 0x10 + index);
-                num2 = (byte) (1 + ((byte) ~num2));
-                str2 = str2 + string.Format("{0:X2}\r\n", num2);
-                str = str + ":" + string.Format("{0:X2}", index) + str2;
+                checksum = (byte) (checksum - 0x10 + index);
+                checksum = (byte) (1 + ((byte) ~checksum));
+                record = record + string.Format("{0:X2}\r\n", checksum);
+                records = records + ":" + string.Format("{0:X2}", index) + record;
             }
-            uint num6 = 0x8032100;
-            if ((num6 % 0xffff0000) != (buff_Start % 0xffff0000))
+            uint endAddress = 0x8032100;
+            if ((endAddress % 0xffff0000) != (address % 0xffff0000))
             {
-                str = str + WriteBlack(num6);
+                records = records + WriteExtendedAddress(endAddress);
             }
             FileStream stream = null;
             try
@@ -778,7 +777,7 @@ namespace _3D_Telsavan.Compile
                 StreamWriter writer = new StreamWriter(stream, Encoding.ASCII);
                 stream.SetLength(0L);
                 writer.Write(head);
-                writer.Write(str);
+                writer.Write(records);
                 writer.Write(tail);
                 writer.Close();
                 stream.Close();
@@ -802,42 +801,42 @@ namespace _3D_Telsavan.Compile
             try
             {
                 string text = Resources.Update;
-                int num = 0;
-                uint num2 = 0x2710;
-                num2 += 2;
+                int section = 0;
+                uint linesToSkip = 0x2710;
+                linesToSkip += 2;
                 StringReader reader = new StringReader(text);
                 while (true)
                 {
-                    string str = reader.ReadLine();
-                    if (str == null)
+                    string line = reader.ReadLine();
+                    if (line == null)
                     {
                         break;
                     }
-                    if (num == 0)
+                    if (section == 0)
                     {
-                        if ((str.Length == 0x2b) && (str.IndexOf("0065873412") == 7))
+                        if ((line.Length == 0x2b) && (line.IndexOf("0065873412") == 7))
                         {
-                            num++;
+                            section++;
                         }
                         else
                         {
-                            head = head + str + "\r\n";
+                            head = head + line + "\r\n";
                         }
                     }
-                    else if (num == 1)
+                    else if (section == 1)
                     {
-                        if ((num2 = num2 - 1) == 0)
+                        if ((linesToSkip = linesToSkip - 1) == 0)
                         {
-                            num++;
+                            section++;
                         }
                     }
-                    else if (num == 2)
+                    else if (section == 2)
                     {
-                        tail = tail + str + "\r\n";
+                        tail = tail + line + "\r\n";
                     }
                 }
                 reader.Close();
-                if (num == 2)
+                if (section == 2)
                 {
                     return true;
                 }
@@ -885,26 +884,26 @@ namespace _3D_Telsavan.Compile
             }
         }
 
-        private static string WriteBlack(uint dat)
+        private static string WriteExtendedAddress(uint address)
         {
-            ushort num = (ushort) (dat >> 0x10);
-            string str = ":02000004";
-            byte num2 = (byte) ((6 + ((byte) (num >> 8))) + ((byte) num));
-            num2 = (byte) ((1 + ~num2) & 0xff);
-            return (str + string.Format("{0:X4}{1:X2}\r\n", num, num2));
+            ushort highAddress = (ushort) (address >> 0x10);
+            string record = ":02000004";
+            byte checksum = (byte) ((6 + ((byte) (highAddress >> 8))) + ((byte) highAddress));
+            checksum = (byte) ((1 + ~checksum) & 0xff);
+            return (record + string.Format("{0:X4}{1:X2}\r\n", highAddress, checksum));
         }
 
         private static void BytesToList(ref List<byte> list, byte[] buff)
         {
             int length = buff.Length;
-            int num2 = (length + 3) & ~3;
+            int paddedLength = (length + 3) & ~3;
             int index = 0;
             while (index < length)
             {
                 list.Add(buff[index]);
                 index++;
             }
-            while (index < num2)
+            while (index < paddedLength)
             {
                 list.Add(0);
                 index++;
