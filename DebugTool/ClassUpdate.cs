@@ -177,7 +177,7 @@ namespace DebugTool
                         {
                             String ascll = buff[3].ToString() + buff[4].ToString() + buff[5].ToString() + buff[6].ToString();
                             offset = UInt16.Parse(ascll, NumberStyles.HexNumber);
-                            UInt32 add = (UInt32)(((UInt32)padding << 16) | (UInt32)offset);
+                            UInt32 address = ((UInt32)padding << 16) | (UInt32)offset;
                             int DataCount = length - 11;
                             if (DataCount % 2 == 0)
                             {
@@ -196,10 +196,10 @@ namespace DebugTool
                                     SendDataBuff[1] = (byte)DataCount;
                                     SendDataBuff[2] = (byte)(LineCount >> 8);
                                     SendDataBuff[3] = (byte)LineCount;
-                                    SendDataBuff[4] = (byte)(add >> 24);
-                                    SendDataBuff[5] = (byte)(add >> 16);
-                                    SendDataBuff[6] = (byte)(add >> 8);
-                                    SendDataBuff[7] = (byte)(add);
+                                    SendDataBuff[4] = (byte)(address >> 24);
+                                    SendDataBuff[5] = (byte)(address >> 16);
+                                    SendDataBuff[6] = (byte)(address >> 8);
+                                    SendDataBuff[7] = (byte)(address);
 
                                     UpdateACK = false;
                                     m_event.Reset();
@@ -266,7 +266,7 @@ namespace DebugTool
             }
             else
             {
-                int progress = (int)(count * 100 / m_maxFileLenth);
+                int progress = count * 100 / m_maxFileLenth;
                 if (progress > m_progressBar.Maximum)
                 {
                     progress = m_progressBar.Maximum;
