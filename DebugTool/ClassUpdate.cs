@@ -157,13 +157,13 @@ namespace DebugTool
             UInt16 padding = 0;
             UInt16 offset = 0;
 
-            String temp;
+            String line;
             while (!m_sr.EndOfStream)
             {
-                temp = m_sr.ReadLine();
+                line = m_sr.ReadLine();
 
-                int length = temp.Length;
-                char[] buff = temp.ToCharArray();
+                int length = line.Length;
+                char[] buff = line.ToCharArray();
                 if (length >= 11 && buff[0] == ':')
                 {
                     if (buff[7] == '0' && buff[8] == '4')
@@ -287,13 +287,13 @@ namespace DebugTool
 
             m_sr = new StreamReader(name);
 
-            String temp;
+            String line;
             while (!m_sr.EndOfStream)
             {
-                temp = m_sr.ReadLine();
+                line = m_sr.ReadLine();
 
-                int length = temp.Length;
-                char[] buff = temp.ToCharArray();
+                int length = line.Length;
+                char[] buff = line.ToCharArray();
                 if (length >= 14 && buff[0] == ':')
                 {
                     if (buff[1] == '0' && buff[2] == '2')
