@@ -337,23 +337,23 @@ namespace DebugTool
             {
                 if (m_isOpen && len>0)
                 {
-                    byte[] temp = new byte[len+5];
-                    byte Add = 0;
-                    temp[0] = 0xa5;
-                    temp[1] = 5;
-                    temp[2] = (byte)len;
-                    temp[len + 3] = 0;
-                    temp[len + 4] = 0x55;
+                    byte[] frame = new byte[len+5];
+                    byte check = 0;
+                    frame[0] = 0xa5;
+                    frame[1] = 5;
+                    frame[2] = (byte)len;
+                    frame[len + 3] = 0;
+                    frame[len + 4] = 0x55;
                     for (int i = 0; i < len; i++ )
                     {
-                        temp[i + 3] = buff[i];
+                        frame[i + 3] = buff[i];
                     }
-                    for (int i = 0; i < temp.Length; i++)
+                    for (int i = 0; i < frame.Length; i++)
                     {
-                        Add ^= temp[i];
+                        check ^= frame[i];
                     }
-                    temp[len + 3] = Add;
-                    m_port.Write(temp, 0, temp.Length);
+                    frame[len + 3] = check;
+                    m_port.Write(frame, 0, frame.Length);
                 }
             }
             catch 
