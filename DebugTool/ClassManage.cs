@@ -86,9 +86,9 @@ namespace DebugTool
             return m_isEnd;
         }
 
-        public void Stop(bool flag)
+        public void Stop(bool closePort)
         {
-            if(flag)
+            if(closePort)
             {
                 m_comm.Stop();
             }
