@@ -41,8 +41,8 @@ namespace _3D_Telsavan
         {
             for (int i = 0; i < list.Count; i++)
             {
-                SolidData t = list[i];
-                UpdateList(ref t, i);
+                SolidData solid = list[i];
+                UpdateList(ref solid, i);
             }
         }
 
@@ -94,19 +94,19 @@ namespace _3D_Telsavan
             SimulatorDll.CleanCube();
             for (int i = 0; i < list.Count; i++)
             {
-                var t = list[i];
-                SimulatorDll.AddCube(t.X, t.Y, t.Z, t.Long, t.Height, t.Width);
+                var solid = list[i];
+                SimulatorDll.AddCube(solid.X, solid.Y, solid.Z, solid.Long, solid.Height, solid.Width);
             }
         }
 
         private static string GetSourceNewName(string sourceName, int index, int start)
         {
-            var buff1 = new byte[256];
-            var num = 0;
-            SimulatorDll.GetSourcePath(sourceName, index, start, buff1, out num);
-            if (num > 0)
+            var buff = new byte[256];
+            var len = 0;
+            SimulatorDll.GetSourcePath(sourceName, index, start, buff, out len);
+            if (len > 0)
             {
-                return System.Text.Encoding.GetEncoding("gb2312").GetString(buff1, 0, num);
+                return System.Text.Encoding.GetEncoding("gb2312").GetString(buff, 0, len);
             }
             else
             {
@@ -129,31 +129,31 @@ namespace _3D_Telsavan
                         {
                             var palette = Cartoon.Instance.m_palette.Find(GetSourceNewName(fp.palleteName, index, item.m_startIndex)) as PaletteData;
                             var graphBuff = GetGraphData(graph);
-                            byte[] matrixBuff;
+                            byte[] paletteBuff;
                             if (palette == null)
                             {
-                                matrixBuff = null;
+                                paletteBuff = null;
                             }
                             else
                             {
-                                matrixBuff = new byte[32];
-                                System.Array.Copy(palette.Buff, 0, matrixBuff, 16, 16);
+                                paletteBuff = new byte[32];
+                                System.Array.Copy(palette.Buff, 0, paletteBuff, 16, 16);
                             }
 
-                            int x, y, z, a;
+                            int x, y, z, angle;
                             if (index == fp.m_startIndex)
                             {
                                 x = fp.startX;
                                 y = fp.startY;
                                 z = fp.startZ;
-                                a = fp.startAngle;
+                                angle = fp.startAngle;
                             }
                             else if (index == fp.m_endIndex)
                             {
                                 x = fp.endX;
                                 y = fp.endY;
                                 z = fp.endZ;
-                                a = fp.endAngle;
+                                angle = fp.endAngle;
                             }
                             else
                             {
@@ -161,11 +161,11 @@ namespace _3D_Telsavan
                                 x = fp.startX + (fp.endX - fp.startX) * offset / range;
                                 y = fp.startY + (fp.endY - fp.startY) * offset / range;
                                 z = fp.startZ + (fp.endZ - fp.startZ) * offset / range;
-                                a = fp.startAngle + (fp.endAngle - fp.startAngle) * offset / range;
+                                angle = fp.startAngle + (fp.endAngle - fp.startAngle) * offset / range;
                             }
 
 
-                            SimulatorDll.SetGraphFun(graphBuff, matrixBuff, x, y, z, (uint)fp.axis, a, (uint)fp.graphType);
+                            SimulatorDll.SetGraphFun(graphBuff, paletteBuff, x, y, z, (uint)fp.axis, angle, (uint)fp.graphType);
                         }
                     }
                     else if (ele.m_t == FrameElement.ElementType.DrawBall)
@@ -191,12 +191,12 @@ namespace _3D_Telsavan
                     }
                     else if (ele.m_t == FrameElement.ElementType.TitleStyle)
                     {
-                        FrameTitle fb = (FrameTitle)item;
-                        var graph = Cartoon.Instance.m_graph.Find(GetSourceNewName(fb.graphName, index, item.m_startIndex)) as GraphData;
-                        var matrix = Cartoon.Instance.m_index.Find(GetSourceNewName(fb.indexName, index, item.m_startIndex)) as IndexData;
+                        FrameTitle ft = (FrameTitle)item;
+                        var graph = Cartoon.Instance.m_graph.Find(GetSourceNewName(ft.graphName, index, item.m_startIndex)) as GraphData;
+                        var matrix = Cartoon.Instance.m_index.Find(GetSourceNewName(ft.indexName, index, item.m_startIndex)) as IndexData;
                         if (graph != null && matrix != null)
                         {
-                            var palette = Cartoon.Instance.m_palette.Find(GetSourceNewName(fb.palleteName, index, item.m_startIndex)) as PaletteData;
+                            var palette = Cartoon.Instance.m_palette.Find(GetSourceNewName(ft.palleteName, index, item.m_startIndex)) as PaletteData;
                             var graphBuff = GetGraphData(graph);
                             var matrixBuff = GetIndexData(matrix);
                             byte[] paletteBuff;
@@ -210,9 +210,9 @@ namespace _3D_Telsavan
                                 System.Array.Copy(palette.Buff, 0, paletteBuff, 16, 16);
                             }
 
-                            int offset = index - fb.m_startIndex;
+                            int offset = index - ft.m_startIndex;
 
-                            SimulatorDll.DrawTitleFun(graphBuff, paletteBuff, matrixBuff, fb.high, (uint)fb.style, (uint)offset);
+                            SimulatorDll.DrawTitleFun(graphBuff, paletteBuff, matrixBuff, ft.high, (uint)ft.style, (uint)offset);
                         }
                     }
                  }
