@@ -32,9 +32,7 @@ namespace _3D_Telsavan
 
         public static void UpdateList(ref SolidData solid, int index = 0)
         {
-            var len = solid.Buff.Length;
-
-            SimulatorDll.GetCube(index, solid.Buff, len);
+            SimulatorDll.GetCube(index, solid.Buff, solid.Buff.Length);
         }
 
         public static void UpdateList(ref List<SolidData> list)
@@ -61,8 +59,7 @@ namespace _3D_Telsavan
                 return;
             }
 
-            SolidData ssd = (SolidData)m_lastSolid;
-            dat.CopyTo(ssd, palette);
+            dat.CopyTo((SolidData)m_lastSolid, palette);
             m_mainView.UpdateGraph();
         }
 
