@@ -76,13 +76,13 @@ namespace _3D_Telsavan
         /// </summary>
         public void ResetSize(int log, int height, int width)
         {
-            var tmpLen = ((m_long > log) ? (log) : (m_long));
-            var tmpHeight = ((m_height > height) ? (height) : (m_height));
-            var tmpWidth = ((m_width > width) ? (width) : (m_width));
+            var copyLong = ((m_long > log) ? (log) : (m_long));
+            var copyHeight = ((m_height > height) ? (height) : (m_height));
+            var copyWidth = ((m_width > width) ? (width) : (m_width));
 
-            var tmpBuff = m_buff;
-            var tmpw = m_long;
-            var tCore = (m_height * m_long);
+            var oldBuff = m_buff;
+            var oldLong = m_long;
+            var oldLayerSize = (m_height * m_long);
 
             m_long = log;
             m_width = width;
@@ -92,15 +92,15 @@ namespace _3D_Telsavan
             m_buff = null;
             m_buff = new byte[size];
 
-            if (tmpLen * tmpHeight * tmpWidth > 0 && tmpBuff != null)
+            if (copyLong * copyHeight * copyWidth > 0 && oldBuff != null)
             {
-                for (int x = 0; x < tmpLen; x++)
+                for (int x = 0; x < copyLong; x++)
                 {
-                    for (int y = 0; y < tmpHeight; y++)
+                    for (int y = 0; y < copyHeight; y++)
                     {
-                        for (int z = 0; z < tmpWidth; z++)
+                        for (int z = 0; z < copyWidth; z++)
                         {
-                            m_buff[x + y * m_long + z * (m_long * m_height)] = tmpBuff[x + y * tmpw + z * tCore];
+                            m_buff[x + y * m_long + z * (m_long * m_height)] = oldBuff[x + y * oldLong + z * oldLayerSize];
                         }
                     }
                 }
