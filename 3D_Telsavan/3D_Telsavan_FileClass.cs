@@ -65,18 +65,18 @@ namespace _3D_Telsavan
             m_name = DefaultName;
             ResetSize(8, 8, 8);
         }
-        public GraphData(string name, int log, int height, int width)
+        public GraphData(string name, int length, int height, int width)
         {
             m_name = name;
-            ResetSize(log, height, width);
+            ResetSize(length, height, width);
         }
 
         /// <summary>
         /// 传入x,y,z的坐标
         /// </summary>
-        public void ResetSize(int log, int height, int width)
+        public void ResetSize(int length, int height, int width)
         {
-            var copyLong = ((m_long > log) ? (log) : (m_long));
+            var copyLong = ((m_long > length) ? (length) : (m_long));
             var copyHeight = ((m_height > height) ? (height) : (m_height));
             var copyWidth = ((m_width > width) ? (width) : (m_width));
 
@@ -84,7 +84,7 @@ namespace _3D_Telsavan
             var oldLong = m_long;
             var oldLayerSize = (m_height * m_long);
 
-            m_long = log;
+            m_long = length;
             m_width = width;
             m_height = height;
 
@@ -180,8 +180,8 @@ namespace _3D_Telsavan
         {
             ResetLocation(0, 0, 0);
         }
-        public SolidData(int x, int y, int z, int log, int height, int width)
-            : base("", log, height, width)
+        public SolidData(int x, int y, int z, int length, int height, int width)
+            : base("", length, height, width)
         {
             ResetLocation(x, y, z);
         }
@@ -256,12 +256,12 @@ namespace _3D_Telsavan
         public DebugSolid()
         {
         }
-        public DebugSolid(int x, int y, int z, int log, int height, int width, CubeDir dir)
+        public DebugSolid(int x, int y, int z, int length, int height, int width, CubeDir dir)
         {
             X = x;
             Y = y;
             Z = z;
-            Long = log;
+            Long = length;
             Height = height;
             Width = width;
             Dir = dir;
@@ -277,9 +277,9 @@ namespace _3D_Telsavan
             Z = z;
         }
 
-        public void ResetSize(int log, int height, int width)
+        public void ResetSize(int length, int height, int width)
         {
-            Long = log;
+            Long = length;
             Height = height;
             Width = width;
         }

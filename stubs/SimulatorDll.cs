@@ -16,9 +16,9 @@ namespace _3D_Telsavan
 
         public static void CleanCube() { m_cubes.Clear(); }
 
-        public static void AddCube(int x, int y, int z, int log, int height, int width)
+        public static void AddCube(int x, int y, int z, int length, int height, int width)
         {
-            m_cubes.Add(new Cube { X = x, Y = y, Z = z, L = log, H = height, W = width, Buff = new byte[log * height * width] });
+            m_cubes.Add(new Cube { X = x, Y = y, Z = z, L = length, H = height, W = width, Buff = new byte[length * height * width] });
         }
 
         public static void GetCube(int index, byte[] buff, int len)
