@@ -42,9 +42,9 @@ namespace _3D_Telsavan
 
             if (index >= 0 && index < m_list.Count - 1)
             {
-                var tmp = m_list[index];
-                m_list.Remove(tmp);
-                m_list.Insert(index + 1, tmp);
+                var item = m_list[index];
+                m_list.Remove(item);
+                m_list.Insert(index + 1, item);
 
                 return index;
             }
@@ -63,9 +63,9 @@ namespace _3D_Telsavan
 
             if (index > 0)
             {
-                var tmp = m_list[index];
-                m_list.Remove(tmp);
-                m_list.Insert(index - 1, tmp);
+                var item = m_list[index];
+                m_list.Remove(item);
+                m_list.Insert(index - 1, item);
 
                 return index;
             }
@@ -88,10 +88,10 @@ namespace _3D_Telsavan
         /// </summary>
         public void Delete(string name)
         {
-            MyObject tmp = Find(name);
-            if(tmp != null)
+            MyObject item = Find(name);
+            if(item != null)
             {
-                m_list.Remove((T)tmp);
+                m_list.Remove((T)item);
             }
         }
 
@@ -103,10 +103,10 @@ namespace _3D_Telsavan
             T aObject = new T();
             for (int i = 1; i < 99999; i++)
             {
-                var str = aObject.Name + ((i == 0) ? ("") : ("_" + i));
-                if (Find(str) == null)
+                var name = aObject.Name + ((i == 0) ? ("") : ("_" + i));
+                if (Find(name) == null)
                 {
-                    aObject.Name = str;
+                    aObject.Name = name;
                     m_list.Add(aObject);
                     return aObject;
                 }
@@ -121,10 +121,10 @@ namespace _3D_Telsavan
         {
             if (newName.IndexOf('$') < 0 && newName.IndexOf('{') < 0 && newName.IndexOf('}') < 0)
             {
-                var tmp = Find(oldName);
-                if (tmp != null && Find(newName) == null)
+                var item = Find(oldName);
+                if (item != null && Find(newName) == null)
                 {
-                    tmp.Name = newName;
+                    item.Name = newName;
                     return true;
                 }
             }
@@ -138,10 +138,10 @@ namespace _3D_Telsavan
             {
                 for (int i = 1; i < 99999; i++)
                 {
-                    var str = obj.DefaultName + ((i == 0) ? ("") : ("_" + i));
-                    if (Find(str) == null)
+                    var name = obj.DefaultName + ((i == 0) ? ("") : ("_" + i));
+                    if (Find(name) == null)
                     {
-                        obj.Name = str;
+                        obj.Name = name;
                         m_list.Add((T)obj);
                         return true;
                     }
