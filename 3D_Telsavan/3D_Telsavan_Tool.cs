@@ -9,18 +9,18 @@ namespace _3D_Telsavan
         public string type;
         public string date;
 
-        private bool GetVersionNum(string ver, out uint v1, out uint v2)
+        private bool GetVersionNum(string ver, out uint major, out uint minor)
         {
-            v1 = 0;
-            v2 = 0;
+            major = 0;
+            minor = 0;
             var vers = ver.Split(new char[]{'.'},StringSplitOptions.RemoveEmptyEntries);
             if (vers.Length == 2)
             {
                 try
                 {
-                    v1 = uint.Parse(vers[0]);
-                    v2 = uint.Parse(vers[1]);
-                    if (v1 >= 1)
+                    major = uint.Parse(vers[0]);
+                    minor = uint.Parse(vers[1]);
+                    if (major >= 1)
                     {
                         return true;
                     }
@@ -34,8 +34,8 @@ namespace _3D_Telsavan
 
         public bool IsVersionValid()
         {
-            uint ver1, ver2;
-            return GetVersionNum(version, out ver1, out ver2);
+            uint major, minor;
+            return GetVersionNum(version, out major, out minor);
         }
 
         /// <summary>
@@ -43,15 +43,15 @@ namespace _3D_Telsavan
         /// </summary>
         public bool IsVersionLess(string ver)
         {
-            uint ver1, ver2;
-            uint ver3, ver4;
-            if (GetVersionNum(ver, out ver3, out ver4) && GetVersionNum(version, out ver1, out ver2))
+            uint major, minor;
+            uint otherMajor, otherMinor;
+            if (GetVersionNum(ver, out otherMajor, out otherMinor) && GetVersionNum(version, out major, out minor))
             {
-                if (ver1 < ver3)
+                if (major < otherMajor)
                 {
                     return true;
                 }
-                else if (ver1 == ver3 && ver2 < ver4)
+                else if (major == otherMajor && minor < otherMinor)
                 {
                     return true;
                 }
@@ -64,16 +64,16 @@ namespace _3D_Telsavan
         /// </summary>
         public bool IsVersionGreater(string ver)
         {
-            uint ver1, ver2;
-            uint ver3, ver4;
+            uint major, minor;
+            uint otherMajor, otherMinor;
 
-            if (GetVersionNum(ver, out ver3, out ver4) && GetVersionNum(version, out ver1, out ver2))
+            if (GetVersionNum(ver, out otherMajor, out otherMinor) && GetVersionNum(version, out major, out minor))
             {
-                if (ver1 > ver3)
+                if (major > otherMajor)
                 {
                     return true;
                 }
-                else if (ver1 == ver3 && ver2 > ver4)
+                else if (major == otherMajor && minor > otherMinor)
                 {
                     return true;
                 }
