@@ -230,16 +230,16 @@ namespace _3D_Telsavan.Manager
 
                     // 粘贴
                     case MenuType.Paste:
-                        Object o = Clipboard.GetData("3D_CartoonManager");
-                        if (o != null)
+                        Object data = Clipboard.GetData("3D_CartoonManager");
+                        if (data != null)
                         {
                             // 直接取出
-                            CartoonElementSave2 cs = (CartoonElementSave2)o;
-                            SourceList<CartoonElement> ls = new SourceList<CartoonElement>();
-                            cs.TransCartoon(ref ls);
-                            if (m_list.AddObject(ls[0]))
+                            CartoonElementSave2 saved = (CartoonElementSave2)data;
+                            SourceList<CartoonElement> pasted = new SourceList<CartoonElement>();
+                            saved.TransCartoon(ref pasted);
+                            if (m_list.AddObject(pasted[0]))
                             {
-                                m_tree.Nodes.Add(ls[0].Name).Checked = ls[0].m_isUse;
+                                m_tree.Nodes.Add(pasted[0].Name).Checked = pasted[0].m_isUse;
                                 Config.FileChange();
                             }
                         }
@@ -249,11 +249,11 @@ namespace _3D_Telsavan.Manager
                     case MenuType.MoveUp:
                         if (null != node)
                         {
-                            int r = m_list.MoveUp(node.Text);
-                            if (r >= 0)
+                            int index = m_list.MoveUp(node.Text);
+                            if (index >= 0)
                             {
-                                m_tree.Nodes.RemoveAt(r);
-                                m_tree.Nodes.Insert(r - 1, node);
+                                m_tree.Nodes.RemoveAt(index);
+                                m_tree.Nodes.Insert(index - 1, node);
                                 m_tree.SelectedNode = node;
                                 Config.FileChange();
                             }
@@ -264,11 +264,11 @@ namespace _3D_Telsavan.Manager
                     case MenuType.MoveDown:
                         if (null != node)
                         {
-                            int r = m_list.MoveDown(node.Text);
-                            if (r >= 0)
+                            int index = m_list.MoveDown(node.Text);
+                            if (index >= 0)
                             {
-                                m_tree.Nodes.RemoveAt(r);
-                                m_tree.Nodes.Insert(r + 1, node);
+                                m_tree.Nodes.RemoveAt(index);
+                                m_tree.Nodes.Insert(index + 1, node);
                                 m_tree.SelectedNode = node;
                                 Config.FileChange();
                             }
