@@ -182,10 +182,10 @@ namespace _3D_Telsavan.Manager
 
                     // 粘贴
                     case MenuType.Paste:
-                        Object o = Clipboard.GetData("3D_SourceManager");
-                        if (o != null)
+                        Object data = Clipboard.GetData("3D_SourceManager");
+                        if (data != null)
                         {
-                            GraphData g = o as GraphData;
+                            GraphData g = data as GraphData;
                             if (g != null)
                             {
                                 if (GetSourceList(SourceType.Graph).AddObject(g))
@@ -196,7 +196,7 @@ namespace _3D_Telsavan.Manager
                             }
                             else
                             {
-                                PaletteData p = o as PaletteData;
+                                PaletteData p = data as PaletteData;
                                 if (p != null)
                                 {
                                     if (GetSourceList(SourceType.Palette).AddObject(p))
@@ -208,7 +208,7 @@ namespace _3D_Telsavan.Manager
                                 }
                                 else
                                 {
-                                    IndexData i = o as IndexData;
+                                    IndexData i = data as IndexData;
                                     if (i != null)
                                     {
                                         if (GetSourceList(SourceType.Index).AddObject(i))
