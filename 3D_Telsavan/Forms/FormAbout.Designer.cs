@@ -30,7 +30,7 @@ namespace _3D_Telsavan.Forms
             this.linkLabelWeb.TabIndex = 9;
             this.linkLabelWeb.TabStop = true;
             this.linkLabelWeb.Text = "http://www.studio.example";
-            this.linkLabelWeb.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.linkLabelWeb.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabelWeb_LinkClicked);
             // 
             // labelTitle
             // 

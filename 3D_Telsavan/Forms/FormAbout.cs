@@ -153,7 +153,7 @@ namespace _3D_Telsavan.Forms
                 UpdateText(null);
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void linkLabelWeb_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             string target = ((LinkLabel)sender).Text;
 
