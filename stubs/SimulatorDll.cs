@@ -104,10 +104,10 @@ namespace _3D_Telsavan
             }
         }
 
-        // 把路径中每个 {表达式} 换成它的值（$ 为 index - start），结果以 GB2312 字节放入 buff；出错时 num 为 0
-        public static void GetSourcePath(string path, int index, int start, byte[] buff, out int num)
+        // 把路径中每个 {表达式} 换成它的值（$ 为 index - start），结果以 GB2312 字节放入 buff；出错时 len 为 0
+        public static void GetSourcePath(string path, int index, int start, byte[] buff, out int len)
         {
-            num = 0;
+            len = 0;
             var name = new System.Text.StringBuilder();
             try
             {
@@ -132,12 +132,12 @@ namespace _3D_Telsavan
                 }
                 var bytes = System.Text.Encoding.GetEncoding("gb2312").GetBytes(name.ToString());
                 bytes.CopyTo(buff, 0);
-                num = bytes.Length;
+                len = bytes.Length;
             }
             catch (Exception)
             {
                 // 表达式有误
-                num = 0;
+                len = 0;
             }
         }
 
@@ -159,10 +159,10 @@ namespace _3D_Telsavan
                         throw new FormatException();
                     return v;
                 }
-                int b = p;
+                int start = p;
                 while (p < s.Length && s[p] >= '0' && s[p] <= '9')
                     p++;
-                return int.Parse(s.Substring(b, p - b));
+                return int.Parse(s.Substring(start, p - start));
             }
             int r = Calc(s, ref p, d, level + 1);
             while (p < s.Length && (level == 0 ? "+-" : "*/%").IndexOf(s[p]) >= 0)
