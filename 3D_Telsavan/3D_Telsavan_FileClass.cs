@@ -65,26 +65,26 @@ namespace _3D_Telsavan
             m_name = DefaultName;
             ResetSize(8, 8, 8);
         }
-        public GraphData(string name, int log, int height, int width)
+        public GraphData(string name, int length, int height, int width)
         {
             m_name = name;
-            ResetSize(log, height, width);
+            ResetSize(length, height, width);
         }
 
         /// <summary>
         /// 传入x,y,z的坐标
         /// </summary>
-        public void ResetSize(int log, int height, int width)
+        public void ResetSize(int length, int height, int width)
         {
-            var tmpLen = ((m_long > log) ? (log) : (m_long));
-            var tmpHeight = ((m_height > height) ? (height) : (m_height));
-            var tmpWidth = ((m_width > width) ? (width) : (m_width));
+            var copyLong = ((m_long > length) ? (length) : (m_long));
+            var copyHeight = ((m_height > height) ? (height) : (m_height));
+            var copyWidth = ((m_width > width) ? (width) : (m_width));
 
-            var tmpBuff = m_buff;
-            var tmpw = m_long;
-            var tCore = (m_height * m_long);
+            var oldBuff = m_buff;
+            var oldLong = m_long;
+            var oldLayerSize = (m_height * m_long);
 
-            m_long = log;
+            m_long = length;
             m_width = width;
             m_height = height;
 
@@ -92,15 +92,15 @@ namespace _3D_Telsavan
             m_buff = null;
             m_buff = new byte[size];
 
-            if (tmpLen * tmpHeight * tmpWidth > 0 && tmpBuff != null)
+            if (copyLong * copyHeight * copyWidth > 0 && oldBuff != null)
             {
-                for (int x = 0; x < tmpLen; x++)
+                for (int x = 0; x < copyLong; x++)
                 {
-                    for (int y = 0; y < tmpHeight; y++)
+                    for (int y = 0; y < copyHeight; y++)
                     {
-                        for (int z = 0; z < tmpWidth; z++)
+                        for (int z = 0; z < copyWidth; z++)
                         {
-                            m_buff[x + y * m_long + z * (m_long * m_height)] = tmpBuff[x + y * tmpw + z * tCore];
+                            m_buff[x + y * m_long + z * (m_long * m_height)] = oldBuff[x + y * oldLong + z * oldLayerSize];
                         }
                     }
                 }
@@ -180,8 +180,8 @@ namespace _3D_Telsavan
         {
             ResetLocation(0, 0, 0);
         }
-        public SolidData(int x, int y, int z, int log, int height, int width)
-            : base("", log, height, width)
+        public SolidData(int x, int y, int z, int length, int height, int width)
+            : base("", length, height, width)
         {
             ResetLocation(x, y, z);
         }
@@ -256,12 +256,12 @@ namespace _3D_Telsavan
         public DebugSolid()
         {
         }
-        public DebugSolid(int x, int y, int z, int log, int height, int width, CubeDir dir)
+        public DebugSolid(int x, int y, int z, int length, int height, int width, CubeDir dir)
         {
             X = x;
             Y = y;
             Z = z;
-            Long = log;
+            Long = length;
             Height = height;
             Width = width;
             Dir = dir;
@@ -277,9 +277,9 @@ namespace _3D_Telsavan
             Z = z;
         }
 
-        public void ResetSize(int log, int height, int width)
+        public void ResetSize(int length, int height, int width)
         {
-            Long = log;
+            Long = length;
             Height = height;
             Width = width;
         }
