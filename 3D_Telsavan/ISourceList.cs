@@ -1,12 +1,5 @@
 namespace _3D_Telsavan
 {
-    public enum CartoonType
-    {
-        Normal,
-        Script,
-        Audio
-    }
-
     internal interface ISourceList
     {
         MyObject Find(string name);

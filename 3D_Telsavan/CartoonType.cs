@@ -1,0 +1,9 @@
+namespace _3D_Telsavan
+{
+    public enum CartoonType
+    {
+        Normal,
+        Script,
+        Audio
+    }
+}
