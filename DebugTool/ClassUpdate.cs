@@ -168,15 +168,15 @@ namespace DebugTool
                 {
                     if (buff[7] == '0' && buff[8] == '4')
                     {
-                        String ascll = buff[9].ToString() + buff[10].ToString() + buff[11].ToString() + buff[12].ToString();
-                        padding = UInt16.Parse(ascll, NumberStyles.HexNumber);
+                        String hexText = buff[9].ToString() + buff[10].ToString() + buff[11].ToString() + buff[12].ToString();
+                        padding = UInt16.Parse(hexText, NumberStyles.HexNumber);
                     }
                     else
                     {
                         if (buff[7] == '0' && buff[8] == '0')
                         {
-                            String ascll = buff[3].ToString() + buff[4].ToString() + buff[5].ToString() + buff[6].ToString();
-                            offset = UInt16.Parse(ascll, NumberStyles.HexNumber);
+                            String hexText = buff[3].ToString() + buff[4].ToString() + buff[5].ToString() + buff[6].ToString();
+                            offset = UInt16.Parse(hexText, NumberStyles.HexNumber);
                             UInt32 address = ((UInt32)padding << 16) | (UInt32)offset;
                             int DataCount = length - 11;
                             if (DataCount % 2 == 0)
@@ -188,8 +188,8 @@ namespace DebugTool
                                     byte[] SendDataBuff = new byte[DataCount + 8];
                                     for (int i = 0; i < DataCount; i++)
                                     {
-                                        ascll = buff[9 + i * 2].ToString() + buff[10 + i * 2].ToString();
-                                        SendDataBuff[i + 8] = byte.Parse(ascll, NumberStyles.HexNumber);
+                                        hexText = buff[9 + i * 2].ToString() + buff[10 + i * 2].ToString();
+                                        SendDataBuff[i + 8] = byte.Parse(hexText, NumberStyles.HexNumber);
                                     }
                                     LineCount++;
                                     SendDataBuff[0] = 0x20;
@@ -298,13 +298,13 @@ namespace DebugTool
                 {
                     if (buff[1] == '0' && buff[2] == '2')
                     {
-                        String ascll = buff[9].ToString() + buff[10].ToString() + buff[11].ToString() + buff[12].ToString();
-                        padding = UInt16.Parse(ascll, NumberStyles.HexNumber);
+                        String hexText = buff[9].ToString() + buff[10].ToString() + buff[11].ToString() + buff[12].ToString();
+                        padding = UInt16.Parse(hexText, NumberStyles.HexNumber);
                     }
                     else if (buff[7] == '0' && buff[8] == '0')
                     {
-                        String ascll = buff[3].ToString() + buff[4].ToString() + buff[5].ToString() + buff[6].ToString();
-                        offset = UInt16.Parse(ascll, NumberStyles.HexNumber);
+                        String hexText = buff[3].ToString() + buff[4].ToString() + buff[5].ToString() + buff[6].ToString();
+                        offset = UInt16.Parse(hexText, NumberStyles.HexNumber);
                         countLenth++;
                     }
                 }
