@@ -210,74 +210,74 @@ namespace _3D_Telsavan.Script
         {
             errorString = "";
             #region 全局变量
-            int newLine = 0;            //字符串所在头的下标
-            int stringIndex = 1;        //当前所在的行
-            int stringLine = 1;         //字符串所在的行
+            int elementStart = 0;       //字符串所在头的下标
+            int curLine = 1;            //当前所在的行
+            int elementLine = 1;        //字符串所在的行
 
             bool isInNote = false;              ////
             bool isInLongNote = false;          ///**/
-            bool isInStringSpecial = false;     //"白痴"
-            bool isInString = false;            //用于区分整数，名称和关键字
+            bool isInStringValue = false;       //"白痴"
+            bool isInWord = false;              //用于区分整数，名称和关键字
             m_lastType = StringType.error;      //上一个类型
 
             char[] chSrc = (box.Text + '\n').ToCharArray();     //脚本字符串
             m_list.Clear();                                     //用于保存结果的备用存储器
-            string strTemp = "";                                //用于临时存储的一个字符串
+            string elementText = "";                            //用于临时存储的一个字符串
 
-            int Number = 0;             //用于检查下一个是否是特殊符号的下标
+            int nextIndex = 0;          //用于检查下一个是否是特殊符号的下标
             int Length;                 //字符串长度
             #endregion
             #region 对每个char做具体分析，检测到一段文字结束，就添加到结果集中
             for (Length = 0; Length < chSrc.Length; Length++)
             {
-                char temp = chSrc[Length];  //需要处理的单个char
+                char curChar = chSrc[Length];  //需要处理的单个char
                 if (isInNote)             //在单行注释中？
                 {
-                    if (temp != '\n')     //单行注释是以回车结尾
+                    if (curChar != '\n')     //单行注释是以回车结尾
                     {
-                        strTemp = strTemp + temp;     //单行注释添加到结果
+                        elementText = elementText + curChar;     //单行注释添加到结果
                     }
                     else
                     {
                         //添加注释到结果
-                        ListAdd(new ElementString(StringType.note, strTemp, newLine, stringLine));
+                        ListAdd(new ElementString(StringType.note, elementText, elementStart, elementLine));
                         //不在单行注释中
                         isInNote = false;
                     }
                 }
                 else if (isInLongNote)     //在长注释中？
                 {
-                    strTemp = strTemp + temp;         //注释一定要添加到结果
-                    if (temp == '*')                //判断是否为注释结尾
+                    elementText = elementText + curChar;         //注释一定要添加到结果
+                    if (curChar == '*')                //判断是否为注释结尾
                     {
-                        Number = Length + 1;          //下一个特征
-                        if (Number < chSrc.Length &&     //判断这个特征合法
-                            chSrc[Number] == '/')
+                        nextIndex = Length + 1;          //下一个特征
+                        if (nextIndex < chSrc.Length &&     //判断这个特征合法
+                            chSrc[nextIndex] == '/')
                         {
                             Length = Length + 1;      //找到这个特征，所以提前
                             //添加注释到结果
-                            ListAdd(new ElementString(StringType.note, strTemp + '/', newLine, stringLine));
+                            ListAdd(new ElementString(StringType.note, elementText + '/', elementStart, elementLine));
                             //不在长注释中
                             isInLongNote = false;
                         }
                     }
                 }
-                else if (isInStringSpecial)   //在字符串中？
+                else if (isInStringValue)   //在字符串中？
                 {
-                    strTemp = strTemp + temp;//注释一定要添加到结果
-                    if (temp == '"')        //判断是否是字符串结尾
+                    elementText = elementText + curChar;//注释一定要添加到结果
+                    if (curChar == '"')        //判断是否是字符串结尾
                     {
                         //添加字符串到结果
-                        ListAdd(new ElementString(StringType.stringValue, strTemp, newLine, stringLine));
+                        ListAdd(new ElementString(StringType.stringValue, elementText, elementStart, elementLine));
                         //不在字符串中
-                        isInStringSpecial = false;
+                        isInStringValue = false;
                     }
                 }
                 else    //不在注释中,不在字符串中
                 {
-                    if (isInString)    //在名称或关键字中
+                    if (isInWord)    //在名称或关键字中
                     {
-                        switch (temp)  //判断是否是名称或关键字的结尾
+                        switch (curChar)  //判断是否是名称或关键字的结尾
                         {
                             case '\t':  //tab
                             case '\n':  //回车
@@ -304,248 +304,248 @@ namespace _3D_Telsavan.Script
                             case '^':   //异或
                                 {
                                     //检查是否为关键字，并添加到结果集
-                                    StringType calcType = FindTypeByName(strTemp);
+                                    StringType calcType = FindTypeByName(elementText);
                                     if (calcType != StringType.error)
                                     {
-                                        ListAdd(new ElementString(calcType, strTemp, newLine, stringIndex));
+                                        ListAdd(new ElementString(calcType, elementText, elementStart, curLine));
                                     }
-                                    else if (IsNumber(strTemp))
+                                    else if (IsNumber(elementText))
                                     {
                                         //是整数
-                                        ListAdd(new ElementString(StringType.intValue, strTemp, newLine, stringIndex));
+                                        ListAdd(new ElementString(StringType.intValue, elementText, elementStart, curLine));
                                     }
                                     else
                                     {
                                         //是名称
-                                        ListAdd(new ElementString(StringType.otherObject, strTemp, newLine, stringIndex));
+                                        ListAdd(new ElementString(StringType.otherObject, elementText, elementStart, curLine));
                                     }
                                     //不在名称或关键字中，继续处理当前字符
-                                    isInString = false;
+                                    isInWord = false;
                                 }
                                 break;
                             default:
                                 {
                                     //名称或关键字的一部分
-                                    strTemp = strTemp + temp;
+                                    elementText = elementText + curChar;
                                 }
                                 break;
                         }
                     }
                     //是否不在名称或关键字中
-                    if (!isInString)
+                    if (!isInWord)
                     {
-                        switch (temp)
+                        switch (curChar)
                         {
                             //判断单行或多行注释
                             case '/':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '/')
+                                    if (chSrc[nextIndex] == '/')
                                     {
                                         isInNote = true;
-                                        strTemp = "//";
-                                        newLine = Length++;   //处理的注释下标
-                                        stringLine = stringIndex;
+                                        elementText = "//";
+                                        elementStart = Length++;   //处理的注释下标
+                                        elementLine = curLine;
                                     }
-                                    else if (chSrc[Number] == '*')
+                                    else if (chSrc[nextIndex] == '*')
                                     {
                                         isInLongNote = true;
-                                        strTemp = "/*";
-                                        newLine = Length++;   //处理的注释下标
-                                        stringLine = stringIndex;
+                                        elementText = "/*";
+                                        elementStart = Length++;   //处理的注释下标
+                                        elementLine = curLine;
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.div, "/", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.div, "/", Length, curLine));
                                     }
                                 }
                                 break;
                             //判断字符串
                             case '"':
-                                isInStringSpecial = true;
-                                newLine = Length;
-                                stringLine = stringIndex;
-                                strTemp = "\"";  //"
+                                isInStringValue = true;
+                                elementStart = Length;
+                                elementLine = curLine;
+                                elementText = "\"";  //"
                                 break;
                             //判断特殊符号
                             case '!':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '=')
+                                    if (chSrc[nextIndex] == '=')
                                     {
-                                        ListAdd(new ElementString(StringType.notEqual, "!=", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.notEqual, "!=", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.notLogic, "!", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.notLogic, "!", Length, curLine));
                                     }
                                 }
                                 break;
                             case '=':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '=')
+                                    if (chSrc[nextIndex] == '=')
                                     {
-                                        ListAdd(new ElementString(StringType.equal, "==", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.equal, "==", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.assign, "=", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.assign, "=", Length, curLine));
                                     }
                                 }
                                 break;
                             case '&':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '&')
+                                    if (chSrc[nextIndex] == '&')
                                     {
-                                        ListAdd(new ElementString(StringType.addLogic, "&&", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.addLogic, "&&", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.addCalc, "&", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.addCalc, "&", Length, curLine));
                                     }
                                 }
                                 break;
                             case '|':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '|')
+                                    if (chSrc[nextIndex] == '|')
                                     {
-                                        ListAdd(new ElementString(StringType.orLogic, "||", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.orLogic, "||", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.orCalc, "|", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.orCalc, "|", Length, curLine));
                                     }
                                 }
                                 break;
                             case '>':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '>')
+                                    if (chSrc[nextIndex] == '>')
                                     {
-                                        ListAdd(new ElementString(StringType.shiftR, ">>", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.shiftR, ">>", Length++, curLine));
                                     }
-                                    else if (chSrc[Number] == '=')
+                                    else if (chSrc[nextIndex] == '=')
                                     {
-                                        ListAdd(new ElementString(StringType.bigE, ">=", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.bigE, ">=", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.big, ">", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.big, ">", Length, curLine));
                                     }
                                 }
                                 break;
                             case '<':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '<')
+                                    if (chSrc[nextIndex] == '<')
                                     {
-                                        ListAdd(new ElementString(StringType.shiftL, "<<", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.shiftL, "<<", Length++, curLine));
                                     }
-                                    else if (chSrc[Number] == '=')
+                                    else if (chSrc[nextIndex] == '=')
                                     {
-                                        ListAdd(new ElementString(StringType.smallE, "<=", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.smallE, "<=", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.small, "<", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.small, "<", Length, curLine));
                                     }
                                 }
                                 break;
                             case '+':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '+')
+                                    if (chSrc[nextIndex] == '+')
                                     {
-                                        ListAdd(new ElementString(StringType.adds, "++", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.adds, "++", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.add, "+", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.add, "+", Length, curLine));
                                     }
                                 }
                                 break;
                             case '-':
-                                Number = Length + 1;          //下一个特征
-                                if (Number < chSrc.Length)
+                                nextIndex = Length + 1;          //下一个特征
+                                if (nextIndex < chSrc.Length)
                                 {
-                                    if (chSrc[Number] == '-')
+                                    if (chSrc[nextIndex] == '-')
                                     {
-                                        ListAdd(new ElementString(StringType.subs, "--", Length++, stringIndex));
+                                        ListAdd(new ElementString(StringType.subs, "--", Length++, curLine));
                                     }
                                     else
                                     {
-                                        ListAdd(new ElementString(StringType.sub, "-", Length, stringIndex));
+                                        ListAdd(new ElementString(StringType.sub, "-", Length, curLine));
                                     }
                                 }
                                 break;
                             case '*':
-                                ListAdd(new ElementString(StringType.mul, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.mul, curChar.ToString(), Length, curLine));
                                 break;
                             case '%':
-                                ListAdd(new ElementString(StringType.mod, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.mod, curChar.ToString(), Length, curLine));
                                 break;
                             case '~':
-                                ListAdd(new ElementString(StringType.notCalc, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.notCalc, curChar.ToString(), Length, curLine));
                                 break;
                             case '^':
-                                ListAdd(new ElementString(StringType.xor, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.xor, curChar.ToString(), Length, curLine));
                                 break;
                             //添加括号
                             case '(':
-                                ListAdd(new ElementString(StringType.brackL, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.brackL, curChar.ToString(), Length, curLine));
                                 break;
                             case ')':
-                                ListAdd(new ElementString(StringType.brackR, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.brackR, curChar.ToString(), Length, curLine));
                                 break;
                             case '{':
-                                ListAdd(new ElementString(StringType.bBrackL, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.bBrackL, curChar.ToString(), Length, curLine));
                                 break;
                             case '}':
-                                ListAdd(new ElementString(StringType.bBrackR, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.bBrackR, curChar.ToString(), Length, curLine));
                                 break;
                             case '#':
-                                ListAdd(new ElementString(StringType.before, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.before, curChar.ToString(), Length, curLine));
                                 break;
                             case ',':
-                                ListAdd(new ElementString(StringType.splitDot, temp.ToString(), Length, stringIndex));
+                                ListAdd(new ElementString(StringType.splitDot, curChar.ToString(), Length, curLine));
                                 break;
                             case ';':
                                 if (m_lastType == StringType.split)
                                     break;
-                                ListAdd(new ElementString(StringType.split, ";", Length, stringIndex));
+                                ListAdd(new ElementString(StringType.split, ";", Length, curLine));
                                 break;
                             default:
                                 //是否是数字，字母，_，汉字
-                                if (temp > 0xFF ||
-                                    temp <= '9' && temp >= '0' ||
-                                    temp <= 'z' && temp >= 'a' ||
-                                    temp <= 'Z' && temp >= 'A' ||
-                                    temp == '_')
+                                if (curChar > 0xFF ||
+                                    curChar <= '9' && curChar >= '0' ||
+                                    curChar <= 'z' && curChar >= 'a' ||
+                                    curChar <= 'Z' && curChar >= 'A' ||
+                                    curChar == '_')
                                 {
-                                    isInString = true;
-                                    newLine = Length;
-                                    stringLine = stringIndex;
-                                    strTemp = temp.ToString() + "";
+                                    isInWord = true;
+                                    elementStart = Length;
+                                    elementLine = curLine;
+                                    elementText = curChar.ToString() + "";
                                 }
-                                else if (!char.IsWhiteSpace(temp))
+                                else if (!char.IsWhiteSpace(curChar))
                                 {
                                     //未知标志
                                     ChangeColor(box);
                                     box.Select(Length, 1);
                                     box.SelectionBackColor = System.Drawing.Color.Red;
                                     box.SelectionColor = System.Drawing.Color.White;
-                                    errorString = string.Format(ErrorCode.Error_1, ErrorCode.Error_3, stringIndex, temp);
+                                    errorString = string.Format(ErrorCode.Error_1, ErrorCode.Error_3, curLine, curChar);
                                     return false;
                                 }
                                 break;
@@ -553,9 +553,9 @@ namespace _3D_Telsavan.Script
                     }
                 }
                 //行号递增
-                if (temp == '\n')
+                if (curChar == '\n')
                 {
-                    stringIndex++;
+                    curLine++;
                 }
             }
             #endregion
@@ -564,17 +564,17 @@ namespace _3D_Telsavan.Script
             if (isInLongNote)
             {
                 //注释一定要添加到结果
-                ListAdd(new ElementString(StringType.note, strTemp, newLine, stringLine));
+                ListAdd(new ElementString(StringType.note, elementText, elementStart, elementLine));
             }
-            else if (isInStringSpecial)
+            else if (isInStringValue)
             {
                 //字符串一定要添加到结果
-                ListAdd(new ElementString(StringType.stringValue, strTemp, newLine, stringLine));
+                ListAdd(new ElementString(StringType.stringValue, elementText, elementStart, elementLine));
             }
             //替换颜色 
             ChangeColor(box);
             //查看是否没有结束
-            if (isInStringSpecial | isInLongNote)
+            if (isInStringValue | isInLongNote)
             {
                 Length = m_list.Count - 1;   //获取最后一个下标
                 box.Select(m_list[Length].m_index, m_list[Length].m_str.Length);  //获取此字符串
@@ -585,18 +585,18 @@ namespace _3D_Telsavan.Script
             }
             //删除所有注释
             Length = m_list.Count;      //获取总数
-            Number = 0;                 //下标
+            nextIndex = 0;                 //下标
             //检查
-            while (Number < Length)
+            while (nextIndex < Length)
             {
-                if (m_list[Number].m_type == StringType.note)
+                if (m_list[nextIndex].m_type == StringType.note)
                 {
-                    m_list.RemoveAt(Number);  //删除
+                    m_list.RemoveAt(nextIndex);  //删除
                     Length = Length - 1;        //减少总数                   
                 }
                 else
                 {
-                    Number = Number + 1;       //上移下标
+                    nextIndex = nextIndex + 1;       //上移下标
                 }
             }
             #endregion
