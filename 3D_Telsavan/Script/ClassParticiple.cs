@@ -206,7 +206,7 @@ namespace _3D_Telsavan.Script
         /// <param name="box">需要分词的脚本</param>
         /// <param name="errorString">如果有分词错误，则返回描述</param>
         /// <returns>是否成功</returns>
-        public bool SlitString(System.Windows.Forms.RichTextBox box, out string errorString)
+        public bool SplitString(System.Windows.Forms.RichTextBox box, out string errorString)
         {
             errorString = "";
             #region 全局变量
@@ -604,7 +604,7 @@ namespace _3D_Telsavan.Script
         }
         #region 辅助函数
         //整数检查
-        static bool StringToInit(string str, out int value)
+        static bool StringToInt(string str, out int value)
         {
             value = 0;
             char[] chSrc = str.ToCharArray();
@@ -644,7 +644,7 @@ namespace _3D_Telsavan.Script
         static bool IsNumber(string str)
         {
             int i;
-            return StringToInit(str, out i);
+            return StringToInt(str, out i);
         }
         #endregion
         #region 临时类，保存分词的临时存放

@@ -140,7 +140,7 @@ namespace _3D_Telsavan.Script
         }
 
         //将字符串转换为有效的int变量
-        public static bool StringToInit(string str, out int value)
+        public static bool StringToInt(string str, out int value)
         {
             value = 0;
             char[] check = str.ToCharArray();
@@ -272,7 +272,7 @@ namespace _3D_Telsavan.Script
         private int GetIntValue(string str)
         {
             int value;
-            StringToInit(str, out value);
+            StringToInt(str, out value);
             return value;
         }
 
@@ -2091,7 +2091,7 @@ namespace _3D_Telsavan.Script
 
             ClassParticiple participle = new ClassParticiple();
             bool checkState = false;
-            if (participle.SlitString(this.boxBuff, out m_errorInfo))
+            if (participle.SplitString(this.boxBuff, out m_errorInfo))
             {
                 m_errorInfo = "";
                 m_elementString = participle.Element;
