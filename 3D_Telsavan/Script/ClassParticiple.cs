@@ -102,11 +102,11 @@ namespace _3D_Telsavan.Script
         //查询类型
         StringType FindTypeByName(string name)
         {
-            foreach (TypeName i in m_typeName)
+            foreach (TypeName entry in m_typeName)
             {
-                if (i.m_name == name)
+                if (entry.m_name == name)
                 {
-                    return i.m_type;
+                    return entry.m_type;
                 }
             }
             return StringType.error;
@@ -158,43 +158,43 @@ namespace _3D_Telsavan.Script
         {
             box.SelectAll();
             box.SelectionColor = DefaultColor;
-            foreach (ElementString i in m_list)
+            foreach (ElementString element in m_list)
             {
-                if (i.m_type == StringType.note)
+                if (element.m_type == StringType.note)
                 {
-                    box.Select(i.m_index, i.m_str.Length);
+                    box.Select(element.m_index, element.m_str.Length);
                     box.SelectionColor = NoteColor;
                 }
                 else
                 {
-                    if (i.m_type == StringType.before)
+                    if (element.m_type == StringType.before)
                     {
-                        box.Select(i.m_index, i.m_str.Length);
+                        box.Select(element.m_index, element.m_str.Length);
                         box.SelectionColor = BeforeColor;
                     }
-                    else if (i.m_type >= StringType.eventFunction && i.m_type < StringType.otherObject)
+                    else if (element.m_type >= StringType.eventFunction && element.m_type < StringType.otherObject)
                     {
-                        box.Select(i.m_index, i.m_str.Length);
+                        box.Select(element.m_index, element.m_str.Length);
                         box.SelectionColor = KeyColor;
                     }
-                    else if (i.m_type == StringType.otherObject)
+                    else if (element.m_type == StringType.otherObject)
                     {
-                        box.Select(i.m_index, i.m_str.Length);
+                        box.Select(element.m_index, element.m_str.Length);
                         box.SelectionColor = NameColor;
                     }
-                    else if (i.m_type == StringType.intValue)
+                    else if (element.m_type == StringType.intValue)
                     {
-                        box.Select(i.m_index, i.m_str.Length);
+                        box.Select(element.m_index, element.m_str.Length);
                         box.SelectionColor = IntColor;
                     }
-                    else if (i.m_type == StringType.stringValue)
+                    else if (element.m_type == StringType.stringValue)
                     {
-                        box.Select(i.m_index, i.m_str.Length);
+                        box.Select(element.m_index, element.m_str.Length);
                         box.SelectionColor = StringColor;
                     }
-                    else if (i.m_type >= StringType.add && i.m_type <= StringType.assign)
+                    else if (element.m_type >= StringType.add && element.m_type <= StringType.assign)
                     {
-                        box.Select(i.m_index, i.m_str.Length);
+                        box.Select(element.m_index, element.m_str.Length);
                         box.SelectionColor = CalcColor;
                     }
                 }
@@ -643,8 +643,8 @@ namespace _3D_Telsavan.Script
         //是否是数字
         static bool IsNumber(string str)
         {
-            int i;
-            return StringToInt(str, out i);
+            int value;
+            return StringToInt(str, out value);
         }
         #endregion
         #region 临时类，保存分词的临时存放
