@@ -536,7 +536,7 @@ namespace _3D_Telsavan.Script
                                     isInWord = true;
                                     elementStart = Length;
                                     elementLine = curLine;
-                                    elementText = curChar.ToString() + "";
+                                    elementText = curChar.ToString();
                                 }
                                 else if (!char.IsWhiteSpace(curChar))
                                 {
