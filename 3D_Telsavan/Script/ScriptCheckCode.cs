@@ -338,7 +338,7 @@ namespace _3D_Telsavan.Script
             //处理前后缀~、!、++、--
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if (calcs[index].calcType == CalcElement.CalcType.addsBrefore || calcs[index].calcType == CalcElement.CalcType.subsBrefore)
                     {
@@ -424,7 +424,7 @@ namespace _3D_Telsavan.Script
             //处理*、/、%
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if ((calcs[index].calcType == CalcElement.CalcType.div) || (calcs[index].calcType == CalcElement.CalcType.mul) || (calcs[index].calcType == CalcElement.CalcType.mod))
                     {
@@ -484,7 +484,7 @@ namespace _3D_Telsavan.Script
             //处理+、-
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if ((calcs[index].calcType == CalcElement.CalcType.add) || (calcs[index].calcType == CalcElement.CalcType.sub))
                     {
@@ -546,7 +546,7 @@ namespace _3D_Telsavan.Script
             //处理<<、>>
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if ((calcs[index].calcType == CalcElement.CalcType.shiftL) || (calcs[index].calcType == CalcElement.CalcType.shiftR))
                     {
@@ -598,7 +598,7 @@ namespace _3D_Telsavan.Script
             //处理>、<
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if ((calcs[index].calcType == CalcElement.CalcType.smallThen) || (calcs[index].calcType == CalcElement.CalcType.bigThen) || (calcs[index].calcType == CalcElement.CalcType.bigEThen) || (calcs[index].calcType == CalcElement.CalcType.smallEThen))
                     {
@@ -658,7 +658,7 @@ namespace _3D_Telsavan.Script
             //处理==、！=
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if ((calcs[index].calcType == CalcElement.CalcType.equal) || (calcs[index].calcType == CalcElement.CalcType.notEqual))
                     {
@@ -727,7 +727,7 @@ namespace _3D_Telsavan.Script
             //处理&、|、^
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if ((calcs[index].calcType == CalcElement.CalcType.addCalc) || (calcs[index].calcType == CalcElement.CalcType.orCalc) || (calcs[index].calcType == CalcElement.CalcType.xor))
                     {
@@ -783,7 +783,7 @@ namespace _3D_Telsavan.Script
             //处理&&、||
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if ((calcs[index].calcType == CalcElement.CalcType.andLogic) || (calcs[index].calcType == CalcElement.CalcType.orLogic))
                     {
@@ -835,7 +835,7 @@ namespace _3D_Telsavan.Script
             //处理赋值(left right形式)
             for (index = 0; index < calcs.Count; index++)
             {
-                if (!calcs[index].m_isChange && calcs[index].calcType > 0)
+                if (!calcs[index].m_isChange && calcs[index].calcType > CalcElement.CalcType.singleValue)
                 {
                     if (calcs[index].calcType == CalcElement.CalcType.assign)
                     {
@@ -1263,7 +1263,7 @@ namespace _3D_Telsavan.Script
             {
                 return RetError();
             }
-            ParamType varType = 0;
+            ParamType varType = ParamType.Tnull;
             if (element.m_type == ClassParticiple.StringType.intType)
             {
                 varType = ParamType.Tint;
