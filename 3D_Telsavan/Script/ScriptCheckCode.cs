@@ -83,10 +83,10 @@ namespace _3D_Telsavan.Script
         //获取后几个单词
         private bool GetElement(out ClassParticiple.ElementString element, int count)
         {
-            int beIndex = m_complieCount + count;
-            if (beIndex < m_elementString.Count)
+            int elementIndex = m_complieCount + count;
+            if (elementIndex < m_elementString.Count)
             {
-                element = m_elementString[beIndex];
+                element = m_elementString[elementIndex];
                 return true;
             }
             element = null;
@@ -877,19 +877,19 @@ namespace _3D_Telsavan.Script
         }
 
         //改变数据 标志 引用
-        private void ChangeCommValue(CalcElement sou, ref CalcElement.thisParamType paramType, ref object obj)
+        private void ChangeCommValue(CalcElement source, ref CalcElement.thisParamType paramType, ref object obj)
         {
-            if (sou.m_isChange && sou.calcType != CalcElement.CalcType.singleValue)
+            if (source.m_isChange && source.calcType != CalcElement.CalcType.singleValue)
             {
                 //表达式
                 paramType = CalcElement.thisParamType.calcType;
-                obj = sou;
+                obj = source;
             }
             else
             {
                 //单一数值
-                paramType = sou.paramType1;
-                obj = sou.obj1;
+                paramType = source.paramType1;
+                obj = source.obj1;
             }
         }
 
@@ -1235,16 +1235,16 @@ namespace _3D_Telsavan.Script
 
         //变量定义
         #region
-        private bool GetVarDef(ref List<DefineVariable> defVar, ref List<SingleExecution> calcs)
+        private bool GetVarDef(ref List<DefineVariable> defVar, ref List<SingleExecution> exes)
         {
-            List<CalcElement> calc = new List<CalcElement>();
-            if (!GetVarDef(true, ref defVar, ref calc))
+            List<CalcElement> varCalcs = new List<CalcElement>();
+            if (!GetVarDef(true, ref defVar, ref varCalcs))
             {
                 return false;
             }
-            foreach (CalcElement var in calc)
+            foreach (CalcElement calc in varCalcs)
             {
-                calcs.Add(var);
+                exes.Add(calc);
             }
             return true;
         }
@@ -1920,7 +1920,7 @@ namespace _3D_Telsavan.Script
                     bool isFirst = true;
                     while (true)
                     {
-                        DefineVariable single = new DefineVariable();
+                        DefineVariable inputParam = new DefineVariable();
                         if (isFirst && element.m_type == ClassParticiple.StringType.brackR)
                         {
                             //结束
@@ -1928,13 +1928,13 @@ namespace _3D_Telsavan.Script
                         }
                         if (element.m_type == ClassParticiple.StringType.intType)
                         {
-                            single.InitBase(element);
-                            single.type = ParamType.Tint;
+                            inputParam.InitBase(element);
+                            inputParam.type = ParamType.Tint;
                         }
                         else if (element.m_type == ClassParticiple.StringType.stringType)
                         {
-                            single.InitBase(element);
-                            single.type = ParamType.Tstring;
+                            inputParam.InitBase(element);
+                            inputParam.type = ParamType.Tstring;
                         }
                         else
                         {
@@ -1952,14 +1952,14 @@ namespace _3D_Telsavan.Script
                         {
                             return RetError(ErrorCode.Error_11, element);  //当前错误
                         }
-                        single.name = element.m_str;
-                        single.lenth = element.m_str.Length + element.m_index - single.startIndex;
-                        single.description += " " + element.m_str;
-                        exeFun.m_inputParam.Add(single);
+                        inputParam.name = element.m_str;
+                        inputParam.lenth = element.m_str.Length + element.m_index - inputParam.startIndex;
+                        inputParam.description += " " + element.m_str;
+                        exeFun.m_inputParam.Add(inputParam);
                         ExtVariable tempVar = new ExtVariable();
                         tempVar.name = element.m_str;
                         tempVar.regionType = ParamRegion.inFun;
-                        tempVar.retParam = single.type;
+                        tempVar.retParam = inputParam.type;
                         m_inFunVar.Add(tempVar);
 
                         //继续处理
