@@ -1303,7 +1303,7 @@ namespace _3D_Telsavan.Script
                 }
 
                 //处理之前的定义
-                CalcElement calc = new CalcElement();
+                CalcElement calc;
                 ClassParticiple.StringType outEnd;
                 if (!GetCalcElement(out calc, false, out outEnd))
                 {
