@@ -52,7 +52,7 @@ namespace _3D_Telsavan.Script
         }
 
         //存储的数据类型
-        public bool m_isChange;         //是否是负数
+        public bool m_isChange;         //是否已由运算符和操作数合并成运算
         public CalcType calcType;       //计算类型
         //判断类型
         public thisParamType paramType1, paramType2;   //左右判断
